@@ -1,0 +1,14 @@
+namespace Common
+{
+	/// <summary>
+	/// Members take implicit values from zero, so append new classes after Other.
+	/// </summary>
+	public enum CommonDeviceClass
+	{
+		Headset,
+		Transmitter,
+		Amplifier,
+		Microphone,
+		Other
+	}
+}

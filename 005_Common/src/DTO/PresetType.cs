@@ -1,0 +1,14 @@
+namespace Common.DTO
+{
+	/// <summary>
+	/// Unknown is zero, the default for an unset field.
+	/// </summary>
+	public enum PresetType
+	{
+		Unknown,
+		Mode,
+		Mic,
+		Game,
+		Chat,
+	}
+}

@@ -1,0 +1,12 @@
+namespace Common.DTO
+{
+	/// <summary>
+	/// Implicit values from zero; append only.
+	/// </summary>
+	public enum RequestType
+	{
+		Object,
+		List,
+		File
+	}
+}

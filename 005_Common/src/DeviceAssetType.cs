@@ -1,0 +1,11 @@
+namespace Common
+{
+	/// <summary>
+	/// Implicit values start at zero; append rather than reorder.
+	/// </summary>
+	public enum DeviceAssetType
+	{
+		VoicePrompt,
+		Preset
+	}
+}

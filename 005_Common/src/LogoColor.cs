@@ -1,0 +1,12 @@
+namespace Common
+{
+    /// <summary>
+    /// Green is zero, the default when unset.
+    /// </summary>
+    public enum LogoColor
+    {
+        Green,
+        Blue,
+        Red,
+    }
+}

@@ -1,0 +1,17 @@
+namespace Common
+{
+	/// <summary>
+	/// Unknown is zero; Mode4 was appended after Mode3 so earlier values stay unchanged.
+	/// </summary>
+	public enum PresetAssetType
+	{
+		Unknown,
+		Mic,
+		Chat,
+		Game,
+		Mode1,
+		Mode2,
+		Mode3,
+		Mode4		//added for Hylian
+	}
+}

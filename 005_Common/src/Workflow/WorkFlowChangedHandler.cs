@@ -1,0 +1,7 @@
+namespace Common.Workflow
+{
+	/// <summary>
+	/// Raised as the workflow changes state; see WorkflowEventType.
+	/// </summary>
+	public delegate void WorkFlowChangedHandler(object sender, WorkFlowEventArgs args);
+}

@@ -1,0 +1,11 @@
+namespace Common.Workflow
+{
+	/// <summary>
+	/// None is zero, the default when unset.
+	/// </summary>
+	public enum WorkflowTolerance
+	{
+		None,
+		High
+	}
+}

@@ -1,0 +1,67 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using BravoLio.Api;
+using BravoLio.Bridge.Model;
+using BravoLio.ViewModel.Content;
+
+namespace BravoLio.View.Content
+{
+    /// <summary>
+    /// Interaction logic for MainContent.xaml
+    /// </summary>
+    public partial class MainContent
+    {
+        public MainContent()
+        {
+            InitializeComponent();
+        }
+        
+        /// <summary>
+        /// Shared by every slider; true only between a thumb's DragStarted and DragCompleted.
+        /// </summary>
+        private bool dragStarted;
+
+        private void ImgAdvancedSettingIcon_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+
+        }
+
+        /// <summary>
+        /// Clicks and arrow keys push each new value at once. During a thumb drag the value is held
+        /// back until DragCompleted, so the source gets one value per drag instead of one per step.
+        /// </summary>
+        private void Slider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            if (!dragStarted)
+                SendValueToViewModel(sender);
+        }
+
+        private void Slider_DragStarted(object sender, DragStartedEventArgs e)
+        {
+            dragStarted = true;
+        }
+
+        private void Slider_DragCompleted(object sender, DragCompletedEventArgs e)
+        {
+            SendValueToViewModel(sender);
+            dragStarted = false;
+        }
+
+        public void SendValueToViewModel(object sender)
+        {
+            var slider = (Slider)sender;
+            slider.GetBindingExpression(RangeBase.ValueProperty).UpdateSource();
+        }
+
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+        }
+
+        private void UserControl_Unloaded(object sender, RoutedEventArgs e)
+        {
+            var viewModel = DataContext as MainContentViewModel;
+        }
+    }
+}

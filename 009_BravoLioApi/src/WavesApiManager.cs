@@ -1,0 +1,320 @@
+using Common.DTO;
+using MaxxAudioTB_API;
+using System;
+
+namespace BravoLio.Api
+{
+    /// <summary>
+    /// Single shared entry point to the Waves engine. It maps each device setting to an engine
+    /// parameter id and endpoint.
+    /// </summary>
+    public class WavesApiManager
+    {
+        private static WavesApiManager _instance = null;
+        private static object syncLock = new object();
+        /// <summary>
+        /// Static and shared by every manager instance; the constructor sets it.
+        /// </summary>
+        public static WavesAPI wavesAPI;
+
+        /// <summary>
+        /// SetParameter takes its own endPoint argument, which hides this property inside that
+        /// method.
+        /// </summary>
+        public DeviceSettingsInfo.Endpoint endPoint { get; set; }
+        private WavesApiManager()
+        {
+            wavesAPI = WavesAPI.GetInstance();
+        }
+
+        public static WavesApiManager GetWavesApiInstance()
+        {
+            if (_instance == null)
+            {
+                // Construction also replaces the static wavesAPI handle with the engine's current
+                // instance.
+                lock (syncLock)
+                {
+                    _instance = new WavesApiManager();
+                }
+            }
+            // The engine is checked and started on every call, not only when the manager is first
+            // created. Callers therefore always get an initialised engine, even after
+            // ResetInstance or a later shutdown of the engine.
+            if (!wavesAPI.IsInitialized())
+                wavesAPI.Initialize(true);
+            return _instance;
+        }
+        /// <summary>
+        /// Only the manager reference is cleared. wavesAPI keeps its handle until the next
+        /// GetWavesApiInstance builds a new manager and fetches the engine instance again.
+        /// </summary>
+        public static void ResetInstance()
+        {
+            _instance = null;
+        }
+
+        /// <summary>
+        /// With the default User endpoint, EQ bands go to the game EQ on the Game endpoint.
+        /// Parameter values are passed to the engine unchanged, with no range check here.
+        /// </summary>
+        public bool SetParameter(DeviceSettingsInfo.Setting setting, double parameter, DeviceSettingsInfo.Endpoint endPoint = DeviceSettingsInfo.Endpoint.User)
+        {
+            String errorMsg = null;
+            uint NxMainParamName = 0;
+            WavesAPI.EndPoint NxSubEndPoint = WavesAPI.EndPoint.Microphone;
+            // Microphone is the fallback for any Endpoint value not listed in the switch below.
+            WavesAPI.EndPoint MicEQ_GameEQ = WavesAPI.EndPoint.Microphone;
+            bool success = false;
+
+            // The sound settings above the EQ bands always use Game, so this mapping only affects
+            // the bands and WavesNX.
+            switch (endPoint)
+            {
+                case DeviceSettingsInfo.Endpoint.User:
+                    MicEQ_GameEQ = WavesAPI.EndPoint.Game;
+                    break;
+                case DeviceSettingsInfo.Endpoint.Preset:
+                    MicEQ_GameEQ = WavesAPI.EndPoint.Preset;
+                    break;
+                case DeviceSettingsInfo.Endpoint.MicrophonePreset:
+                    MicEQ_GameEQ = WavesAPI.EndPoint.Microphone;
+                    break;
+            }
+            switch (setting)
+            {
+                case DeviceSettingsInfo.Setting.GameChatMix:
+                    NxSubEndPoint = WavesAPI.EndPoint.Game;
+                    NxMainParamName = 0xAD4;
+                    errorMsg = "Game chat mix setting Failed";
+                    break;
+                case DeviceSettingsInfo.Setting.SuperHumanHearing:
+                    NxSubEndPoint = WavesAPI.EndPoint.Game;
+                    NxMainParamName = 0xAE1;
+                    errorMsg = "Super human hearing setting Failed";
+                    break;
+                case DeviceSettingsInfo.Setting.BassBoostOnOff:
+                    NxSubEndPoint = WavesAPI.EndPoint.Game;
+                    NxMainParamName = 6;
+                    errorMsg = "Game bass boost on/off setting Failed";
+                    break;
+                case DeviceSettingsInfo.Setting.BassBoostVolume:
+                    NxSubEndPoint = WavesAPI.EndPoint.Game;
+                    NxMainParamName = 4;
+                    errorMsg = "Game bass boost volume setting Failed";
+                    break;
+                case DeviceSettingsInfo.Setting.TrebleBoostOnOff:
+                    NxSubEndPoint = WavesAPI.EndPoint.Game;
+                    NxMainParamName = 9;
+                    errorMsg = "Game treble boost on/off setting Failed";
+                    break;
+                case DeviceSettingsInfo.Setting.TrebleBoostVolume:
+                    NxSubEndPoint = WavesAPI.EndPoint.Game;
+                    NxMainParamName = 7;
+                    errorMsg = "Game treble boost volume setting Failed";
+                    break;
+                case DeviceSettingsInfo.Setting.DialogBoostOnOff:
+                    NxSubEndPoint = WavesAPI.EndPoint.Game;
+                    NxMainParamName = 0x96;
+                    errorMsg = "Game dialog boost on/off setting Failed";
+                    break;
+                case DeviceSettingsInfo.Setting.DialogBoostVolume:
+                    NxSubEndPoint = WavesAPI.EndPoint.Game;
+                    NxMainParamName = 0x97;
+                    errorMsg = "Game dialog boost volume setting Failed";
+                    break;
+                case DeviceSettingsInfo.Setting.StereoWidener:
+                    NxSubEndPoint = WavesAPI.EndPoint.Game;
+                    NxMainParamName = 0xD;
+                    errorMsg = "Game Stereo widener setting Failed";
+                    break;
+                case DeviceSettingsInfo.Setting.NoiseGate:
+                    NxSubEndPoint = WavesAPI.EndPoint.Game;
+                    NxMainParamName = 0x45C;
+                    errorMsg = "Noise Gate setting Failed";
+                    break;
+                case DeviceSettingsInfo.Setting.NoiseGateThreshold:
+                    NxSubEndPoint = WavesAPI.EndPoint.Game;
+                    NxMainParamName = 0x462;
+                    errorMsg = "Noise Gate Threshold setting Failed";
+                    break;
+                // Band ids are evenly spaced, 10 apart. Game EQ starts at 0x2F and mic EQ at
+                // 0x48F, so Band3 is 0x2F + 3*10 = 0x4D for game and 0x48F + 30 = 0x4AD for mic.
+                case DeviceSettingsInfo.Setting.Band0:
+                    NxSubEndPoint = MicEQ_GameEQ;
+                    // Only MicrophonePreset picks the microphone EQ ids. User and Preset both use
+                    // the game ids and differ only in the engine endpoint.
+                    if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
+                    {
+                        NxMainParamName = 0x48F;
+                        errorMsg = "Mic EQ band 01 setting Failed";
+                    }
+                    else
+                    {
+                        NxMainParamName = 0x2F;
+                        errorMsg = "Game EQ band 01 setting Failed";
+                    }
+                    break;
+                case DeviceSettingsInfo.Setting.Band1:
+                    NxSubEndPoint = MicEQ_GameEQ;
+                    if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
+                    {
+                        NxMainParamName = 0x499;
+                        errorMsg = "Mic EQ band 02 setting Failed";
+                    }
+                    else
+                    {
+                        NxMainParamName = 0x39;
+                        errorMsg = "Game EQ band 02 setting Failed";
+                    }
+                    break;
+                case DeviceSettingsInfo.Setting.Band2:
+                    NxSubEndPoint = MicEQ_GameEQ;
+                    if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
+                    {
+                        NxMainParamName = 0x4A3;
+                        errorMsg = "Mic EQ band 03 setting Failed";
+                    }
+                    else
+                    {
+                        NxMainParamName = 0x43;
+                        errorMsg = "Game EQ band 03 setting Failed";
+                    }
+                    break;
+                case DeviceSettingsInfo.Setting.Band3:
+                    NxSubEndPoint = MicEQ_GameEQ;
+                    if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
+                    {
+                        NxMainParamName = 0x4AD;
+                        errorMsg = "Mic EQ band 04 setting Failed";
+                    }
+                    else
+                    {
+                        NxMainParamName = 0x4D;
+                        errorMsg = "Game EQ band 04 setting Failed";
+                    }
+                    break;
+                case DeviceSettingsInfo.Setting.Band4:
+                    NxSubEndPoint = MicEQ_GameEQ;
+                    if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
+                    {
+                        NxMainParamName = 0x4B7;
+                        errorMsg = "Mic EQ band 05 setting Failed";
+                    }
+                    else
+                    {
+                        NxMainParamName = 0x57;
+                        errorMsg = "Game EQ band 05 setting Failed";
+                    }
+                    break;
+                case DeviceSettingsInfo.Setting.Band5:
+                    NxSubEndPoint = MicEQ_GameEQ;
+                    if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
+                    {
+                        NxMainParamName = 0x4C1;
+                        errorMsg = "Mic EQ band 06 setting Failed";
+                    }
+                    else
+                    {
+                        NxMainParamName = 0x61;
+                        errorMsg = "Game EQ band 06 setting Failed";
+                    }
+                    break;
+                case DeviceSettingsInfo.Setting.Band6:
+                    NxSubEndPoint = MicEQ_GameEQ;
+                    if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
+                    {
+                        NxMainParamName = 0x4CB;
+                        errorMsg = "Mic EQ band 07 setting Failed";
+                    }
+                    else
+                    {
+                        NxMainParamName = 0x6B;
+                        errorMsg = "Game EQ band 07 setting Failed";
+                    }
+                    break;
+                case DeviceSettingsInfo.Setting.Band7:
+                    NxSubEndPoint = MicEQ_GameEQ;
+                    if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
+                    {
+                        NxMainParamName = 0x4D5;
+                        errorMsg = "Mic EQ band 08 setting Failed";
+                    }
+                    else
+                    {
+                        NxMainParamName = 0x75;
+                        errorMsg = "Game EQ band 08 setting Failed";
+                    }
+                    break;
+                case DeviceSettingsInfo.Setting.Band8:
+                    NxSubEndPoint = MicEQ_GameEQ;
+                    if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
+                    {
+                        NxMainParamName = 0x4DF;
+                        errorMsg = "Mic EQ band 09 setting Failed";
+                    }
+                    else
+                    {
+                        NxMainParamName = 0x7F;
+                        errorMsg = "Game EQ band 09 setting Failed";
+                    }
+                    break;
+                case DeviceSettingsInfo.Setting.Band9:
+                    NxSubEndPoint = MicEQ_GameEQ;
+                    if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
+                    {
+                        NxMainParamName = 0x4E9;
+                        errorMsg = "Mic EQ band 10 setting Failed";
+                    }
+                    else
+                    {
+                        NxMainParamName = 0x89;
+                        errorMsg = "Game EQ band 10 setting Failed";
+                    }
+                    break;
+                case DeviceSettingsInfo.Setting.WavesNX:
+                    // Unlike the other on/off switches, WavesNX follows the caller's endpoint
+                    // mapping instead of always using Game.
+                    NxSubEndPoint = MicEQ_GameEQ;
+                    NxMainParamName = 0x96F;
+                    errorMsg = "Wave/Nx on/off setting Failed";
+                    break;
+                // Head-size settings set no endpoint, so they go to the engine with the default
+                // Microphone endpoint whatever endPoint was passed.
+                case DeviceSettingsInfo.Setting.NxHeadCircumference:
+                    NxMainParamName = 0x968;
+                    errorMsg = "Nx Head Circumference setting Failed";
+                    break;
+                case DeviceSettingsInfo.Setting.NxHeadInterAural:
+                    NxMainParamName = 0x969;
+                    errorMsg = "Nx Head Inter Aural Arc setting Failed";
+                    break;
+            }
+            // errorMsg doubles as the "setting recognised" flag: every handled case sets it, so an
+            // unlisted setting returns false without touching the engine.
+            if (errorMsg != null)
+            {
+                // Returns the engine's own result, so false here means the engine rejected the
+                // value. Not recognising the setting also gives false, at the line below.
+                success = wavesAPI.SetParameter(NxMainParamName, parameter, NxSubEndPoint);
+                return success;
+            }
+            return false;
+        }
+        /// <summary>
+        /// This overload never talks to the engine and always reports success.
+        /// </summary>
+        public static bool SetParameter()
+        {
+            return true;
+        }
+        /// <summary>
+        /// Forwarded as-is. The meaning of subPreset and value, and any range checks on them,
+        /// belong to the engine.
+        /// </summary>
+        public bool SetSubPreset(uint subPreset, double value)
+        {
+            return wavesAPI.SetSubPreset(subPreset, value);
+        }
+    }
+}
