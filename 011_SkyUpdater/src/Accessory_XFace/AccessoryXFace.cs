@@ -458,8 +458,7 @@ namespace Accessory_XFace
             {
                 var ptr1 = (IntPtr)Marshal.PtrToStructure(ptr, typeof(IntPtr));
                 cmds[i] = Marshal.PtrToStringAnsi(ptr1);
-                // Steps 4 bytes per entry, matching a pointer only in a 32-bit process.
-                ptr = ptr + 4;
+                ptr = ptr + IntPtr.Size;
             }
             return cmds;
         }
