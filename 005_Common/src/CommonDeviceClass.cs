@@ -9,6 +9,11 @@ namespace Common
 		Transmitter,
 		Amplifier,
 		Microphone,
-		Other
+		Other,
+		TRANSMITTER = Transmitter,
+		HEADPHONES = Headset,
+		AMPLIFIER = Amplifier,
+		MICROPHONE = Microphone,
+		Receiver = Headset
 	}
 }

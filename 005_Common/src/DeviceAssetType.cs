@@ -6,6 +6,9 @@ namespace Common
 	public enum DeviceAssetType
 	{
 		VoicePrompt,
-		Preset
+		Preset,
+		DriverInstallerCab,
+		Presets = Preset,
+		Voices = VoicePrompt
 	}
 }

@@ -19,6 +19,8 @@ namespace Common
 
         public static string SharedLogDataPath;
         public static string SharedCacheDictionaryPath;
+        public static string SharedGlobalPresetDataPath;
+        public static string SharedGlobalPresetTempDataPath;
 
         static FileLocations()
         {
@@ -31,6 +33,8 @@ namespace Common
 
             SharedLogDataPath = Path.Combine(SharedDataPath, "Log.txt");
             SharedCacheDictionaryPath = Path.Combine(SharedDataPath, "CacheDictionary.json");
+            SharedGlobalPresetDataPath = Path.Combine(SharedDataPath, "GlobalPreset.json");
+            SharedGlobalPresetTempDataPath = Path.Combine(SharedDataPath, "GlobalPresetTemp.json");
 
 
             // Creates only the root and shared folders; the hub's own folder is not created here,

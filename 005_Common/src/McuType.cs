@@ -15,6 +15,11 @@ namespace Common
         ARM,
         ATTINY,
         GARDAVEX,
-		THIRDPARTY
+		THIRDPARTY,
+		BU3,
+		STM,
+		COT,
+		PIC,
+		BTLDR
 	}
 }

@@ -10,5 +10,9 @@ namespace Common.DTO
 		Mic,
 		Game,
 		Chat,
+		AUDIO,
+		VOICES,
+		CHAT = Chat,
+		GAME = Game
 	}
 }

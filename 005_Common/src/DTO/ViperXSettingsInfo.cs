@@ -1,4 +1,3 @@
-using CnxFlash.Device;
 using System.Security.Cryptography;
 
 namespace Common.DTO

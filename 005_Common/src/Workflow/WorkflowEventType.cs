@@ -9,6 +9,7 @@ namespace Common.Workflow
 		Progress,
 		Finished,
 		ChangeDeviceMode,
-		Errored
+		Errored,
+		Message
 	}
 }

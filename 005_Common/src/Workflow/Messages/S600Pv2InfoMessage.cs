@@ -1,4 +1,3 @@
-using Elite800.Base;
 
 namespace Common.Workflow.Messages
 {

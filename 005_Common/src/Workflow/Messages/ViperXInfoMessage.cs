@@ -1,6 +1,4 @@
-using Common.Constants;
 using Common.DTO;
-using Elite800.Base;
 
 namespace Common.Workflow.Messages
 {

@@ -534,7 +534,7 @@ namespace Common.Workflow.Nodes
                                 // either type appears twice among the public assets.
                                 foreach (var asset in assets)
                                 {
-                                    if (asset.AssetType != PresetAssetType.Unknown)
+                                    if (asset.AssetType == DeviceAssetType.Preset)
                                     {
                                         if (asset.PresetType == PresetAssetType.Chat)
                                         {

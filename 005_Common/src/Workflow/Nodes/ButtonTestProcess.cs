@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Common.Workflow.Process;
 
 using Common.Workflow.Messages;
-using Common.Devices;
 using System.Threading;
 
 namespace Common.Workflow.Nodes
@@ -70,7 +68,7 @@ namespace Common.Workflow.Nodes
                 return;
             }
 
-            if (Common.Hid.McuType.AVR == Device.PropertyContainer.McuType)
+            if (McuType.AVR == Device.PropertyContainer.McuType)
             {
                 // AVR parts are powered on and given a second to settle before the two base
                 // addresses are peeked.
@@ -164,7 +162,7 @@ namespace Common.Workflow.Nodes
                 // btnProgressMessage, so a button only has to pass once.
                 var buttonsDetected = new LinkedList<CommonDeviceButton>();
 
-                if (Common.Hid.McuType.AVR == Device.PropertyContainer.McuType)
+                if (McuType.AVR == Device.PropertyContainer.McuType)
                 {
                     // The byte at offset 3 from each base address is read, one byte per request.
                     diagMessage = DiagHelper.avrMemoryPeakCommand((ushort)( addressMem + 0x0003) , 0x01);
@@ -206,7 +204,7 @@ namespace Common.Workflow.Nodes
                 }
                 else
                 {
-                    diagMessage = Common.Devices.DiagHelper.queryButtons();
+                    diagMessage = DiagHelper.queryButtons();
                     if (!Device.WriteBytes(diagMessage))
                     {
                         OnTryAgain(new Exception("Button Test Process: Query Button Write Failed"));
@@ -290,7 +288,7 @@ namespace Common.Workflow.Nodes
                 // Buttons still missing keep the loop polling.
                 if (btnProgressMessage.ButtonsHandled.Count == Device.PropertyContainer.Buttons.Count())
                 {
-                    if (Common.Hid.McuType.AVR == Device.PropertyContainer.McuType)
+                    if (McuType.AVR == Device.PropertyContainer.McuType)
                     {
                         diagMessage = DiagHelper.avrApplicationPowerOff();
                         if (!Device.WriteBytes(diagMessage))
@@ -306,7 +304,7 @@ namespace Common.Workflow.Nodes
                 }
                 else
                 {
-                    if (Common.Hid.McuType.AVR == Device.PropertyContainer.McuType)
+                    if (McuType.AVR == Device.PropertyContainer.McuType)
                     {
                         // AVR polling is slower because each pass already spends extra time on two
                         // peek requests.

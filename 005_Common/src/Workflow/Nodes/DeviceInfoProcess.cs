@@ -2,7 +2,6 @@ using Common.Gardavex;
 using Common.Gardavex.Device;
 using Common.Gardavex.Utility;
 using Common.ApiDevices;
-using Common.ApiDevices.S6XPlusEvent;
 using Common.DTO;
 using Common.Workflow.Messages;
 using System;
@@ -51,7 +50,7 @@ namespace Common.Workflow.Nodes
         /// Called by the node to create the message for the node.
         /// </summary>
         /// <returns>The message that was created.</returns>
-        protected override Workflow.Messages.WorkflowMessage OnCreateNodeMessage()
+        protected override WorkflowMessage OnCreateNodeMessage()
         {
             this.deviceInfoMessage = new DeviceInfoMessage();
             return deviceInfoMessage;
@@ -86,7 +85,7 @@ namespace Common.Workflow.Nodes
         /// Copy the contextual information to the node operation.
         /// </summary>
         /// <param name="context">Contextual information for the node operation.</param>
-        protected override void OnCopyContext(Workflow.WorkflowContext context)
+        protected override void OnCopyContext(WorkflowContext context)
         {
             base.OnCopyContext(context);
             this.defaultBootloaderValues = context.DefaultBootloaderValues;
@@ -527,7 +526,7 @@ namespace Common.Workflow.Nodes
                             {
                                 // A failed name read clears presets already collected so a retried
                                 // attempt does not add duplicates.
-                                this.deviceInfoMessage.Presets.Clear();
+                                this.deviceInfoMessage.Presets?.Clear();
                                 this.OnTryAgain(new Exception("Device Info Process: Could Not Read Preset Name At Address " + assetItem.StartAddress));
                                 return;
                             }

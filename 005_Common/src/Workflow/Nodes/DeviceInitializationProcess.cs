@@ -1,8 +1,6 @@
 using System;
 using System.Threading;
-using Common.Devices;
 using Common.Workflow;
-using Common.Workflow.Process;
 
 namespace Common.Workflow.Nodes
 {

@@ -1,8 +1,4 @@
 using Common.ApiDevices.TwoPointFive;
-using Common.Enums;
-using Common.Record;
-using CommonApiDevices.ApiDevices;
-using CNX;
 using System;
 using System.Linq;
 using System.Collections.Generic;

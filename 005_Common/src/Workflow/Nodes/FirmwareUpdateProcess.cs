@@ -7,18 +7,15 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Linq;
-using CNXFlash;
 using SolraVel;
 using Common;
 using Common.ApiDevices;
 using Common.ApiDevices.Avr;
 using Common.Workflow.Messages;
-using Common.SecurityHelpers;
 using Common.ApiDevices.TwoPointFive;
 using Common.Gardavex;
 using Common.Gardavex.Utility;
 using Common.DTO;
-using Common.Protocol;
 
 namespace Common.Workflow.Nodes
 {

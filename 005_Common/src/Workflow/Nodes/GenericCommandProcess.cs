@@ -22,7 +22,7 @@ namespace Common.Workflow.Nodes
 
         private GenericCommandMessage genericCommandMessage;
 
-        public GenericCommandProcess(CommonDevice _device, WorkflowTolerance _tolerance, byte[] _command, bool _isResponseExpected, int _delayAfterWriteMs, int _delayAfterReadMs)
+        public GenericCommandProcess(CommonDevice _device, WorkflowTolerance _tolerance, byte[] _command, bool _isResponseExpected = false, int _delayAfterWriteMs = 0, int _delayAfterReadMs = 0)
             : base(_device, _tolerance)
         {
             // The outgoing report is always 64 bytes; shorter commands are zero-padded and longer

@@ -1,5 +1,4 @@
 using Common.DTO;
-using Common.DTO.Diagnostics;
 using System;
 
 namespace Common.Workflow.Nodes

@@ -1,5 +1,4 @@
 using Common.DTO;
-using Common.Elite;
 using Common.Workflow.Messages;
 using System;
 using System.Collections.Generic;

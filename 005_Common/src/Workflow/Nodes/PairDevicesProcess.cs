@@ -4,7 +4,6 @@ using Common.Workflow;
 using Common.Workflow.Messages;
 using Common.Workflow.Nodes;
 using Common.ApiDevices.Cnx;
-using Common.ApiDevices.ThirdPointFive;
 using Common.ApiDevices.TwoPointFive;
 
 namespace Common.Workflow.Nodes
@@ -47,7 +46,7 @@ namespace Common.Workflow.Nodes
         /// <param name="_device">Device (to execute the workflow on)</param>
         /// <param name="_secondDevice">Device to pair with</param>
         /// <param name="tolerance">Classification of data loss allowance</param>
-        public PairDevicesProcess(CommonDevice _device, CommonDevice _secondDevice, WorkflowTolerance tolerance, int _length = int.MinValue)
+        public PairDevicesProcess(CommonDevice _device, CommonDevice _secondDevice, WorkflowTolerance tolerance = WorkflowTolerance.None, int _length = int.MinValue)
             : base(_device, _secondDevice, tolerance)
         {
         }

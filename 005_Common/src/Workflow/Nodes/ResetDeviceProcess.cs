@@ -21,7 +21,9 @@ namespace Common.Workflow.Nodes
             Reset,
             ResetToBootloader,
             ResetToApplication,
-            ViperXPCRestore
+            ViperXPCRestore,
+            PrepareForFlash = ResetToBootloader,
+            FinalizeFlash = ResetToApplication
         }
 
         private const ushort RESET_WAIT_INTERVAL_SECONDS = 1;
@@ -81,7 +83,7 @@ namespace Common.Workflow.Nodes
         public ResetOperation resetOperation = ResetOperation.Reset;
 
 
-        public ResetDeviceProcess(CommonDevice _device, WorkflowTolerance tolerance, ResetOperation operation)
+        public ResetDeviceProcess(CommonDevice _device, WorkflowTolerance tolerance = WorkflowTolerance.None, ResetOperation operation = ResetOperation.Reset)
             : base(_device, tolerance)
         {
             expectedDeviceIdAttached = false;

@@ -1,8 +1,6 @@
 using EliteUSB;
 using Common.DTO;
-using Common.Debugging;
 using Common.Workflow.Messages;
-using Common.Metrics;
 using System;
 using System.Diagnostics;
 
@@ -96,7 +94,7 @@ namespace Common.Workflow.Nodes
 
         protected void RunProcessSilent(String exePath)
         {
-            var id = Logger.LogInfo("RunProcessSilent() exePath: " + exePath);
+            Logger.LogInfo("RunProcessSilent() exePath: " + exePath);
             this.progress = 0.0f;
             OnWorkflowNodeChanged(WorkflowEventType.Progress, ProgressMessage, this.progress);
             ProcessStartInfo driverInstallerInfo = new ProcessStartInfo();

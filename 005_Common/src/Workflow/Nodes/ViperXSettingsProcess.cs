@@ -1,6 +1,5 @@
 using System;
 using Common.DTO;
-using Common.Debugging;
 using Common.Workflow.Messages;
 using EliteUSB;
 

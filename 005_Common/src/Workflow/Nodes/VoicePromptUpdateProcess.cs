@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Threading;
-using Common.Extensions;
 using Microsoft.Win32.SafeHandles;
 
 namespace Common.Workflow.Nodes

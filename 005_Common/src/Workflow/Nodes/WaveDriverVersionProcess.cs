@@ -85,7 +85,7 @@ namespace Common.Workflow.Nodes
 
             // Only a driver-version download completion is accepted; other Completed events keep
             // the wait blocked. The cast assumes e.Result is a VersionInfo.
-            if (e.OperationType == OperationType.Download && e.RequestType == NetworkRequestType.Sync && e.DownloadParameters.ObjectType == ObjectType.DriverVersion)
+            if (e.OperationType == DUDOperation.Download && e.RequestType == RequestType.System && e.DownloadParameters.ObjectType == ObjectType.DriverVersion)
             {
                 processMessage.DriverVersion = (VersionInfo)e.Result;
 

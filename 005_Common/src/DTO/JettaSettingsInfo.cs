@@ -1,0 +1,23 @@
+namespace Common.DTO
+{
+    /// <summary>
+    /// One setting to write, or a read of all settings, as the settings node for this device takes it.
+    /// </summary>
+    public class JettaSettingsInfo
+    {
+        public enum Setting
+        {
+            MicMonitor,
+            Tones,
+            GetDeviceSettings
+        }
+
+        public Setting setting { set; get; }
+
+        public int parameter { set; get; }
+
+        public bool isReadAll { set; get; }
+
+        public bool isPareToConsole { set; get; }
+    }
+}

@@ -1,0 +1,25 @@
+namespace Common.DTO
+{
+    /// <summary>
+    /// One setting to write, or a read of all settings, as the settings node for this device takes it.
+    /// </summary>
+    public class S600Xv2SettingsInfo
+    {
+        public enum Setting
+        {
+            MicMonitor,
+            Tones,
+            GetDeviceSettings,
+            FastBlink,
+            RestartLed
+        }
+
+        public Setting setting { set; get; }
+
+        public int parameter { set; get; }
+
+        public bool isReadAll { set; get; }
+
+        public bool isPareToConsole { set; get; }
+    }
+}
