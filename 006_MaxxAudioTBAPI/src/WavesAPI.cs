@@ -26,7 +26,11 @@ namespace MaxxAudioTB_API
         {
             Default = 0,
             Game = 1,
-            Chat = 2
+            Chat = 2,
+            // Microphone and Preset match no single internal endpoint: only controls registered
+            // to Both accept them, and those are written to both (capture ones to the capture handle).
+            Microphone = 3,
+            Preset = 4
         }
 
         /// <summary>

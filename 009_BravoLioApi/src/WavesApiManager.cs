@@ -279,13 +279,16 @@ namespace BravoLio.Api
                     NxMainParamName = 0x96F;
                     errorMsg = "Wave/Nx on/off setting Failed";
                     break;
-                // Head-size settings set no endpoint, so they go to the engine with the default
-                // Microphone endpoint whatever endPoint was passed.
+                // Head-size settings go to the Game endpoint, where the engine registers them,
+                // whatever endPoint was passed. HeadCircumference/HeadInterAuralArc and
+                // SSHProfile1Param1/2 are the same Setting values under other names.
                 case DeviceSettingsInfo.Setting.NxHeadCircumference:
+                    NxSubEndPoint = WavesAPI.EndPoint.Game;
                     NxMainParamName = 0x968;
                     errorMsg = "Nx Head Circumference setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.NxHeadInterAural:
+                    NxSubEndPoint = WavesAPI.EndPoint.Game;
                     NxMainParamName = 0x969;
                     errorMsg = "Nx Head Inter Aural Arc setting Failed";
                     break;

@@ -34,6 +34,10 @@ namespace Common.DTO
             Game,
             Chat,
             Microphone,
+            None,
+            User,
+            Preset,
+            MicrophonePreset,
         }
 
         /// <summary>
@@ -91,6 +95,23 @@ namespace Common.DTO
             DisableSHH,
             HeadCircumference,
             HeadInterAuralArc,
+            // BravoLio.Api (Waves) names
+            Band0, Band1, Band2, Band3, Band4, Band5, Band6, Band7, Band8, Band9,
+            BassBoostOnOff, BassBoostVolume, TrebleBoostOnOff, TrebleBoostVolume,
+            DialogBoostOnOff, DialogBoostVolume, StereoWidener, NoiseGateThreshold, WavesNX,
+            // BravoLio names
+            AdvancedKeyFunction, Mute, MicMonitorResponse, SurroundSound, ChatMix,
+            // BravoLio.Bridge button and slider function names
+            CHAT_BOOST, CHAT_VOLUME, GAME_BASS_BOOST, GAME_DIALOG_BOOST, GAME_SPATIALIZER,
+            GAME_TREBLE_BOOST, GAME_VOLUME, GET_GAME_COMPRESSION, GET_GAME_EQUALIZATION,
+            GLOBAL_VOLUME, MASTER_MUTE, MIC_LEVEL, MIC_TRIM, NOISE_GATE_THRESHOLD,
+            SIDETONE_VOLUME, SSH, SURROUND_SOUND, VARIABLE_MIC_MONITOR,
+            // Other names callers use for the Waves NX head size. Kept last: an alias resets the
+            // numbering of any member after it.
+            NxHeadCircumference = HeadCircumference,
+            NxHeadInterAural = HeadInterAuralArc,
+            SSHProfile1Param1 = HeadCircumference,
+            SSHProfile1Param2 = HeadInterAuralArc,
         }
     }
 }
