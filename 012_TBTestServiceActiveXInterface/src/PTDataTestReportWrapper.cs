@@ -84,27 +84,32 @@ namespace TBTestServiceActiveXInterface
                         success = false;
                     else
                     {
-                        // A missing queue file fails to load, and the catch below creates it
-                        // with this entry.
-                        ////Open Local Xml  Que test file
-                        XDocument xDoc = XDocument.Load(queuePath);
+                        // When the queue file does not exist, nothing is written here, yet the
+                        // result is still true; a new file is only created when loading or
+                        // appending throws.
+                        if (File.Exists(queuePath))
+                        {
+                            ////Open Local Xml  Que test file
+                            XDocument xDoc = XDocument.Load(queuePath);
 
-                        //Add Queue data into Local File 
-                        XElement product = new XElement("Product",
-                                                        new XElement("ProductId", dbTestParam.ProductId),
-                                                        new XElement("Manufacturer", dbTestParam.Manufacturer),
-                                                        new XElement("TestStation", dbTestParam.TetStation),
-                                                        new XElement("TestStatus", dbTestParam.Status),
-                                                        new XElement("TestTime", dbTestParam.TimeTest));
+                            //Add Queue data into Local File 
+                            XElement product = new XElement("Product",
+                                                            new XElement("ProductId", dbTestParam.ProductId),
+                                                            new XElement("Manufacturer", dbTestParam.Manufacturer),
+                                                            new XElement("TestStation", dbTestParam.TetStation),
+                                                            new XElement("TestStatus", dbTestParam.Status),
+                                                            new XElement("TestTime", dbTestParam.TimeTest));
 
-                        // Requires the root element to be named QueueTest; if it is missing,
-                        // Element returns null, the Add call throws, and the catch below
-                        // rebuilds the whole file.
-                        xDoc.Element("QueueTest").Add(product);
-                        
-                        //Save Local File after Queue test
-                        xDoc.Save(@"C:\ProgramData\SelriMex\Shared\ProductionTestDataQueue\ProductionTestServiceQueue.xml");
-                        // Reached when the file was appended to and saved.
+                            // Requires the root element to be named QueueTest; if it is missing,
+                            // Element returns null, the Add call throws, and the catch below
+                            // rebuilds the whole file.
+                            xDoc.Element("QueueTest").Add(product);
+                            
+                            //Save Local File after Queue test
+                            xDoc.Save(@"C:\ProgramData\SelriMex\Shared\ProductionTestDataQueue\ProductionTestServiceQueue.xml");
+                        }
+                        // Reached when the file was appended to and saved, or when it did not
+                        // exist and nothing was saved.
                         success = true;
                     }  
                 }

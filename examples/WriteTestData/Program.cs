@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Xml.Linq;
 using TBTestServiceActiveXInterface;
 
 namespace WriteTestData
@@ -16,6 +18,13 @@ namespace WriteTestData
             {
                 Console.WriteLine("Usage: WriteTestData productId manufacturer testStation true|false [testTime]");
                 return 2;
+            }
+            // BravoLio's start creates the queue file on the test machine; do the same when it is missing.
+            const string queueFolder = @"C:\ProgramData\SelriMex\Shared\ProductionTestDataQueue\";
+            if (!Directory.Exists(queueFolder))
+            {
+                Directory.CreateDirectory(queueFolder);
+                new XDocument(new XElement("QueueTest", new XElement("Product"))).Save(queueFolder + "ProductionTestServiceQueue.xml");
             }
             DateTime testTime = args.Length > 4 ? DateTime.Parse(args[4]) : DateTime.Now;
             bool queued = new PTDataTestReportWrapper().WriteTestData(args[0], args[1], args[2], bool.Parse(args[3]), testTime);
