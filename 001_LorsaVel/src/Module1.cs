@@ -12,7 +12,7 @@ using System.Threading;
 
 namespace LorsaVel {
 
-	public unsafe partial class TelvarenI2CFirmwareUpdater : IDisposable
+	public unsafe partial class CnxI2CFirmwareUpdater : IDisposable
 	{
 
 		private ProgressDel m_OnProgressUpdate;
@@ -23,7 +23,7 @@ namespace LorsaVel {
 
 		private SuccessDel m_OnUpdateSuccess;
 
-		public TelvarenI2CFirmwareUpdater()
+		public CnxI2CFirmwareUpdater()
 		{
 			Trace.TraceInformation("TelvarenFirmwareUpdater: constructed");
 			// Status starts as "OK" so a query before any update has a value rather than null.

@@ -8,7 +8,7 @@ using Common.ApiDevices.Two;
 using Common.ApiDevices.OnePointFive;
 using Common.ApiDevices.One;
 using Common.ApiDevices.TwoPointFive;
-using Common.ApiDevices.Telvaren;
+using Common.ApiDevices.Cnx;
 using Common.ApiDevices.ThirdParty;
 using Common.ApiDevices.Avr;
 using System.Text.RegularExpressions;
@@ -396,9 +396,9 @@ namespace Common {
 				{ CommonDeviceAdapterIds.S6XPlusRx, typeof(S6XPlusRx) },
 				{ CommonDeviceAdapterIds.S6XPlusTx, typeof(S6XPlusTx) },
 				{ CommonDeviceAdapterIds.S6XPlusTx_GIP, typeof(S6XPlusTx_GIP) },
-				{ CommonDeviceAdapterIds.S6XMinusTx_HID, typeof(S6XMinusRx) },
+				{ CommonDeviceAdapterIds.S6XMinusTx_HID, typeof(S6XMinusTx_HID) },
 				{ CommonDeviceAdapterIds.S6XMinusTx_GIP, typeof(S6XMinusTx_GIP) },
-				{ CommonDeviceAdapterIds.S6XMinusRx, typeof(S6XMinusTx_HID) },
+				{ CommonDeviceAdapterIds.S6XMinusRx, typeof(S6XMinusRx) },
 				{ CommonDeviceAdapterIds.S6XMinusRx_White, typeof(S6XMinusRx_White) },
 				{ CommonDeviceAdapterIds.S6XMinusTx_White_GIP, typeof(S6XMinusTx_White_GIP) },
 				{ CommonDeviceAdapterIds.S6XMinusTx_White_HID, typeof(S6XMinusTx_White_HID) },
@@ -571,7 +571,23 @@ namespace Common {
 				// The handler is attached even when the singleton already existed. Calling this
 				// twice subscribes twice and raises every event twice.
 				DeviceManager.DefaultManager.DeviceConnectionChanged += oSingleton.CommonDeviceChangedEventHandler;
+				DeviceManager.DefaultManager.DeviceFactory = CreateDevice;
 			}
+		}
+
+		/// <summary>
+		/// Discovery: the device manager calls this for each plugged USB device. The first adapter with the
+		/// device's vendor id and application (or bootloader) product id gives the CommonDevice; null means the
+		/// device is none of ours.
+		/// </summary>
+		private static Device CreateDevice(int vendorId, int productId, bool isBootloader) {
+			foreach (CommonDeviceAdapterIds adapterId in Enum.GetValues(typeof(CommonDeviceAdapterIds))) {
+				ICommonDeviceAdapter adapter = CommonDeviceAdapterFactory.CreateAdapter(adapterId, isBootloader);
+				if (adapter != null && adapter.VendorId == vendorId && (isBootloader ? adapter.BootloaderId : adapter.ApplicationId) == productId) {
+					return new CommonDevice(adapter);
+				}
+			}
+			return null;
 		}
 
 		public static void DisposeDefaultManager() {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DiagHelper;
+using static Common.DiagHelper;
 using System.Linq;
 using Common.ApiDevices;
 using Common.DTO;
@@ -73,6 +73,10 @@ namespace Common
         bool HasBluetooth { get; }
 
         bool HasBluetoothEepromUpdate { get; }
+
+        bool HasBluetoothFlashUpdate { get; }
+
+        bool IsWirelessConnecAvailable { get; }
 
         /// <summary>
         /// Does the device support bluetooth.cyw? This makes sense because it only applies to

@@ -11,7 +11,7 @@ public delegate void SuccessDel(string success);
 
 namespace SolraVel
 {
-    public partial class TelvarenFirmwareUpdater : IDisposable
+    public partial class CnxFirmwareUpdater : IDisposable
     {
         // Notify the UI of a progress updated
         public event ProgressDel OnProgressUpdate;

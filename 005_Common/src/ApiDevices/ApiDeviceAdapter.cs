@@ -1,6 +1,5 @@
 using Common.ApiDevices.Two;
 using Common.DTO;
-using CnxFlash.Device;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -186,6 +185,8 @@ namespace Common.ApiDevices
         protected bool hasBluetooth;                                        //Used to flag if the device has a Bluetooth module
         protected bool hasBluetoothEepromUpdate;                            //Used to flag if the device can update EEPROM of a module
         protected bool hasBluetoothCYW; //bluetooth for beifong/esp shore
+        protected bool hasBluetoothFlashUpdate;                             //Used to flag if the device can update the flash of its Bluetooth module
+        protected bool isWirelessConnecAvailable;                           //Used to flag if the device connects to its partner wirelessly
 
 
         protected bool hasCNX;                                              //Used to flag if the device has the Wolfson CNX audio codec
@@ -358,6 +359,10 @@ namespace Common.ApiDevices
         public virtual bool HasBluetoothEepromUpdate => hasBluetoothEepromUpdate;                            //Used to flag if the device can update EEPROM of a module
 
         public virtual bool HasBluetoothcyw => hasBluetoothCYW;
+
+        public virtual bool HasBluetoothFlashUpdate => hasBluetoothFlashUpdate;
+
+        public virtual bool IsWirelessConnecAvailable => isWirelessConnecAvailable;
 
         public virtual bool HasCNX => hasCNX;                                              //Used to flag if the device has the Wolfson CNX audio codec
 

@@ -1,5 +1,3 @@
-using Common.Strings;
-
 namespace Common.Gardavex
 {
     /// <summary>

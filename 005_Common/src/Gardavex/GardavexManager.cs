@@ -7,7 +7,6 @@ using System.Windows.Threading;
 using Common.Gardavex.Utility;
 using Common.DTO;
 using Common.Workflow;
-using Common.Strings;
 
 namespace Common.Gardavex
 {
@@ -69,7 +68,7 @@ namespace Common.Gardavex
             Logger.LogInfo("[GardavexManager] InitConnection : " + productId);
             ushort actualVendorId = 0;
             ushort actualProductId = 0;
-            var actualDeviceType = isHeadset ? GardavexDeviceType.GARDAVEX_HEADSET : GardavexDeviceType.GARDAVEX_DONGLE;
+            var actualDeviceType = isHeadset ? GardavexDeviceType.HEADSET : GardavexDeviceType.DONGLE;
             var currentDeviceType = (GardavexDeviceType)LibControl.getConnectedDeviceType();
 
             try
@@ -121,7 +120,7 @@ namespace Common.Gardavex
                 Logger.LogError("Failed to convert vendorID and productId");
             }
 
-            var actualDeviceType = isHeadset ? GardavexDeviceType.GARDAVEX_HEADSET : GardavexDeviceType.GARDAVEX_DONGLE;
+            var actualDeviceType = isHeadset ? GardavexDeviceType.HEADSET : GardavexDeviceType.DONGLE;
             var currentDeviceType = (GardavexDeviceType)LibControl.getConnectedDeviceType();
 
             // Without an open connection there is nothing to reopen, so it fails rather than

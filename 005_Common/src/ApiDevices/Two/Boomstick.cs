@@ -1,6 +1,5 @@
 using Common.DTO;
 using Common.ApiDevices.Two;
-using CnxFlash.Device;
 using System.Windows;
 
 namespace Common.ApiDevices.Two

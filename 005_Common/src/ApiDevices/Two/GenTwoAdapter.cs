@@ -1,5 +1,4 @@
 using Common.DTO;
-using CnxFlash.Device;
 using System.Windows;
 
 namespace Common.ApiDevices.Two

@@ -1,7 +1,6 @@
 namespace Common.ApiDevices.Two
 {
     using Common.ApiDevices;
-    using Common.ApiDevices.Diag;
     using Common.ApiDevices.Two.Patches;
     using System.Collections.Generic;
 

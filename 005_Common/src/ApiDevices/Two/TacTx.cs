@@ -1,7 +1,6 @@
 namespace Common.ApiDevices.Two
 {
     using Common.ApiDevices;
-    using Common.ApiDevices.Diag;
     using System.Collections.Generic;
     using System.Windows;
 

@@ -1,5 +1,3 @@
-using Common.DiagHelper;
-
 using System.Windows;
 
 namespace Common.ApiDevices.TwoPointFive

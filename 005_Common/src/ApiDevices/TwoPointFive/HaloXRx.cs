@@ -1,4 +1,4 @@
-using Common.DiagHelper;
+using static Common.DiagHelper;
 
 using System.Windows;
 

@@ -1,5 +1,3 @@
-using Common.GUI;
-
 namespace Common.ApiDevices.TwoPointFive
 {
     /// <summary>

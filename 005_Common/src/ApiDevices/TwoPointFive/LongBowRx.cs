@@ -1,4 +1,3 @@
-using Common.GUI;
 using System;
 
 namespace Common.ApiDevices.TwoPointFive

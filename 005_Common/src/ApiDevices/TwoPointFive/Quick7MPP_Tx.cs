@@ -1,5 +1,3 @@
-using Common.DiagHelper;
-
 
 namespace Common.ApiDevices.TwoPointFive
 {
