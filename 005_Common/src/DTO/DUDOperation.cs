@@ -7,6 +7,7 @@ namespace Common.DTO
 	{
 		Download,
 		Upload,
-		Delete
+		Delete,
+		Create = Upload
 	}
 }

@@ -12,6 +12,7 @@ namespace Common.DTO
 		FirmwareVersion,
 		Authorization,
 		ReleaseNote,
-        Notification
+        Notification,
+		DriverVersion
 	}
 }

@@ -7,6 +7,8 @@ namespace Common.DTO
 	{
 		Object,
 		List,
-		File
+		File,
+		System,
+		Login
 	}
 }

@@ -29,6 +29,8 @@ namespace Common.DTO
 		Outsourced,
 		Notification,
 		AppVersion,
-		TinyFirmware
+		TinyFirmware,
+		Data,
+		AppVersions = AppVersion
 	}
 }

@@ -6,6 +6,9 @@ namespace Common.Net
 	public enum NetworkCommunicationProtocol
 	{
 		HTTP,
-		FTP
+		FTP,
+		// ftp:// entries, sent the FTP way.
+		SFTP = FTP,
+		SharePoint
 	}
 }

@@ -3,8 +3,6 @@ using System.Security.Cryptography;
 using System.Threading;
 using System.Timers;
 using Common.DTO;
-using Common.IO;
-using Common.Util;
 using Timer = System.Timers.Timer;
 
 namespace Common.Net

@@ -136,14 +136,14 @@ namespace Common.Net
       {
         IncrementFailedConnection();
         contentString = null;
-        Common.Net.Logger.LogException(httpEx, null);
+        Logger.LogException(httpEx, null);
       }
       catch (Exception ex) {
         // Timeouts surface here as cancellation rather than HttpRequestException, so they also
         // count as failures.
         IncrementFailedConnection();
         contentString = null;
-        Common.Net.Logger.LogException(ex, null);
+        Logger.LogException(ex, null);
       }
 
       return contentString;
