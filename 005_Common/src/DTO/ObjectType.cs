@@ -13,6 +13,6 @@ namespace Common.DTO
 		Authorization,
 		ReleaseNote,
         Notification,
-		DriverVersion
+        DriverVersion
 	}
 }

@@ -8,7 +8,7 @@ namespace Common.DTO
 		Object,
 		List,
 		File,
-		System,
-		Login
+		Login,
+		System
 	}
 }

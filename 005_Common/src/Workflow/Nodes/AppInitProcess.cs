@@ -1,5 +1,4 @@
 using Common.DTO;
-using Common.Debugging;
 using Common.Net;
 using Common.Workflow.Messages;
 using System;

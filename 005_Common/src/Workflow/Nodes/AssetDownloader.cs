@@ -501,6 +501,7 @@ namespace Common.Workflow.Nodes
                 {
                     this.progressMessage.Exception = new Exception("Minimum requirements not met for Asset Downloader to start.");
                     this.OnWorkflowNodeChanged(WorkflowEventType.Errored, this.progressMessage, 0.0f);
+                    return;
                 }
 
                 NetworkCommunicator.DefaultCommunicator.Completed += new EventHandler<NetworkCommunicatorEventArgs>(this.OnDownloadComplete);
@@ -534,7 +535,7 @@ namespace Common.Workflow.Nodes
                                 // either type appears twice among the public assets.
                                 foreach (var asset in assets)
                                 {
-                                    if (asset.AssetType != PresetAssetType.Unknown)
+                                    if (asset.AssetType == DeviceAssetType.Preset)
                                     {
                                         if (asset.PresetType == PresetAssetType.Chat)
                                         {

@@ -1,6 +1,5 @@
 using Common.DTO;
 using Common.Net;
-using Common.Properties;
 using System;
 using System.Collections.Generic;
 

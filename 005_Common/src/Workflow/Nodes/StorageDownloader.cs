@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using Common.DTO;
-using Common.Debugging;
 using Common.Net;
 using Common.Workflow.Messages;
 

@@ -143,7 +143,7 @@ namespace Common.Workflow.Nodes
                     return;
                 }
 
-                if (e.RequestType == DUDRequestType.Login && e.UploadParameters.ObjectType == ObjectType.Authorization)
+                if (e.RequestType == RequestType.Login && e.UploadParameters.ObjectType == ObjectType.Authorization)
                 {
                     if (e.Exception != null)
                     {
@@ -159,7 +159,7 @@ namespace Common.Workflow.Nodes
             }
             else if (e.OperationType == DUDOperation.Download)
             {
-                if (e.RequestType == DUDRequestType.Login && e.DownloadParameters.ObjectType == ObjectType.Authorization)
+                if (e.RequestType == RequestType.Login && e.DownloadParameters.ObjectType == ObjectType.Authorization)
                 {
                     if (e.Exception != null)
                     {

@@ -41,12 +41,11 @@ namespace Common.Workflow.Nodes
                 return;
             }
 
+            // Attached before the request is sent, so its completion cannot be missed.
+            NetworkCommunicator.DefaultCommunicator.Completed += DefaultCommunicator_Completed;
             NetworkCommunicator.DefaultCommunicator.DownloadSystemObjectResourceAsync(ObjectType.DriverVersion);
             OnWorkflowNodeChanged(WorkflowEventType.Progress, ProcessMessage, 0.33f);
 
-            // The handler is attached only after the async download has started, so a completion
-            // raised before this line is missed and WaitOne never returns.
-            NetworkCommunicator.DefaultCommunicator.Completed += DefaultCommunicator_Completed;
             // WaitOne() with no timeout returns only true, so the timeout branch below is never
             // reached.
             if (resetEvent.WaitOne())
@@ -85,7 +84,7 @@ namespace Common.Workflow.Nodes
 
             // Only a driver-version download completion is accepted; other Completed events keep
             // the wait blocked. The cast assumes e.Result is a VersionInfo.
-            if (e.OperationType == OperationType.Download && e.RequestType == NetworkRequestType.Sync && e.DownloadParameters.ObjectType == ObjectType.DriverVersion)
+            if (e.OperationType == DUDOperation.Download && e.RequestType == RequestType.System && e.DownloadParameters.ObjectType == ObjectType.DriverVersion)
             {
                 processMessage.DriverVersion = (VersionInfo)e.Result;
 
