@@ -501,6 +501,7 @@ namespace Common.Workflow.Nodes
                 {
                     this.progressMessage.Exception = new Exception("Minimum requirements not met for Asset Downloader to start.");
                     this.OnWorkflowNodeChanged(WorkflowEventType.Errored, this.progressMessage, 0.0f);
+                    return;
                 }
 
                 NetworkCommunicator.DefaultCommunicator.Completed += new EventHandler<NetworkCommunicatorEventArgs>(this.OnDownloadComplete);
