@@ -6,6 +6,7 @@ namespace Common
 	public enum DeviceAssetType
 	{
 		VoicePrompt,
-		Preset
+		Preset,
+		DriverInstallerCab
 	}
 }

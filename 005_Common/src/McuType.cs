@@ -15,6 +15,7 @@ namespace Common
         ARM,
         ATTINY,
         GARDAVEX,
-		THIRDPARTY
+		THIRDPARTY,
+		STM, BU3, COT, PIC, BTLDR
 	}
 }

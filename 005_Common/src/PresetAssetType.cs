@@ -12,6 +12,7 @@ namespace Common
 		Mode1,
 		Mode2,
 		Mode3,
-		Mode4		//added for Hylian
+		Mode4,		//added for Hylian
+		Audio0, Audio1, Audio2, Audio3, Last, Active, Default, Master, STEREO, CUSTOM_2, CUSTOM_3, CUSTOM_4
 	}
 }

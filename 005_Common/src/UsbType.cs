@@ -9,6 +9,7 @@ namespace Common
 		WinUsb,
 		HidFeature,
 		HidSetOutputGetInput,
-        LIGHTXU
+        LIGHTXU,
+		COT
 	}
 }

@@ -10,5 +10,6 @@ namespace Common.DTO
 		Mic,
 		Game,
 		Chat,
+		AUDIO, VOICES
 	}
 }

@@ -29,6 +29,7 @@ namespace Common.DTO
 		Outsourced,
 		Notification,
 		AppVersion,
-		TinyFirmware
+		TinyFirmware,
+		Data
 	}
 }

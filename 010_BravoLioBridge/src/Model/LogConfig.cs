@@ -1,4 +1,4 @@
-using BravoLio.Bridge.Model;
+using Common;
 
 namespace BravoLio.Bridge.Model
 {

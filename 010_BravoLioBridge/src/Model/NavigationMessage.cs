@@ -1,4 +1,5 @@
 using System;
+using Common.Workflow;
 
 namespace BravoLio.Bridge.Model
 {
@@ -76,6 +77,7 @@ namespace BravoLio.Bridge.Model
         public ContentViews Content { get; set; }
         public DialogViews Dialog { get; set; }
         public WorkflowTypes Workflow { get; set; }
+        public int ProductId { get; set; }
         public object NavigationData { get; set; }
         /// <summary>
         /// Error can only be set through a constructor and stays fixed after that.

@@ -6,10 +6,9 @@ namespace BravoLio.Bridge.Model
 
     using Common;
     using Common.DTO;
-    using Common.DTO.FilterObjects;
     using Common.Workflow;
-    using Common.Workflow.Nodes.EEPromReaderProcess;
-    using Common.Workflow.Nodes.ResetDeviceProcess;
+    using static Common.Workflow.Nodes.EEPromReaderProcess;
+    using static Common.Workflow.Nodes.ResetDeviceProcess;
 
     /// <summary>
     /// The process manager requires a lot of data to kick off a workflow, class encapsulates all of it.

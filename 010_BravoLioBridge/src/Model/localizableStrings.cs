@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using Common;
 using Common.DTO;
-using Newtonsoft.Json.Linq;
 using BravoLio.Bridge.Resources.Constants;
 using static BravoLio.Bridge.Resources.Constants.Enumeration;
 
@@ -555,16 +554,16 @@ namespace BravoLio.Bridge.Model
                 string result = "";
                 switch (pat)
                 {
-                    case PresetAssetType.CHAT:
+                    case PresetAssetType.Chat:
                         result = Application.Current.Resources["LabelCurrentPresetChat"].ToString().ToUpper();
                         break;
-                    case PresetAssetType.GAME:
+                    case PresetAssetType.Game:
                         result = Application.Current.Resources["LabelCurrentPresetGame"].ToString().ToUpper();
                         break;
-                    case PresetAssetType.MIC:
+                    case PresetAssetType.Mic:
                         result = Application.Current.Resources["LabelCurrentPresetMic"].ToString().ToUpper();
                         break;
-                    // CUSTOM_2 deliberately shows the same caption as GAME.
+                    // CUSTOM_2 deliberately shows the same caption as Game.
                     case PresetAssetType.CUSTOM_2:
                         result = Application.Current.Resources["LabelCurrentPresetGame"].ToString().ToUpper();
                         break;
@@ -818,16 +817,16 @@ namespace BravoLio.Bridge.Model
                 string result = partOther;
                 switch (deviceAdapter.DeviceClass)
                 {
-                    case CommonDeviceClass.TRANSMITTER:
+                    case CommonDeviceClass.Transmitter:
                         result = partTransmitter;
                         break;
-                    case CommonDeviceClass.HEADPHONES:
+                    case CommonDeviceClass.Headset:
                         result = partHeadset;
                         break;
-                    case CommonDeviceClass.AMPLIFIER:
+                    case CommonDeviceClass.Amplifier:
                         result = partAmplifier;
                         break;
-                    case CommonDeviceClass.MICROPHONE:
+                    case CommonDeviceClass.Microphone:
                         result = partMicrophone;
                         break;
                     default:

@@ -5,6 +5,7 @@ namespace BravoLio.Bridge.ViewModel
   using Common;
   using Common.DTO;
   using Common.Messaging;
+  using Common.Workflow;
   using Common.WPF;
   using Model;
 
@@ -182,7 +183,7 @@ namespace BravoLio.Bridge.ViewModel
 
       // Audio0–3 and any unlisted slot fall to the default and map to AUDIO. Active and Last map
       // to nothing.
-      if (DeviceAsset.AssetType == DeviceAssetType.Presets)
+      if (DeviceAsset.AssetType == DeviceAssetType.Preset)
       {
         switch (DeviceAsset.PresetType)
         {
@@ -196,12 +197,12 @@ namespace BravoLio.Bridge.ViewModel
           }
           case PresetAssetType.Chat:
           {
-            DTOPresetType = Common.DTO.PresetType.CHAT;
+            DTOPresetType = Common.DTO.PresetType.Chat;
             break;
           }
           case PresetAssetType.Game:
           {
-            DTOPresetType = Common.DTO.PresetType.GAME;
+            DTOPresetType = Common.DTO.PresetType.Game;
             break;
           }
           default:

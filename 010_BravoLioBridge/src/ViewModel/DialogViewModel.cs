@@ -121,7 +121,7 @@ namespace BravoLio.Bridge.ViewModel
         return;
       }
 
-      Logger.LogInfo("<{0}>\n\tTitle: '{1}'\n\tSubtitle: '{2}'\n\tMessage: '{3}'", GetType().Name, messageInfo.Title, messageInfo.SubTitle, messageInfo.Message);
+      Logger.LogInfo(string.Format("<{0}>\n\tTitle: '{1}'\n\tSubtitle: '{2}'\n\tMessage: '{3}'", GetType().Name, messageInfo.Title, messageInfo.SubTitle, messageInfo.Message));
     }
 
     /// <summary>

@@ -1,10 +1,6 @@
 using Common;
-using Common.Button;
-using Common.Interface;
 using Common.Messaging;
 using Common.WPF;
-using Common.XAMLObjects.Button;
-using Common.XAMLObjects.MediaElement;
 using BravoLio.Bridge.Model;
 
 namespace BravoLio.Bridge.ViewModel.Dialog

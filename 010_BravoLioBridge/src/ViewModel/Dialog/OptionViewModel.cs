@@ -1,6 +1,5 @@
 #region Using Statements
 
-using System.ComponentModel.Composition;
 using BravoLio.Bridge.Model;
 using Common.Messaging;
 using Common.WPF;

@@ -5,7 +5,7 @@ namespace BravoLio.Bridge.ViewModel.Dialog
     /// <summary>
     /// Progress dialog only shows a title; it adds no commands of its own.
     /// </summary>
-    public class ProgressViewModel : Dialog.DialogViewModel
+    public class ProgressViewModel : DialogViewModel
     {
         protected override void ProcessMessage(DialogMessageInfo messageInfo)
         {

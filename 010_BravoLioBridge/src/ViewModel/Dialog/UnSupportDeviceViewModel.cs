@@ -24,7 +24,7 @@ namespace BravoLio.Bridge.ViewModel.Dialog
             this.DownloadCommand = new DelegateCommand(() =>
             {
                 // Opens the localized support link through the shell before closing the dialog.
-                Process.Start(new ProcessStartInfo(LocalizableStrings.Messages.DialogDownloadSupportWebsiteLink));
+                Process.Start(new ProcessStartInfo(LocalizableStrings.Link.SupportWebsite));
                 Messenger.DefaultMessenger.Publish("NAV_CHANGE_DIALOG", new NavigationMessage(DialogViews.None, null), false);
             });
 
