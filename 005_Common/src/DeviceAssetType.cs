@@ -7,8 +7,12 @@ namespace Common
 	{
 		VoicePrompt,
 		Preset,
+<<<<<<< HEAD
 		DriverInstallerCab,
 		Presets = Preset,
 		Voices = VoicePrompt
+=======
+		DriverInstallerCab
+>>>>>>> bridge
 	}
 }

@@ -16,10 +16,14 @@ namespace Common
         ATTINY,
         GARDAVEX,
 		THIRDPARTY,
+<<<<<<< HEAD
 		BU3,
 		STM,
 		COT,
 		PIC,
 		BTLDR
+=======
+		STM, BU3, COT, PIC, BTLDR
+>>>>>>> bridge
 	}
 }

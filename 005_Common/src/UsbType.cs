@@ -10,6 +10,10 @@ namespace Common
 		HidFeature,
 		HidSetOutputGetInput,
         LIGHTXU,
+<<<<<<< HEAD
         COT
+=======
+		COT
+>>>>>>> bridge
 	}
 }

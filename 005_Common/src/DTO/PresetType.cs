@@ -10,9 +10,13 @@ namespace Common.DTO
 		Mic,
 		Game,
 		Chat,
+<<<<<<< HEAD
 		AUDIO,
 		VOICES,
 		CHAT = Chat,
 		GAME = Game
+=======
+		AUDIO, VOICES
+>>>>>>> bridge
 	}
 }

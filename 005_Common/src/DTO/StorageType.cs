@@ -30,7 +30,11 @@ namespace Common.DTO
 		Notification,
 		AppVersion,
 		TinyFirmware,
+<<<<<<< HEAD
 		Data,
 		AppVersions = AppVersion
+=======
+		Data
+>>>>>>> bridge
 	}
 }
