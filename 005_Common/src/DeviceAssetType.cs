@@ -7,12 +7,8 @@ namespace Common
 	{
 		VoicePrompt,
 		Preset,
-<<<<<<< HEAD
 		DriverInstallerCab,
 		Presets = Preset,
 		Voices = VoicePrompt
-=======
-		DriverInstallerCab
->>>>>>> bridge
 	}
 }

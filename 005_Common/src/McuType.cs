@@ -16,14 +16,10 @@ namespace Common
         ATTINY,
         GARDAVEX,
 		THIRDPARTY,
-<<<<<<< HEAD
 		BU3,
 		STM,
 		COT,
 		PIC,
 		BTLDR
-=======
-		STM, BU3, COT, PIC, BTLDR
->>>>>>> bridge
 	}
 }

@@ -13,7 +13,6 @@ namespace Common
 		Mode2,
 		Mode3,
 		Mode4,		//added for Hylian
-<<<<<<< HEAD
 		Default,
 		Master,
 		Active,
@@ -29,8 +28,5 @@ namespace Common
 		CHAT = Chat,
 		GAME = Game,
 		MIC = Mic
-=======
-		Audio0, Audio1, Audio2, Audio3, Last, Active, Default, Master, STEREO, CUSTOM_2, CUSTOM_3, CUSTOM_4
->>>>>>> bridge
 	}
 }

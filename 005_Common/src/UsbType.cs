@@ -10,10 +10,6 @@ namespace Common
 		HidFeature,
 		HidSetOutputGetInput,
         LIGHTXU,
-<<<<<<< HEAD
         COT
-=======
-		COT
->>>>>>> bridge
 	}
 }

@@ -10,13 +10,9 @@ namespace Common.DTO
 		Mic,
 		Game,
 		Chat,
-<<<<<<< HEAD
 		AUDIO,
 		VOICES,
 		CHAT = Chat,
 		GAME = Game
-=======
-		AUDIO, VOICES
->>>>>>> bridge
 	}
 }

@@ -30,11 +30,7 @@ namespace Common.DTO
 		Notification,
 		AppVersion,
 		TinyFirmware,
-<<<<<<< HEAD
 		Data,
 		AppVersions = AppVersion
-=======
-		Data
->>>>>>> bridge
 	}
 }

@@ -1,5 +1,5 @@
 using Common.Gardavex;
-using Common.Gardavex.Device;
+using EliteUSB.Gardavex;
 using Common.Gardavex.Utility;
 using Common.ApiDevices;
 using Common.DTO;
