@@ -8,5 +8,8 @@ namespace Common
         Full,
         Manufacturer,
         Consumer,
+        // BravoLio's BuildLicenseMap names Full and Manufacturer this way.
+        Master = Full,
+        Third = Manufacturer,
     }
 }

@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media.Animation;
-using BravoLio.Command;
-using BravoLio.Controller;
 using BravoLio.Model;
 using System.Diagnostics;
 using System.Timers;

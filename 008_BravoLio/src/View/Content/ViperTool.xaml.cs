@@ -4,8 +4,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Navigation;
-using BravoLio.Command;
-using BravoLio.Controller;
 using BravoLio.Model;
 using System.Timers;
 using System.Windows.Threading;

@@ -28,6 +28,8 @@ namespace BravoLio.ViewModel.Content
         public string actionCheck { get; set; }
 
         private int DAGGER_APPLICATION_ID = 8579;
+        // Set when "UpdateFW" found grouped devices missing; the update resumes once they connect.
+        private bool isWaitingUpdateFW;
 
 
         #region Properties

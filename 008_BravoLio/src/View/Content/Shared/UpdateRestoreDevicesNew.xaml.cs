@@ -3,8 +3,6 @@ namespace BravoLio.View.Content.Shared
     using System.Windows;
     using System.Windows.Controls;
 
-    using BravoLio.View.Shared;
-
     /// <summary>UpdateRestoreDevicesNew.xaml에 대한 상호 작용 논리.</summary>
     public partial class UpdateRestoreDevicesNew : UserControl
     {

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using BravoLio.Command;
-using BravoLio.Controller;
 using BravoLio.Model;
 
 namespace BravoLio.View.Content.Shared
