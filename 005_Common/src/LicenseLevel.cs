@@ -8,8 +8,5 @@ namespace Common
         Full,
         Manufacturer,
         Consumer,
-        // BravoLio's BuildLicenseMap names Full and Manufacturer this way.
-        Master = Full,
-        Third = Manufacturer,
     }
 }

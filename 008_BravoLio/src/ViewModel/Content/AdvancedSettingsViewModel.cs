@@ -13,6 +13,7 @@ using System.Windows.Threading;
 using Common;
 using Common.DTO;
 using System.Text.RegularExpressions;
+using EliteUSB;
 using HEAD = BravoLio.Bridge.Resources.Constants.Enumeration.HEAD;
 
 namespace BravoLio.ViewModel.Content
@@ -93,6 +94,23 @@ namespace BravoLio.ViewModel.Content
             IsCanClose = false;
             waveAPI = WavesApiManager.GetWavesApiInstance();
             IsUpdateFWLEnabled = false;
+            DeviceManager.DefaultManager.DeviceConnectionChanged += DeviceManager_DeviceConnectionChanged;
+        }
+
+        /// <summary>
+        /// An "UpdateFW" waiting for the grouped devices runs again once a device attaches, at
+        /// Background priority so the dashboard has taken the device into its Devices first.
+        /// </summary>
+        private void DeviceManager_DeviceConnectionChanged(object sender, DeviceChangedEventArgs args)
+        {
+            if (isWaitingUpdateFW && args.Action == DeviceChangedAction.Attached)
+            {
+                timer.Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
+                {
+                    isWaitingUpdateFW = false;
+                    ButtonCommand.Execute("UpdateFW");
+                }));
+            }
         }
 
         protected void InitCommands()
