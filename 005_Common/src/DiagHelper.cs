@@ -38,7 +38,7 @@ namespace Common
             DX_FACTORY_DEFAULTS = 0x18, DX_NVMEM_ERASE = 0x19, DX_INIT_PRESET_MAP = 0x1A, DX_VIPERP_USB_MODE_CNX = 0x1B,
             DX_AUDIO_LOOPBACK = 0x1C, DX_SC_MODE = 0x1D, DX_CHANGE_PRESET = 0x1E, DX_VOLUME = 0x1F, DX_SET_EFFECTS = 0x20,
             DX_VIPER_MODE = 0x21, DX_APP_SPECIFIC = 0x22, DX_ENABLE_SHH_MFB = 0x23, DX_ENABLE_MIC_MONITOR = 0x24,
-            DX_MIC_MUTE = 0x25, DX_AVR_TO_PIC = 0x26, DX_ATTINY_INIT = 0x27, DX_ATTINY_WRITE = 0x28;
+            DX_MIC_MUTE = 0x25, DX_AVR_TO_PIC = 0x26, DX_ATTINY_INIT = 0x27, DX_ATTINY_WRITE = 0x28, DX_BT_WRITE = 0x29;
 
         // AVR application and bootloader commands
         private const byte AVR_POWER_ON = 0xA0, AVR_POWER_OFF = 0xA1, AVR_QUERY_VERSION = 0xA2, AVR_TO_BOOTLOADER = 0xA3,
@@ -307,6 +307,11 @@ namespace Common
         /// <summary>
         /// Address, 16-bit length, sequence (1 first, 2 middle, 3 last), data.
         /// </summary>
+        /// <summary>
+        /// One block for the Bluetooth module: target (0 = firmware, 1 = its EEPROM), address, length, data.
+        /// </summary>
+        public static byte[] DiagexBluetoothWrite(bool eeprom, uint address, byte[] data, DiagExDst dst, DiagExSrc src) { return Diagex(DX_BT_WRITE, dst, src, Join(new byte[] { (byte)(eeprom ? 1 : 0) }, Be32(address), new byte[] { (byte)data.Length }, data)); }
+
         public static byte[] DiagexWriteZB25Flash(DiagExDst dst, DiagExSrc src, uint address, byte[] data, ushort length, byte sequence)
         {
             return Diagex(DX_WRITE_EXT_FLASH, dst, src, Join(Be32(address), new byte[] { Hi(length), Lo(length), sequence }, Take(data, length)));

@@ -376,7 +376,7 @@ namespace BravoLio.Bridge.Model
                 uploadTitle = LocalizableStrings.Titles.DialogSavingData;
             }
 
-            nodes.AddLast(new StorageModifier(factoryMessage.StorageInfo.StorageType, factoryMessage.Tolerance, DUDOperation.Upload, factoryMessage.StorageInfo.LocalFileName,
+            nodes.AddLast(new StorageModifier(factoryMessage.StorageInfo.StorageType, factoryMessage.Tolerance, DUDOperation.Create, factoryMessage.StorageInfo.LocalFileName,
                 factoryMessage.StorageInfo.OptionalArgs, 0, factoryMessage.StorageInfo.UploadObject) { Title = uploadTitle });
 
             nodes.AddLast(new StorageDownloader(factoryMessage.StorageInfo.StorageType, factoryMessage.Tolerance)
@@ -409,7 +409,7 @@ namespace BravoLio.Bridge.Model
 
             String title = LocalizableStrings.Titles.DialogDownloadingFiles;
 
-            if (factoryMessage.StorageInfo.StorageType == StorageType.AppVersion)
+            if (factoryMessage.StorageInfo.StorageType == StorageType.AppVersions)
                 title = LocalizableStrings.Titles.DialogLoadingAppVersions;
             else if (factoryMessage.StorageInfo.StorageType == StorageType.Data)
                 title = LocalizableStrings.Titles.DialogLoadingData;
@@ -426,7 +426,7 @@ namespace BravoLio.Bridge.Model
 
             AssetDownloader assetDownloader = new AssetDownloader(factoryMessage.Device, (short)AggregateDownloadID.Driver, factoryMessage.Tolerance, factoryMessage.Preset)
             { Title = LocalizableStrings.Titles.DialogDownloadingFiles };
-            LargeAssetDownloader driverDownloader = new LargeAssetDownloader(factoryMessage.Device, LargeAssetType.Driver, factoryMessage.Tolerance)
+            LargeAssetDownloader driverDownloader = new LargeAssetDownloader(factoryMessage.Device, LargeAssetType.DeviceDriver, factoryMessage.Tolerance)
             { Title = LocalizableStrings.Titles.DialogDownloadingDriver };
 
             nodes.AddLast(assetDownloader);
@@ -512,7 +512,7 @@ namespace BravoLio.Bridge.Model
         {
             LinkedList<WorkflowNode> nodes = new LinkedList<WorkflowNode>();
 
-            LargeAssetDownloader installerDownloader = new LargeAssetDownloader(factoryMessage.Device, LargeAssetType.Application, factoryMessage.Tolerance)
+            LargeAssetDownloader installerDownloader = new LargeAssetDownloader(factoryMessage.Device, LargeAssetType.ApplicationInstaller, factoryMessage.Tolerance)
             { Title = LocalizableStrings.Titles.DialogDownloadingInstaller };
             nodes.AddLast(installerDownloader);
             nodes.AddLast(new ExecuteInstallerProcess(null, ExecuteInstallerProcess.InstallerExecOption.Silent, ExecuteInstallerProcess.InstallerType.Application)
@@ -721,9 +721,9 @@ namespace BravoLio.Bridge.Model
                     // The firmware step sits between the prepare and finalize resets, and these
                     // resets use no tolerance, so a failure there is not passed over by the
                     // caller's tolerance setting.
-                    nodes.AddLast(new ResetDeviceProcess(factoryMessage.Device, WorkflowTolerance.None, ResetDeviceProcess.ResetOperation.ResetToBootloader) { Title = LocalizableStrings.Titles.DialogResettingDevice });
+                    nodes.AddLast(new ResetDeviceProcess(factoryMessage.Device, WorkflowTolerance.None, ResetDeviceProcess.ResetOperation.PrepareForFlash) { Title = LocalizableStrings.Titles.DialogResettingDevice });
                     nodes.AddLast(new FirmwareUpdateProcess(factoryMessage.Device, factoryMessage.Tolerance, null) { Title = LocalizableStrings.Titles.DialogInstallingFirmware });
-                    nodes.AddLast(new ResetDeviceProcess(factoryMessage.Device, WorkflowTolerance.None, ResetDeviceProcess.ResetOperation.ResetToApplication) { Title = LocalizableStrings.Titles.DialogResettingDevice });
+                    nodes.AddLast(new ResetDeviceProcess(factoryMessage.Device, WorkflowTolerance.None, ResetDeviceProcess.ResetOperation.FinalizeFlash) { Title = LocalizableStrings.Titles.DialogResettingDevice });
                     if (eepromVoicePromptProcess != null) nodes.AddLast(eepromVoicePromptProcess);
                     if (voicePromptProcess != null) nodes.AddLast(voicePromptProcess);
                     if (externalUpdateProcess != null) nodes.AddLast(externalUpdateProcess);

@@ -554,16 +554,16 @@ namespace BravoLio.Bridge.Model
                 string result = "";
                 switch (pat)
                 {
-                    case PresetAssetType.Chat:
+                    case PresetAssetType.CHAT:
                         result = Application.Current.Resources["LabelCurrentPresetChat"].ToString().ToUpper();
                         break;
-                    case PresetAssetType.Game:
+                    case PresetAssetType.GAME:
                         result = Application.Current.Resources["LabelCurrentPresetGame"].ToString().ToUpper();
                         break;
-                    case PresetAssetType.Mic:
+                    case PresetAssetType.MIC:
                         result = Application.Current.Resources["LabelCurrentPresetMic"].ToString().ToUpper();
                         break;
-                    // CUSTOM_2 deliberately shows the same caption as Game.
+                    // CUSTOM_2 deliberately shows the same caption as GAME.
                     case PresetAssetType.CUSTOM_2:
                         result = Application.Current.Resources["LabelCurrentPresetGame"].ToString().ToUpper();
                         break;
@@ -628,21 +628,21 @@ namespace BravoLio.Bridge.Model
 
                 switch (id)
                 {
-                    case NetworkInfoIdentifier.Other:
+                    case NetworkInfoIdentifier.OtherNetwork:
                         result = Application.Current.Resources["ContentButtonOther"].ToString();
                         break;
-                    case NetworkInfoIdentifier.Primary:
+                    case NetworkInfoIdentifier.PrimaryFTP:
                         // Reads the same keys as the Primary and Secondary properties above.
                         // Changing those resources changes both.
                         result = Application.Current.Resources["ContentButtonPrimary"].ToString();
                         break;
-                    case NetworkInfoIdentifier.Secondary:
+                    case NetworkInfoIdentifier.SecondaryFTP:
                         result = Application.Current.Resources["ContentButtonSecondary"].ToString();
                         break;
-                    case NetworkInfoIdentifier.Production:
+                    case NetworkInfoIdentifier.ProductionHttp:
                         result = Application.Current.Resources["ContentButtonProduction"].ToString();
                         break;
-                    case NetworkInfoIdentifier.Staging:
+                    case NetworkInfoIdentifier.StagingHttp:
                         result = Application.Current.Resources["ContentButtonStaging"].ToString();
                         break;
                 }
@@ -659,7 +659,7 @@ namespace BravoLio.Bridge.Model
 
                 switch (lockType)
                 {
-                    case DeviceCountType.None:
+                    case DeviceCountType.Off:
                         result = Application.Current.Resources["ContentButtonDeviceLockNone"].ToString();
                         break;
                     case DeviceCountType.Single:
@@ -817,16 +817,16 @@ namespace BravoLio.Bridge.Model
                 string result = partOther;
                 switch (deviceAdapter.DeviceClass)
                 {
-                    case CommonDeviceClass.Transmitter:
+                    case CommonDeviceClass.TRANSMITTER:
                         result = partTransmitter;
                         break;
-                    case CommonDeviceClass.Headset:
+                    case CommonDeviceClass.HEADPHONES:
                         result = partHeadset;
                         break;
-                    case CommonDeviceClass.Amplifier:
+                    case CommonDeviceClass.AMPLIFIER:
                         result = partAmplifier;
                         break;
-                    case CommonDeviceClass.Microphone:
+                    case CommonDeviceClass.MICROPHONE:
                         result = partMicrophone;
                         break;
                     default:

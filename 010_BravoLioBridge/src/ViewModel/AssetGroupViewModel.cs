@@ -183,7 +183,7 @@ namespace BravoLio.Bridge.ViewModel
 
       // Audio0–3 and any unlisted slot fall to the default and map to AUDIO. Active and Last map
       // to nothing.
-      if (DeviceAsset.AssetType == DeviceAssetType.Preset)
+      if (DeviceAsset.AssetType == DeviceAssetType.Presets)
       {
         switch (DeviceAsset.PresetType)
         {
@@ -197,12 +197,12 @@ namespace BravoLio.Bridge.ViewModel
           }
           case PresetAssetType.Chat:
           {
-            DTOPresetType = Common.DTO.PresetType.Chat;
+            DTOPresetType = Common.DTO.PresetType.CHAT;
             break;
           }
           case PresetAssetType.Game:
           {
-            DTOPresetType = Common.DTO.PresetType.Game;
+            DTOPresetType = Common.DTO.PresetType.GAME;
             break;
           }
           default:

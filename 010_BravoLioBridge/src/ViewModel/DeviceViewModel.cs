@@ -154,7 +154,7 @@ namespace BravoLio.Bridge.ViewModel
       // construction fails.
       foreach (var asset in device.PropertyContainer.PublicAssets)
       {
-        if (asset.AssetType == DeviceAssetType.VoicePrompt)
+        if (asset.AssetType == DeviceAssetType.Voices)
         {
           AvailableAssetGroups.Add(Common.DTO.PresetType.VOICES, new AssetGroupViewModel(asset, this, LocalizableStrings.Buttons.VoicePrompts, true));
         }
@@ -180,13 +180,13 @@ namespace BravoLio.Bridge.ViewModel
             }
             else if (asset.PresetType == PresetAssetType.Game)
             {
-              AvailableAssetGroups.Add(Common.DTO.PresetType.Game, new AssetGroupViewModel(asset, this, LocalizableStrings.Buttons.GamePresets, true));
+              AvailableAssetGroups.Add(Common.DTO.PresetType.GAME, new AssetGroupViewModel(asset, this, LocalizableStrings.Buttons.GamePresets, true));
             }
             else
             {
               // Every slot other than Last, Audio0–3 and Game lands here, Active included. All of
               // them share the CHAT key.
-              AvailableAssetGroups.Add(Common.DTO.PresetType.Chat, new AssetGroupViewModel(asset, this, LocalizableStrings.Buttons.ChatPresets, true));
+              AvailableAssetGroups.Add(Common.DTO.PresetType.CHAT, new AssetGroupViewModel(asset, this, LocalizableStrings.Buttons.ChatPresets, true));
             }
           }
         }

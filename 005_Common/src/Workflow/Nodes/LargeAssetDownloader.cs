@@ -14,7 +14,10 @@ namespace Common.Workflow.Nodes
         public enum LargeAssetType
         {
             Application,
-            Driver
+            Driver,
+            WavesDriver64,
+            ApplicationInstaller = Application,
+            DeviceDriver = Driver
         };
 
         protected CommonDevice Device { get; set; }
@@ -81,6 +84,13 @@ namespace Common.Workflow.Nodes
 
                     NetworkCommunicator.DefaultCommunicator.DownloadLargeFileResourceAsync(GetDriverFileName(),
                         StorageType.Driver, OnProgress);
+                    break;
+
+                case LargeAssetType.WavesDriver64:
+
+                    // Like the installer, the newest Waves driver installer of its storage.
+                    NetworkCommunicator.DefaultCommunicator.DownloadLargeFileResourceAsync(string.Empty,
+                        StorageType.WavesDriverInstaller, OnProgress);
                     break;
             }
         }
