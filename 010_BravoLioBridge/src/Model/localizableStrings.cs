@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using Common;
 using Common.DTO;
-using BravoLio.Bridge.Resources.Constants;
 using static BravoLio.Bridge.Resources.Constants.Enumeration;
 
 namespace BravoLio.Bridge.Model

@@ -1,4 +1,3 @@
-using Common;
 using Common.Messaging;
 using Common.WPF;
 using BravoLio.Bridge.Model;
