@@ -1,7 +1,7 @@
 // Stand-in for the USB hardware behind EliteUSB: simulated headsets and transmitters on a simulated bus.
 // Which devices are plugged at start comes from the ELITEUSB_DEVICES environment variable or, when it is
 // unset, from the file EliteUSB.devices next to the program: hexadecimal "vid:pid[:bootloader]" entries
-// separated by commas, semicolons or line breaks, e.g. "10F5:2183, 10F5:2182:bootloader".
+// separated by commas, semicolons or line breaks, e.g. "10F5:2183, 10F5:216D:bootloader".
 using System;
 using System.Collections.Generic;
 using System.IO;
