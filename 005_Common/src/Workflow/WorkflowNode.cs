@@ -31,11 +31,6 @@ namespace Common.Workflow
 
         public void Start(WorkflowContext context)
         {
-            lock(eventSync)
-            {
-                hasEnded = false;
-            }
-            IsCancelled = false;
             Context = context;
             OnCopyContext(context);
             OnStart();

@@ -66,14 +66,6 @@ namespace Common.Workflow.Nodes
 
         protected override void OnStart()
         {
-            cancelEvent.Reset();
-            progress = 0f;
-            lock(attemptSync)
-            {
-                attemptResolved = false;
-                retryPending = false;
-            }
-
             ProgressMessage = OnCreateNodeMessage();
             ProgressMessage.CurrentAttempt = 0;
             ProgressMessage.MaxAttempts = Tolerance == WorkflowTolerance.High ? 5 : 3;
