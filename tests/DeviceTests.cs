@@ -2,6 +2,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Threading;
+using Common;
+using Common.ApiDevices.Cnx;
+using Common.ApiDevices.TwoPointFive;
 using EliteUSB;
 using SolraVel;
 using Xunit;
@@ -102,6 +105,44 @@ namespace Tests
             finally
             {
                 codec.Unplug();
+            }
+        }
+
+        [Fact]
+        public void FactoryCreatesTheAdapterMappedToAnId()
+        {
+            ICommonDeviceAdapter headset = CommonDeviceAdapterFactory.CreateAdapter(CommonDeviceAdapterIds.S6XMinusRx, true);
+            Assert.IsType<S6XMinusRx>(headset);
+            Assert.Equal(CommonDeviceAdapterIds.S6XMinusRx, headset.AdapterId);
+            Assert.True(headset.IsBootloader);
+            Assert.IsType<S6XMinusTx_HID>(CommonDeviceAdapterFactory.CreateAdapter(CommonDeviceAdapterIds.S6XMinusTx_HID, false));
+            Assert.IsType<Dagger>(CommonDeviceAdapterFactory.CreateAdapter(CommonDeviceAdapterIds.Dagger, false));
+        }
+
+        [Fact]
+        public void FactoryRefusesExplicitlyUnsupportedProductIds()
+        {
+            Assert.True(CommonDeviceAdapterFactory.IsDeviceExplicitlyNotSupported(544));
+            Assert.False(CommonDeviceAdapterFactory.IsDeviceExplicitlyNotSupported(new Dagger().ApplicationId));
+        }
+
+        [Fact]
+        public void CommonDeviceManagerReportsAPluggedDeviceAsACommonDeviceOfItsAdapter()
+        {
+            List<DeviceChangedEventArgs> changes = new List<DeviceChangedEventArgs>();
+            int pid = new FiatTx().ApplicationId;
+            CommonDeviceManager.InitDefaultManager();
+            CommonDeviceManager.DefaultManager.CommonDeviceConnectionChanged += (sender, args) => { if (args.Device.ProductId == pid) changes.Add(args); };
+            try
+            {
+                SimulatedDevice.Plug(Vid, pid).Unplug();
+
+                Assert.Equal(new[] { DeviceChangedAction.Attached, DeviceChangedAction.Removed }, changes.ConvertAll(c => c.Action).ToArray());
+                Assert.IsType<FiatTx>(((CommonDevice)changes[0].Device).PropertyContainer);
+            }
+            finally
+            {
+                CommonDeviceManager.DisposeDefaultManager();
             }
         }
     }
