@@ -1,6 +1,16 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using BravoLio.Bridge.Model;
+using BravoLio.Bridge.ViewModel.Dialog;
+using Common;
+using Common.ApiDevices.TwoPointFive;
+using Common.Messaging;
+using Common.Workflow;
+using EliteUSB;
 using Xunit;
 
 namespace Tests
@@ -8,6 +18,97 @@ namespace Tests
     public class BridgeTests
     {
         static string TempFile() => Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".tmp");
+
+        /// <summary>
+        /// Lets the device manager make CommonDevices for plugged devices, as CommonDeviceManager does
+        /// (without its connection events, which other tests count).
+        /// </summary>
+        static void DiscoverCommonDevices()
+        {
+            DeviceManager.DefaultManager.DeviceFactory = (vid, pid, bootloader) => Enum.GetValues(typeof(CommonDeviceAdapterIds)).Cast<CommonDeviceAdapterIds>()
+                .Select(id => CommonDeviceAdapterFactory.CreateAdapter(id, bootloader))
+                .Where(a => a != null && a.VendorId == vid && (bootloader ? a.BootloaderId : a.ApplicationId) == pid)
+                .Select(a => (Device)new CommonDevice(a)).FirstOrDefault();
+        }
+
+        [Fact]
+        public void ScheduledOperationRunsAtItsIntervalOnThePluggedDeviceAndStopsWhenItIsRemoved()
+        {
+            var jetta = new Jetta();
+            DiscoverCommonDevices();
+            SimulatedDevice simulated = SimulatedDevice.Plug(jetta.VendorId, jetta.ApplicationId);
+            var manager = new ScheduledDeviceOperatonManager();
+            var runs = new List<long>();
+            object seen = null;
+            Stopwatch clock = Stopwatch.StartNew();
+            try
+            {
+                manager.AddScheduledOperation(jetta.VendorId, jetta.ApplicationId, (device, data) =>
+                {
+                    seen = device.PropertyContainer.GetType().Name + " " + data;
+                    lock (runs) runs.Add(clock.ElapsedMilliseconds);
+                }, 2, "battery");
+
+                Assert.True(SpinWait.SpinUntil(() => { lock (runs) return runs.Count >= 2; }, 10000));
+                lock (runs) Assert.InRange(runs[1] - runs[0], 1900, 4000);
+                Assert.Equal("Jetta battery", seen);
+
+                simulated.Unplug();
+                int count;
+                lock (runs) count = runs.Count;
+                Thread.Sleep(2500);
+                lock (runs) Assert.InRange(runs.Count, count, count + 1);
+                Thread.Sleep(2500);
+                lock (runs) Assert.InRange(runs.Count, count, count + 1);
+            }
+            finally
+            {
+                manager.Dispose();
+                simulated.Unplug();
+            }
+        }
+
+        [Fact]
+        public void DialogOkPublishesTheReturnMessageThenClosesOrClosesTheApplication()
+        {
+            int thread = Thread.CurrentThread.ManagedThreadId;
+            var published = new List<MessengerEventArgs>();
+            EventHandler<MessengerEventArgs> record = (sender, e) => { if (Thread.CurrentThread.ManagedThreadId == thread) published.Add(e); };
+            string[] keys = { "APP_USER_CONFIRMED", "NAV_CHANGE_DIALOG", "APP_CLOSE" };
+            foreach (string key in keys) Messenger.DefaultMessenger.Subscribe(key, record);
+            try
+            {
+                var info = new DialogMessageInfo
+                {
+                    Title = "Replace?", SubTitle = "Preset 2",
+                    ReturnMessage = new NavigationMessage(ContentViews.Splash) { Workflow = WorkflowTypes.FlashPreset },
+                    ReturnMessageKey = "APP_USER_CONFIRMED"
+                };
+                var dialog = new OkWithSubTitleViewModel();
+                dialog.Update(new NavigationMessage(DialogViews.YesNo, info));
+                Assert.Equal("Preset 2", dialog.SubTitle);
+
+                dialog.OkCommand.Execute(null);
+                Assert.Equal(new[] { "APP_USER_CONFIRMED", "NAV_CHANGE_DIALOG" }, published.Select(e => e.Key));
+                Assert.Same(info.ReturnMessage, published[0].Message);
+                Assert.Equal(DialogViews.None, ((NavigationMessage)published[1].Message).Dialog);
+
+                // A return message that is itself a dialog change is not followed by a close.
+                published.Clear();
+                info.ReturnMessageKey = "NAV_CHANGE_DIALOG";
+                dialog.OkCommand.Execute(null);
+                Assert.Same(info.ReturnMessage, published.Single().Message);
+
+                published.Clear();
+                info.ExitOnClose = true;
+                dialog.OkCommand.Execute(null);
+                Assert.Equal("APP_CLOSE", published.Single().Key);
+            }
+            finally
+            {
+                foreach (string key in keys) Messenger.DefaultMessenger.Unsubscribe(key, record);
+            }
+        }
 
         [Fact]
         public void UtilJsonFileIsEncryptedAndReadsBack()
