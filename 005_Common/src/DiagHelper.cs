@@ -8,12 +8,13 @@ namespace Common
     /// Packet builders for the diag/diagex USB protocol of the product's devices.
     /// </summary>
     /// <remarks>
-    /// Packets are 64 bytes, longer only when the data needs it.
-    /// Diag: [0] command, then its parameters; replies echo [0], [2] = 0x02 (ack), [3] = error (0 = none).
+    /// Packets are 64 bytes, longer only when the data needs it. Every reply echoes the command at [0];
+    /// 0xFF there means error.
+    /// Diag: [0] command, then its parameters; replies carry [2] = 0x02 (ack), [3] = error (0 = none).
     /// Diagex: [0] command, [1] destination, [2] source, [3] payload length, [4..] payload; replies carry
-    /// [0] = command | 0x80, [1] = source, [2] = 0x02 (ack), [3] = 0x02 (done), then the reply payload
-    /// (an EEPROM read echoes address and length, so its data starts at [7]; app-specific replies echo
-    /// the app command at [4] and carry the settings after it).
+    /// [1] = source, [2] = 0x02 (ack), [3] = 0x02 (done), then the reply payload (an EEPROM read echoes
+    /// address and length, so its data starts at [7]; app-specific replies echo the app command at [4]
+    /// and carry the settings after it).
     /// AVR: [0] command, [2..4] address (big-endian), [5..6] length, [10] chip id, [11..] data; replies
     /// echo the header with [1] = status (1 = error) and carry their data from [11].
     /// Multi-byte values are big-endian unless noted.
@@ -32,20 +33,20 @@ namespace Common
             PIC18_SIGN = 0x6D, PIC18_RESET = 0x6E,
             OZMO_READ = 0x70, OZMO_HEADSET_POWER_ON = 0x71, OZMO_HEADSET_PAIR_START = 0x72, OZMO_TX_POWER_ON = 0x73, OZMO_TX_PAIR_START = 0x74;
 
-        // diagex commands
-        private const byte DX_READ_EEPROM = 0x10, DX_WRITE_EEPROM = 0x11, DX_RESET = 0x12, DX_POWER_UP = 0x13,
-            DX_ERASE_EXT_FLASH = 0x14, DX_WRITE_EXT_FLASH = 0x15, DX_POWER_DOWN = 0x16, DX_BT_POWER_OFF = 0x17,
-            DX_FACTORY_DEFAULTS = 0x18, DX_NVMEM_ERASE = 0x19, DX_INIT_PRESET_MAP = 0x1A, DX_VIPERP_USB_MODE_CNX = 0x1B,
-            DX_AUDIO_LOOPBACK = 0x1C, DX_SC_MODE = 0x1D, DX_CHANGE_PRESET = 0x1E, DX_VOLUME = 0x1F, DX_SET_EFFECTS = 0x20,
-            DX_VIPER_MODE = 0x21, DX_APP_SPECIFIC = 0x22, DX_ENABLE_SHH_MFB = 0x23, DX_ENABLE_MIC_MONITOR = 0x24,
-            DX_MIC_MUTE = 0x25, DX_AVR_TO_PIC = 0x26, DX_ATTINY_INIT = 0x27, DX_ATTINY_WRITE = 0x28;
+        // diagex commands (0x94 and 0x95 are the acks the SST25/ZB25 writers check)
+        private const byte DX_READ_EEPROM = 0x80, DX_WRITE_EEPROM = 0x81, DX_RESET = 0x82, DX_POWER_UP = 0x83,
+            DX_POWER_DOWN = 0x84, DX_BT_POWER_OFF = 0x85, DX_FACTORY_DEFAULTS = 0x86, DX_NVMEM_ERASE = 0x87,
+            DX_INIT_PRESET_MAP = 0x88, DX_VIPERP_USB_MODE_CNX = 0x89, DX_AUDIO_LOOPBACK = 0x8A, DX_SC_MODE = 0x8B,
+            DX_CHANGE_PRESET = 0x8C, DX_VOLUME = 0x8D, DX_SET_EFFECTS = 0x8E, DX_VIPER_MODE = 0x8F, DX_APP_SPECIFIC = 0x90,
+            DX_ENABLE_SHH_MFB = 0x91, DX_ENABLE_MIC_MONITOR = 0x92, DX_MIC_MUTE = 0x93, DX_ERASE_EXT_FLASH = 0x94,
+            DX_WRITE_EXT_FLASH = 0x95, DX_AVR_TO_PIC = 0x96, DX_ATTINY_INIT = 0x97, DX_ATTINY_WRITE = 0x98;
 
         // AVR application and bootloader commands
-        private const byte AVR_POWER_ON = 0xA0, AVR_POWER_OFF = 0xA1, AVR_QUERY_VERSION = 0xA2, AVR_TO_BOOTLOADER = 0xA3,
-            AVR_RESET = 0xA4, AVR_PAIR_START = 0xA5, AVR_MAC_STATE = 0xA6, AVR_MEMORY_PEEK = 0xA7, AVR_JAGUAR_PROMPTS = 0xA8,
-            AVRBL_CHIP_ID = 0xB0, AVRBL_SELECT_CHIP = 0xB1, AVRBL_ENTER_PROGRAMMING = 0xB2, AVRBL_SET_ADDRESS = 0xB3,
-            AVRBL_ERASE_BLOCK = 0xB4, AVRBL_SYNC = 0xB5, AVRBL_READ_BLOCK = 0xB6, AVRBL_READ_BUFFER = 0xB7,
-            AVRBL_LOAD_BUFFER = 0xB8, AVRBL_WRITE_BLOCK = 0xB9;
+        private const byte AVR_POWER_ON = 0xC0, AVR_POWER_OFF = 0xC1, AVR_QUERY_VERSION = 0xC2, AVR_TO_BOOTLOADER = 0xC3,
+            AVR_RESET = 0xC4, AVR_PAIR_START = 0xC5, AVR_MAC_STATE = 0xC6, AVR_MEMORY_PEEK = 0xC7, AVR_JAGUAR_PROMPTS = 0xC8,
+            AVRBL_CHIP_ID = 0xD0, AVRBL_SELECT_CHIP = 0xD1, AVRBL_ENTER_PROGRAMMING = 0xD2, AVRBL_SET_ADDRESS = 0xD3,
+            AVRBL_ERASE_BLOCK = 0xD4, AVRBL_SYNC = 0xD5, AVRBL_READ_BLOCK = 0xD6, AVRBL_READ_BUFFER = 0xD7,
+            AVRBL_LOAD_BUFFER = 0xD8, AVRBL_WRITE_BLOCK = 0xD9;
 
         private const int AVR_BLOCK_SIZE = 4096, AVR_READ_SIZE = 16, AVR_DATA_OFFSET = 11;
 
