@@ -71,7 +71,8 @@ namespace EliteUSB
         public float ApiLevel = 2.5f;
         public int[] BootloaderVersion = { 1, 0 };
         /// <summary>Ids the device re-attaches under in bootloader mode and as application. Leaving the application
-        /// keeps its ids here, and leaving the bootloader keeps the bootloader's.</summary>
+        /// keeps its ids here, and leaving the bootloader keeps the bootloader's; while the other mode's product id
+        /// is 0 a reset to that mode restarts the device under its present ids.</summary>
         public int BootloaderVendorId, BootloaderProductId, ApplicationVendorId, ApplicationProductId;
         public int ReattachDelayMillis = 200;
         public bool PoweredOn = true;
