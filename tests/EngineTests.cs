@@ -18,7 +18,7 @@ namespace Tests
 {
     public class EngineTests
     {
-        /// <summary>An Elite 800 Rx on the simulated bus (the device echoes what it is sent).</summary>
+        /// <summary>An Elite 800 Rx on the simulated bus (its replies echo the command byte).</summary>
         private static CommonDevice PlugDevice(out SimulatedDevice simulated)
         {
             ICommonDeviceAdapter adapter = CommonDeviceAdapterFactory.CreateAdapter(CommonDeviceAdapterIds.Elite800_Rx, false);
@@ -28,9 +28,9 @@ namespace Tests
 
         private static Workflow TwoCommands(CommonDevice device, WorkflowTolerance tolerance, int delayAfterReadMs, out WorkflowNode second)
         {
-            second = new GenericCommandProcess(device, tolerance, new byte[] { 0x22 }, true);
+            second = new GenericCommandProcess(device, tolerance, DiagHelper.queryButtons(), true);
             return new Workflow(new LinkedList<WorkflowNode>(new WorkflowNode[] {
-                new GenericCommandProcess(device, tolerance, new byte[] { 0x11 }, true, 0, delayAfterReadMs), second }), new WorkflowContext(device));
+                new GenericCommandProcess(device, tolerance, DiagHelper.queryVersion(), true, 0, delayAfterReadMs), second }), new WorkflowContext(device));
         }
 
         private static List<WorkFlowEventArgs> Record(Workflow workflow)
@@ -60,10 +60,10 @@ namespace Tests
                     // Progress is rolled up over both nodes; each reply is the device's echo of its command.
                     var progress = events.Where(e => e.EventType == WorkflowEventType.Progress).ToList();
                     Assert.Equal(new[] { 0.25f, 0.5f, 0.75f, 1f }, progress.Select(e => e.Progress));
-                    Assert.Equal(0x11, ((GenericCommandMessage)progress[1].Message).Response[0]);
+                    Assert.Equal(DiagHelper.queryVersion()[0], ((GenericCommandMessage)progress[1].Message).Response[0]);
                     Assert.Same(second, progress[3].Node);
                     Assert.Equal(WorkflowEventType.Finished, events.Last().EventType);
-                    Assert.Equal(0x22, ((GenericCommandMessage)events.Last().Message).Response[0]);
+                    Assert.Equal(DiagHelper.queryButtons()[0], ((GenericCommandMessage)events.Last().Message).Response[0]);
                 }
                 // The device lock was released when the workflow ended.
                 Assert.True(WorkflowManager.DefaultManager.CommunicationManager.ObtainDeviceLock(device));
