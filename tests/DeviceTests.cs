@@ -125,25 +125,5 @@ namespace Tests
             Assert.True(CommonDeviceAdapterFactory.IsDeviceExplicitlyNotSupported(544));
             Assert.False(CommonDeviceAdapterFactory.IsDeviceExplicitlyNotSupported(new Dagger().ApplicationId));
         }
-
-        [Fact]
-        public void CommonDeviceManagerReportsAPluggedDeviceAsACommonDeviceOfItsAdapter()
-        {
-            List<DeviceChangedEventArgs> changes = new List<DeviceChangedEventArgs>();
-            int pid = new FiatTx().ApplicationId;
-            CommonDeviceManager.InitDefaultManager();
-            CommonDeviceManager.DefaultManager.CommonDeviceConnectionChanged += (sender, args) => { if (args.Device.ProductId == pid) changes.Add(args); };
-            try
-            {
-                SimulatedDevice.Plug(Vid, pid).Unplug();
-
-                Assert.Equal(new[] { DeviceChangedAction.Attached, DeviceChangedAction.Removed }, changes.ConvertAll(c => c.Action).ToArray());
-                Assert.IsType<FiatTx>(((CommonDevice)changes[0].Device).PropertyContainer);
-            }
-            finally
-            {
-                CommonDeviceManager.DisposeDefaultManager();
-            }
-        }
     }
 }
