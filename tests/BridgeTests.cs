@@ -8,8 +8,11 @@ using BravoLio.Bridge.Model;
 using BravoLio.Bridge.ViewModel.Dialog;
 using Common;
 using Common.ApiDevices.TwoPointFive;
+using Common.DTO;
 using Common.Messaging;
 using Common.Workflow;
+using Common.Workflow.Messages;
+using Common.Workflow.Nodes;
 using EliteUSB;
 using Xunit;
 
@@ -144,6 +147,70 @@ namespace Tests
             Assert.True(back.IsEditing);
             Assert.Equal(-6, back.band.band4.mic);
             File.Delete(path);
+        }
+
+        /// <summary>Runs the nodes on a plugged simulated Jetta; returns the workflow's last event.</summary>
+        static WorkFlowEventArgs RunOnJetta(Func<CommonDevice, WorkflowContext> context, Action<SimulatedDevice> check, params Func<CommonDevice, WorkflowNode>[] nodes)
+        {
+            var jetta = new Jetta();
+            SimulatedDevice simulated = SimulatedDevice.Plug(jetta.VendorId, jetta.ApplicationId);
+            try
+            {
+                var device = new CommonDevice(jetta);
+                var workflow = new Workflow(new LinkedList<WorkflowNode>(nodes.Select(n => n(device))), context(device));
+                WorkFlowEventArgs last = null;
+                workflow.WorkflowChanged += (sender, e) => last = e;
+                workflow.Run();
+                check(simulated);
+                return last;
+            }
+            finally
+            {
+                simulated.Unplug();
+            }
+        }
+
+        [Fact]
+        public void EepromUpdateWritesTheImageTheFileLoaderReadFromARawOrHexFile()
+        {
+            byte[] image = Enumerable.Range(0, 100).Select(i => (byte)(i * 7)).ToArray();
+            string raw = TempFile(), hex = Path.ChangeExtension(TempFile(), ".eeprom");
+            File.WriteAllBytes(raw, image);
+            File.WriteAllText(hex, image.BytesToHex());
+            try
+            {
+                foreach (string file in new[] { raw, hex })
+                {
+                    var loader = new EEPromFileLoader(file);
+                    WorkFlowEventArgs result = RunOnJetta(device => new AppWorkflowContext(device, WorkflowTypes.EEPromWrite, loader),
+                        simulated => Assert.Equal(image, simulated.Eeprom.Skip(0x200).Take(100)),
+                        device => loader, device => new EepromUpdateProcess(device, null, 0x200, WorkflowTolerance.None, int.MinValue));
+                    Assert.Equal(WorkflowEventType.Finished, result.EventType);
+                }
+
+                // A file that cannot be read stops the workflow before anything is written.
+                var missing = new EEPromFileLoader(raw + ".missing");
+                Assert.Equal(WorkflowEventType.Errored, RunOnJetta(device => new AppWorkflowContext(device, WorkflowTypes.EEPromWrite, missing),
+                    simulated => Assert.All(simulated.Eeprom.Skip(0x200).Take(100), b => Assert.Equal(0xFF, b)),
+                    device => missing, device => new EepromUpdateProcess(device, null, 0x200, WorkflowTolerance.None, int.MinValue)).EventType);
+            }
+            finally
+            {
+                File.Delete(raw);
+                File.Delete(hex);
+            }
+        }
+
+        [Fact]
+        public void JettaSettingWrittenToTheDeviceIsReadBackIntoTheMessage()
+        {
+            WorkFlowEventArgs result = RunOnJetta(device => new AppWorkflowContext(device, null, WorkflowTypes.JettaSettings), simulated => { },
+                device => new JettaSettingsProcess(device, WorkflowTolerance.None, JettaSettingsInfo.Setting.MicMonitor, 2, false, false),
+                device => new JettaSettingsProcess(device, WorkflowTolerance.None, JettaSettingsInfo.Setting.GetDeviceSettings, 0, true, true));
+
+            var message = Assert.IsType<JettaInfoMessage>(result.Message);
+            Assert.True(message.ShouldRefresh && message.IsPareToConsole);
+            Assert.Equal(2, message.MicMonitor);
         }
     }
 }
