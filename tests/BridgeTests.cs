@@ -22,23 +22,11 @@ namespace Tests
     {
         static string TempFile() => Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".tmp");
 
-        /// <summary>
-        /// Lets the device manager make CommonDevices for plugged devices, as CommonDeviceManager does
-        /// (without its connection events, which other tests count).
-        /// </summary>
-        static void DiscoverCommonDevices()
-        {
-            DeviceManager.DefaultManager.DeviceFactory = (vid, pid, bootloader) => Enum.GetValues(typeof(CommonDeviceAdapterIds)).Cast<CommonDeviceAdapterIds>()
-                .Select(id => CommonDeviceAdapterFactory.CreateAdapter(id, bootloader))
-                .Where(a => a != null && a.VendorId == vid && (bootloader ? a.BootloaderId : a.ApplicationId) == pid)
-                .Select(a => (Device)new CommonDevice(a)).FirstOrDefault();
-        }
-
         [Fact]
         public void ScheduledOperationRunsAtItsIntervalOnThePluggedDeviceAndStopsWhenItIsRemoved()
         {
             var jetta = new Jetta();
-            DiscoverCommonDevices();
+            CommonDeviceManager.InitDefaultManager();
             SimulatedDevice simulated = SimulatedDevice.Plug(jetta.VendorId, jetta.ApplicationId);
             var manager = new ScheduledDeviceOperatonManager();
             var runs = new List<long>();
@@ -68,6 +56,7 @@ namespace Tests
             {
                 manager.Dispose();
                 simulated.Unplug();
+                CommonDeviceManager.DisposeDefaultManager();
             }
         }
 
