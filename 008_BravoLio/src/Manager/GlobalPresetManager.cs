@@ -252,7 +252,7 @@ namespace BravoLio.Manager
                 gameChatMix = 0,
 
                 chatBoost = 0,
-                chatBoostSelected = 9,
+                chatBoostSelected = SUB_PRESET_ID.SUBTYPE_CHAT_BOOST_1,
 
                 gameStereoWidener = 0,
 
@@ -263,10 +263,10 @@ namespace BravoLio.Manager
                 sSHVolumne = 5,
 
                 superHumanHearing = 0,
-                superHumanHearingSelected = 5,
+                superHumanHearingSelected = SUB_PRESET_ID.SUBTYPE_SHH_LEGACY,
 
                 surround = 0,
-                surroundSelected = 1,
+                surroundSelected = SUB_PRESET_ID.SUBTYPE_NX_GAME,
 
                 headCircumference = 55d.ToString(),
                 headInterAuralArc = 25d.ToString(),
@@ -274,8 +274,8 @@ namespace BravoLio.Manager
                 isInches = false,
                 isHoverExplained = false,
                 
-                selectedButtonFunction = LocalizableStrings.Labels.ButtonFunctionList().FirstOrDefault(s => s.Key == DeviceSettingsInfo.Setting.SurroundSound.ToString()),
-                selectedSliderFunction = LocalizableStrings.Labels.SliderFunctionList().FirstOrDefault(s => s.Key == DeviceSettingsInfo.Setting.ChatMix.ToString())
+                selectedButtonFunction = LocalizableStrings.Labels.ButtonFunctionList().FirstOrDefault(s => s.Key == DeviceSettingsInfo.Setting.SURROUND_SOUND.ToString()),
+                selectedSliderFunction = LocalizableStrings.Labels.SliderFunctionList().FirstOrDefault(s => s.Key == DeviceSettingsInfo.Setting.CHAT_VOLUME.ToString())
             };
         }
 

@@ -1,6 +1,6 @@
 using Common.WPF;
 using BravoLio.Bridge.Model;
-using BravoLio.Bridge.Resources.Constants.Enumeration;
+using static BravoLio.Bridge.Resources.Constants.Enumeration;
 using BravoLio.Helper;
 using System;
 using System.Collections.Generic;

@@ -6,10 +6,10 @@ namespace BravoLio.ViewModel.Content
     using System.Windows.Input;
     using Bridge.Model;
     using Bridge.Resources.Constants;
-    using Bridge.Resources.Constants.Enumeration;
+    using static Bridge.Resources.Constants.Enumeration;
     using Common.ApiDevices.Cnx;
     using Common.ApiDevices.TwoPointFive;
-    using Common.DTO.DeviceSettingsInfo;
+    using static Common.DTO.DeviceSettingsInfo;
     using EliteUSB;
     using Helper;
     using Manager;
@@ -130,7 +130,7 @@ namespace BravoLio.ViewModel.Content
                         this.SetGlobalPresetEditingFlag(true);
                     }
 
-                    this.fi?.Invoke(this, new ParentEventArgs(EventType.HoverExplained, this.IsHoverExplained));
+                    this.ParentEventChanged?.Invoke(this, new ParentEventArgs(EventType.HoverExplained, this.IsHoverExplained));
                     this.OnPropertyChanged("IsHoverExplained");
                 }
             }
@@ -250,8 +250,8 @@ namespace BravoLio.ViewModel.Content
                     else
                     {
                         // The saved value is assigned through the MicrophoneBoost property rather
-                        // than the field, so its setter runs on unmute. There is no matching
-                        // SetMicMuted(false) call here.
+                        // than the field, so its setter runs on unmute.
+                        TBWinAudio.SetMicMuted((ushort)EliteUSB.DeviceManager.DefaultManager.ConnectedDevice().VendorId, (ushort)EliteUSB.DeviceManager.DefaultManager.ConnectedDevice().ProductId, false);
                         this.MicrophoneBoost = this._micTemp;
                     }
 
@@ -262,11 +262,11 @@ namespace BravoLio.ViewModel.Content
 
         /// <summary>
         /// The mic monitor response is 1 only when the slider is assigned to the advanced key
-        /// function. Every other slider choice sends 0.
+        /// function (the sidetone volume). Every other slider choice sends 0.
         /// </summary>
         private void EnableMicmonitor(string selectedSlider)
         {
-            if (selectedSlider == Setting.AdvancedKeyFunction.ToString())
+            if (selectedSlider == Setting.SIDETONE_VOLUME.ToString())
             {
                 this.SendDeviceSettingCommand(Setting.MicMonitorResponse, 1);
             }
@@ -324,11 +324,11 @@ namespace BravoLio.ViewModel.Content
             this.SelectedNXItem = this.NXItemList.FirstOrDefault(s => s.Key == surroundAudioSelected);
 
             // A null key falls back to master mute for the button and to the advanced key function
-            // for the slider.
-            string buttonFunction = globalPreset.preset.selectedButtonFunction.Key ?? Setting.MasterMute.ToString();
+            // (the sidetone volume) for the slider.
+            string buttonFunction = globalPreset.preset.selectedButtonFunction.Key ?? Setting.MASTER_MUTE.ToString();
             this.SelectedButtonFunction = this.ButtonFunctionList.FirstOrDefault(s => s.Key == buttonFunction);
 
-            string sliderFunction = globalPreset.preset.selectedSliderFunction.Key ?? Setting.AdvancedKeyFunction.ToString();
+            string sliderFunction = globalPreset.preset.selectedSliderFunction.Key ?? Setting.SIDETONE_VOLUME.ToString();
             this.SelectedSliderFunction = this.SliderFunctionList.FirstOrDefault(s => s.Key == sliderFunction);
 
             // Each level control is enabled only while its feature value is non-zero.

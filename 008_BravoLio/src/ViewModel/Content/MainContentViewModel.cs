@@ -11,7 +11,7 @@ using Common.DTO;
 using Common.WPF;
 using Common.Workflow.Messages;
 using BravoLio.Bridge.Model;
-using BravoLio.Bridge.Resources.Constants.Enumeration;
+using static BravoLio.Bridge.Resources.Constants.Enumeration;
 using BravoLio.Helper;
 using BravoLio.Api;
 using BravoLio.ViewModel.Content.Shared;
@@ -53,7 +53,7 @@ namespace BravoLio.ViewModel.Content
         private WavesApiManager waveAPI;
 
         #endregion Fields
-        private SoundHandler soundHandler { get; set; }
+        private SoundHandler soundHandler { get; set; } = new SoundHandler();
 
         #region Properties
 
@@ -176,6 +176,7 @@ namespace BravoLio.ViewModel.Content
             // The loopback control starts in the idle "Record" state with no progress;
             // RECORDING_STRING and PLAYING_STRING are the other titles this label can take.
             this.LoopbackTitle = RECORD_STRING;
+            InitDeviceConnection();
         }
 
         /// <summary>

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using BravoLio.Bridge.Model;
-using BravoLio.ViewModel.Content.MainContentViewModel.Shared;
+using BravoLio.ViewModel.Content;
 
 namespace BravoLio.View.Content.Shared
 {
@@ -79,8 +79,8 @@ namespace BravoLio.View.Content.Shared
         /// </summary>
         private void UIElement_OnLostFocus(object sender, RoutedEventArgs e)
         {
-            MacroViewModel.UnRegisterKeyboardListener();
-            MacroViewModel.RegisterKeyboardListener();
+            MainContentViewModel.Shared.MacroViewModel.UnRegisterKeyboardListener();
+            MainContentViewModel.Shared.MacroViewModel.RegisterKeyboardListener();
         }
 
         private void UIElement_OnGotFocus(object sender, RoutedEventArgs e)
@@ -89,7 +89,7 @@ namespace BravoLio.View.Content.Shared
             // macro input.
             if (sender is TextBox textBox && textBox.IsVisible)
             {
-                MacroViewModel.UnRegisterKeyboardListener();
+                MainContentViewModel.Shared.MacroViewModel.UnRegisterKeyboardListener();
                 textBox.SelectAll();
             }
         }
