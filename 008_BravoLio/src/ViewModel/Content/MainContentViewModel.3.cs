@@ -1752,7 +1752,7 @@ namespace BravoLio.ViewModel.Content
             }
         }
 
-        private void SendBands(Band band, Endpoint endpoint, Func<BandValue, int> column)
+        private void SendBands(Band band, Endpoint endpoint, Func<Band.Level, int> column)
         {
             if (band == null)
             {
@@ -1772,7 +1772,7 @@ namespace BravoLio.ViewModel.Content
             }
         }
 
-        private static BandValue GetBandValue(Band band, int index)
+        private static Band.Level GetBandValue(Band band, int index)
         {
             switch (index)
             {
@@ -1794,8 +1794,9 @@ namespace BravoLio.ViewModel.Content
         #region Device
 
         /// <summary>
-        /// Sends one setting to the connected headset through the device settings workflow, on
-        /// cmdThread. Its result comes back through WorkflowManager (OnWorkflowChanged).
+        /// Sends one setting to the connected headset through the device settings workflow, which
+        /// WorkflowManager runs after the device's earlier workflows. Its result comes back through
+        /// WorkflowManager (OnWorkflowChanged).
         /// </summary>
         private void SendDeviceSettingCommand(Setting setting, int parameter)
         {
@@ -1809,9 +1810,7 @@ namespace BravoLio.ViewModel.Content
             {
                 DeviceInfo = new DeviceSettingsInfo { setting = setting, parameter = parameter, endPoint = this.endPoint }
             };
-            var workflow = WorkflowFactory.GetFactory().CreateWorkflow(factoryMessage);
-            this.cmdThread = new Thread(() => workflow.Start()) { IsBackground = true };
-            this.cmdThread.Start();
+            WorkflowManager.DefaultManager.StartWorkflow(WorkflowFactory.GetFactory().CreateWorkflow(factoryMessage));
         }
 
         /// <summary>
