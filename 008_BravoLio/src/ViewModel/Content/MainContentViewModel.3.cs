@@ -1305,7 +1305,7 @@ namespace BravoLio.ViewModel.Content
                     this.OnPropertyChanged("SelectedChatPreset");
                     this.ChangeChatPreset();
                     this.BindChatBand(value);
-                    this.SendBands(value.band, Endpoint.Chat, b => b.chat);
+                    this.SendBands(value.band, Endpoint.Preset, b => b.chat);
                 }
             }
         }
@@ -1483,9 +1483,10 @@ namespace BravoLio.ViewModel.Content
                 }
             });
             // Enter on a new or renamed preset names it; on the selected preset it saves its edits.
+            // The default preset (key 0) is never overwritten: its edits go into a new preset.
             this.CreateGlobalPresetCommand = new DelegateCommand<GlobalPreset>(p =>
             {
-                if (p == null) return;
+                if (p == null || p.key < 1) return;
                 p.isNew = false;
                 if (this.isRenameGlobalPreset)
                 {
@@ -1741,7 +1742,7 @@ namespace BravoLio.ViewModel.Content
             else if (this.IsChatEQ && this._selectedChatPreset?.band != null)
             {
                 GetBandValue(this._selectedChatPreset.band, index).chat = value;
-                this.waveAPI.SetParameter(setting, value, Endpoint.Chat);
+                this.waveAPI.SetParameter(setting, value, Endpoint.Preset);
                 ChatPresetManager.Shared.SaveChatPresets(this._chatPresets);
             }
             else if (this.IsMicrophoneEQ && this._selectedMicPreset?.band != null)
