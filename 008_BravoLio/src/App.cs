@@ -1,8 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows;
+using BravoLio.Bridge.Model;
+using BravoLio.Model;
+using Common;
+using Common.Net;
 
 namespace BravoLio
 {
@@ -27,6 +32,37 @@ namespace BravoLio
             new System.Threading.Thread(new System.Threading.ThreadStart(generateFileQueue)) { IsBackground = true }.Start();
 
             VerifyOnlyInstance();
+
+            StartServices();
+        }
+
+        /// <summary>
+        /// The licence and its settings, the security provider, the network, the CNX communicator
+        /// and the devices. Runs before WPF builds MainWindow, whose RootViewModel then receives
+        /// the messages and the devices.
+        /// </summary>
+        private void StartServices()
+        {
+            BuildLicenseMap.InitLicense();
+            var licensedApplicationIds = new HashSet<int>(BuildLicenseMap.License.AllowedDevices
+                .Select(id => CommonDeviceAdapterFactory.CreateAdapter(id, false))
+                .Where(adapter => adapter != null)
+                .Select(adapter => adapter.ApplicationId));
+            BuildLicenseMap.ApplySettingsToBuild(licensedApplicationIds, true);
+            WorkflowFactory.SecurityProvider = BuildLicenseMap.ToSecurityProvider();
+
+            // The server address of this installation replaces the entry's fixed one when it is set.
+            ApplicationSettings.NetworkInfo network = ApplicationSettings.Current.NetworkSettings;
+            string serverUri = BravoLio.Properties.Settings.Default.ServerUri;
+            NetworkCommunicator.InitializeDefaultCommunicator(new NetworkCommunicationSettings(BuildConfig.GetNetworkPassword(network.Identifier))
+            {
+                Protocol = network.Protocol,
+                BaseUri = string.IsNullOrEmpty(serverUri) ? network.Uri : serverUri,
+                UserName = network.UserName,
+                MaxConcurrentRequests = (short)network.MaxConcurrentRequests
+            });
+            CNXHelper.InitializeDefaultCommunicator();
+            CommonDeviceManager.InitDefaultManager();
         }
 
         private void App_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)

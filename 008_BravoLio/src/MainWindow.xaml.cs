@@ -92,6 +92,7 @@ namespace BravoLio {
 			sdc = new ServiceDownloadComplete(this);
 			sdr = new TestServiceDownloadError(this);
 			tsce = new TestServiceCommonError(this);
+			DataContext = ViewModel.RootViewModel.Current;
 		}
 
 		private void MainWindow_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e) {

@@ -357,22 +357,22 @@ namespace BravoLio.Model
 
 		public static bool IsDeviceLockCountEnabled(License buildLicense)
 		{
-			return buildLicense.Level == LicenseLevel.Master;
+			return buildLicense.Level == LicenseLevel.Full;
 		}
 
 		public static bool IsDeviceFilterEnabled(License buildLicense)
 		{
-			return buildLicense.Level == LicenseLevel.Master;
+			return buildLicense.Level == LicenseLevel.Full;
 		}
 
 		public static bool IsAdHocNetworkAvailable(License buildLicense)
 		{
-			return buildLicense.Level == LicenseLevel.Master;
+			return buildLicense.Level == LicenseLevel.Full;
 		}
 
 		public static bool RequiresConstantInternet(License buildLicense)
 		{
-			return buildLicense.Level == LicenseLevel.Third || buildLicense.Level == LicenseLevel.Master;
+			return buildLicense.Level == LicenseLevel.Manufacturer || buildLicense.Level == LicenseLevel.Full;
 		}
 
 		public static bool IsSettingsSumaryAvailable(License buildLicense)
@@ -398,7 +398,7 @@ namespace BravoLio.Model
 					oNetworks.AddLast(BuildConfig.StagingHTTPSettings);
 					break;
 
-				case LicenseLevel.Master:
+				case LicenseLevel.Full:
 					oNetworks.AddLast(BuildConfig.PrimaryFTPSettings);
 					oNetworks.AddLast(BuildConfig.SecondaryFTPSettings);
 					oNetworks.AddLast(BuildConfig.ProductionHTTPSettings);
@@ -406,7 +406,7 @@ namespace BravoLio.Model
 					oNetworks.AddLast(BuildConfig.OtherNetworkSettings);
 					break;
 
-				case LicenseLevel.Third:
+				case LicenseLevel.Manufacturer:
 					oNetworks.AddLast(BuildConfig.PrimaryFTPSettings);
 					oNetworks.AddLast(BuildConfig.SecondaryFTPSettings);
 					break;
@@ -419,7 +419,7 @@ namespace BravoLio.Model
 		{
 			switch (buildLicense.Level)
 			{
-				case LicenseLevel.Third:
+				case LicenseLevel.Manufacturer:
 					switch (content)
 					{
 						case ContentViews.Settings:
@@ -429,12 +429,12 @@ namespace BravoLio.Model
 						case ContentViews.Log:
 							return true;
 						case ContentViews.DebugTab:
-							// DebugTab is open to Third only for these two licence keys.
+							// DebugTab is open to Manufacturer only for these two licence keys.
 							return buildLicense.LicenseKey == "FCON" || buildLicense.LicenseKey == "INN";
 						default:
 							return false;
 					}
-				case LicenseLevel.Master:
+				case LicenseLevel.Full:
 					switch (content)
 					{
 						case ContentViews.NotificationSection:
@@ -506,24 +506,24 @@ namespace BravoLio.Model
 						DefaultConsumerSettings(currentSettings);
 						break;
 
-					case LicenseLevel.Master:
+					case LicenseLevel.Full:
 						DefaultTBSettings(currentSettings);
 						break;
 
-					case LicenseLevel.Third:
+					case LicenseLevel.Manufacturer:
 						DefaultManufacturerSettings(currentSettings);
 						break;
 				}
 			}
 
-			// Master and every unlisted level share the TB rules.
+			// Full and every unlisted level share the TB rules.
 			switch (oBuildLicense.Level)
 			{
 				case LicenseLevel.Consumer:
 					ForceConsumerSettings(currentSettings);
 					break;
 
-				case LicenseLevel.Third:
+				case LicenseLevel.Manufacturer:
 					ForceManufacturerSettings(currentSettings, licensedApplicationIds);
 					break;
 
@@ -534,7 +534,7 @@ namespace BravoLio.Model
 			}
 
 			// The fallback view must be one IsNavigationAllowed accepts for that level: Input for
-			// Consumer, Settings for Third and Master.
+			// Consumer, Settings for Manufacturer and Full.
 			if (!IsNavigationAllowed(oBuildLicense, currentSettings.SelectedContentView))
 			{
 				if (oBuildLicense.Level == LicenseLevel.Consumer)

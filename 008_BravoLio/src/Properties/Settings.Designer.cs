@@ -13,5 +13,16 @@ namespace BravoLio.Properties {
                 return defaultInstance;
             }
         }
+
+        /// <summary>
+        /// The server this installation talks to; empty keeps the network entry's own address.
+        /// </summary>
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8080/")]
+        public string ServerUri {
+            get {
+                return ((string)(this["ServerUri"]));
+            }
+        }
     }
 }

@@ -1,7 +1,5 @@
 namespace BravoLio.ViewModel
 {
-    using BravoLio.View.Shared;
-
     using System.Windows;
     using System.Windows.Controls;
     using WPF = System.Windows.Media;
@@ -44,5 +42,20 @@ namespace BravoLio.ViewModel
     /// <param name="sender">보낸 사람</param>
     /// <param name="args">매개 변수</param>
     public delegate void ParentEventHandler(object sender, ParentEventArgs args);
+
+    /// <summary>
+    /// A view model's event for its parent: what happened, and its value.
+    /// </summary>
+    public class ParentEventArgs : System.EventArgs
+    {
+        public EventType EventType { get; private set; }
+        public object Value { get; private set; }
+
+        public ParentEventArgs(EventType eventType, object value)
+        {
+            EventType = eventType;
+            Value = value;
+        }
+    }
 
 }
