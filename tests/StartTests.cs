@@ -1,12 +1,16 @@
 using System.Collections.Generic;
 using System.Threading;
+using BravoLio.Bridge.Model;
+using BravoLio.Model;
+using Common;
 using Common.Messaging;
 using Xunit;
 
 namespace Tests
 {
     /// <summary>
-    /// What of BravoLio's start loads under Mono: the Messenger its messages travel through.
+    /// What of BravoLio's start loads under Mono: the Messenger its messages travel through, and
+    /// BuildLicenseMap's licence, policy and security provider.
     /// </summary>
     public class StartTests
     {
@@ -48,6 +52,40 @@ namespace Tests
             Assert.Equal(new object[] { 2 }, received);
             context.RunQueued();
             Assert.Equal(new object[] { 2, 1 }, received);
+        }
+
+        [Fact]
+        public void BuildLicenseMap_CsrIsTheConsumerLicenceWithItsNavigationPolicy()
+        {
+            BuildLicenseMap.InitLicense();
+            License licence = BuildLicenseMap.License;
+
+            Assert.Equal("CSR", licence.LicenseKey);
+            Assert.Equal(LicenseLevel.Consumer, licence.Level);
+            Assert.True(BuildLicenseMap.IsNavigationAllowed(licence, ContentViews.Input));
+            Assert.False(BuildLicenseMap.IsNavigationAllowed(licence, ContentViews.Settings));
+            Assert.False(BuildLicenseMap.IsSettingsSumaryAvailable(licence));
+        }
+
+        /// <summary>
+        /// The start hands WorkflowFactory the licence's provider, which opens external flash;
+        /// WorkflowFactory's own default keeps it closed.
+        /// </summary>
+        [Fact]
+        public void BuildLicenseMap_SecurityProviderOpensExternalFlashToWorkflowFactory()
+        {
+            ISecurityProvider previous = WorkflowFactory.SecurityProvider;
+            WorkflowFactory.SecurityProvider = null;
+            try
+            {
+                Assert.False(WorkflowFactory.SecurityProvider.IsExternalFlashAvailable());
+                WorkflowFactory.SecurityProvider = BuildLicenseMap.ToSecurityProvider();
+                Assert.True(WorkflowFactory.SecurityProvider.IsExternalFlashAvailable());
+            }
+            finally
+            {
+                WorkflowFactory.SecurityProvider = previous;
+            }
         }
 
         private class QueueContext : SynchronizationContext
