@@ -39,7 +39,7 @@ namespace Common
             DX_INIT_PRESET_MAP = 0x88, DX_VIPERP_USB_MODE_CNX = 0x89, DX_AUDIO_LOOPBACK = 0x8A, DX_SC_MODE = 0x8B,
             DX_CHANGE_PRESET = 0x8C, DX_VOLUME = 0x8D, DX_SET_EFFECTS = 0x8E, DX_VIPER_MODE = 0x8F, DX_APP_SPECIFIC = 0x90,
             DX_ENABLE_SHH_MFB = 0x91, DX_ENABLE_MIC_MONITOR = 0x92, DX_MIC_MUTE = 0x93, DX_ERASE_EXT_FLASH = 0x94,
-            DX_WRITE_EXT_FLASH = 0x95, DX_AVR_TO_PIC = 0x96, DX_ATTINY_INIT = 0x97, DX_ATTINY_WRITE = 0x98;
+            DX_WRITE_EXT_FLASH = 0x95, DX_AVR_TO_PIC = 0x96, DX_ATTINY_INIT = 0x97, DX_ATTINY_WRITE = 0x98, DX_BT_WRITE = 0x99;
 
         // AVR application and bootloader commands
         private const byte AVR_POWER_ON = 0xC0, AVR_POWER_OFF = 0xC1, AVR_QUERY_VERSION = 0xC2, AVR_TO_BOOTLOADER = 0xC3,
@@ -308,6 +308,11 @@ namespace Common
         /// <summary>
         /// Address, 16-bit length, sequence (1 first, 2 middle, 3 last), data.
         /// </summary>
+        /// <summary>
+        /// One block for the Bluetooth module: target (0 = firmware, 1 = its EEPROM), address, length, data.
+        /// </summary>
+        public static byte[] DiagexBluetoothWrite(bool eeprom, uint address, byte[] data, DiagExDst dst, DiagExSrc src) { return Diagex(DX_BT_WRITE, dst, src, Join(new byte[] { (byte)(eeprom ? 1 : 0) }, Be32(address), new byte[] { (byte)data.Length }, data)); }
+
         public static byte[] DiagexWriteZB25Flash(DiagExDst dst, DiagExSrc src, uint address, byte[] data, ushort length, byte sequence)
         {
             return Diagex(DX_WRITE_EXT_FLASH, dst, src, Join(Be32(address), new byte[] { Hi(length), Lo(length), sequence }, Take(data, length)));

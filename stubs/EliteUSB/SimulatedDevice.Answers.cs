@@ -56,6 +56,11 @@ namespace EliteUSB
             { 8578, new Dictionary<int, int> { { BatteryLevel, 10 }, { JackAttached, 16 } } },
             { 8581, new Dictionary<int, int> { { 0x02, 5 }, { 0x03, 6 } } },
             { 8583, new Dictionary<int, int> { { 0x03, 6 } } },
+            { 8553, new Dictionary<int, int> { { 0x02, 5 }, { 0x03, 6 } } },
+            { 8482, new Dictionary<int, int> { { 0x02, 5 }, { 0x15, 15 } } },
+            { 8485, new Dictionary<int, int> { { 0x02, 5 }, { 0x15, 15 } } },
+            { 8514, new Dictionary<int, int> { { 0x02, 5 }, { 0x15, 15 } } },
+            { 8517, new Dictionary<int, int> { { 0x02, 5 }, { 0x15, 15 } } },
         };
 
         private static Dictionary<int, int> ViperXLayout()

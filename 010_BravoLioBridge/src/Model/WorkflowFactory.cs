@@ -134,6 +134,7 @@ namespace BravoLio.Bridge.Model
                     retWorkflow = CreateAppVersionWorkflow(factoryMessage); break;
                 case WorkflowTypes.WaveDriverVersion:
                     retWorkflow = CreateWaveDriverVersionWorkflow(factoryMessage); break;
+                case WorkflowTypes.FactoryReset:    // BravoLio's factory reset is the restore below
                 case WorkflowTypes.Restore:
                     retWorkflow = CreateRestoreWorkflow(factoryMessage); break;             // reset factory defaults and emulate disconnect, then initialization connect
                 case WorkflowTypes.UpdateApplication:
@@ -376,7 +377,7 @@ namespace BravoLio.Bridge.Model
                 uploadTitle = LocalizableStrings.Titles.DialogSavingData;
             }
 
-            nodes.AddLast(new StorageModifier(factoryMessage.StorageInfo.StorageType, factoryMessage.Tolerance, DUDOperation.Upload, factoryMessage.StorageInfo.LocalFileName,
+            nodes.AddLast(new StorageModifier(factoryMessage.StorageInfo.StorageType, factoryMessage.Tolerance, DUDOperation.Create, factoryMessage.StorageInfo.LocalFileName,
                 factoryMessage.StorageInfo.OptionalArgs, 0, factoryMessage.StorageInfo.UploadObject) { Title = uploadTitle });
 
             nodes.AddLast(new StorageDownloader(factoryMessage.StorageInfo.StorageType, factoryMessage.Tolerance)
@@ -409,7 +410,7 @@ namespace BravoLio.Bridge.Model
 
             String title = LocalizableStrings.Titles.DialogDownloadingFiles;
 
-            if (factoryMessage.StorageInfo.StorageType == StorageType.AppVersion)
+            if (factoryMessage.StorageInfo.StorageType == StorageType.AppVersions)
                 title = LocalizableStrings.Titles.DialogLoadingAppVersions;
             else if (factoryMessage.StorageInfo.StorageType == StorageType.Data)
                 title = LocalizableStrings.Titles.DialogLoadingData;
@@ -426,7 +427,7 @@ namespace BravoLio.Bridge.Model
 
             AssetDownloader assetDownloader = new AssetDownloader(factoryMessage.Device, (short)AggregateDownloadID.Driver, factoryMessage.Tolerance, factoryMessage.Preset)
             { Title = LocalizableStrings.Titles.DialogDownloadingFiles };
-            LargeAssetDownloader driverDownloader = new LargeAssetDownloader(factoryMessage.Device, LargeAssetType.Driver, factoryMessage.Tolerance)
+            LargeAssetDownloader driverDownloader = new LargeAssetDownloader(factoryMessage.Device, LargeAssetType.DeviceDriver, factoryMessage.Tolerance)
             { Title = LocalizableStrings.Titles.DialogDownloadingDriver };
 
             nodes.AddLast(assetDownloader);
@@ -512,7 +513,7 @@ namespace BravoLio.Bridge.Model
         {
             LinkedList<WorkflowNode> nodes = new LinkedList<WorkflowNode>();
 
-            LargeAssetDownloader installerDownloader = new LargeAssetDownloader(factoryMessage.Device, LargeAssetType.Application, factoryMessage.Tolerance)
+            LargeAssetDownloader installerDownloader = new LargeAssetDownloader(factoryMessage.Device, LargeAssetType.ApplicationInstaller, factoryMessage.Tolerance)
             { Title = LocalizableStrings.Titles.DialogDownloadingInstaller };
             nodes.AddLast(installerDownloader);
             nodes.AddLast(new ExecuteInstallerProcess(null, ExecuteInstallerProcess.InstallerExecOption.Silent, ExecuteInstallerProcess.InstallerType.Application)
@@ -598,9 +599,9 @@ namespace BravoLio.Bridge.Model
         {
             LinkedList<WorkflowNode> nodes = new LinkedList<WorkflowNode>();
 
-            // Base mask 48 holds none of the bits that the cache check tests. Below, 256 is added
-            // once if there is a driver installer cab, and 128 once if there is a preset that is
-            // neither Default nor Master. For example, with both, 48 | 256 | 128 = 432.
+            // Base mask 48 holds none of the bits that the cache check tests. Below, the support
+            // info (64) is added once if there is a driver installer cab, and 128 once if there is a
+            // preset that is neither Default nor Master. For example, with both, 48 | 64 | 128 = 240.
             short aggregateMask = 48;
 
 
@@ -614,7 +615,7 @@ namespace BravoLio.Bridge.Model
                 if (assetGroup.AssetType == DeviceAssetType.DriverInstallerCab && !driverDownloaded)
                 {
                     driverDownloaded = true;
-                    aggregateMask |= 256;
+                    aggregateMask |= (short)AggregateDownloadID.Driver;
                 }
                 else if (!presetDownloaded && assetGroup.PresetType != PresetAssetType.Default && assetGroup.PresetType != PresetAssetType.Master)
                 {
@@ -721,9 +722,9 @@ namespace BravoLio.Bridge.Model
                     // The firmware step sits between the prepare and finalize resets, and these
                     // resets use no tolerance, so a failure there is not passed over by the
                     // caller's tolerance setting.
-                    nodes.AddLast(new ResetDeviceProcess(factoryMessage.Device, WorkflowTolerance.None, ResetDeviceProcess.ResetOperation.ResetToBootloader) { Title = LocalizableStrings.Titles.DialogResettingDevice });
+                    nodes.AddLast(new ResetDeviceProcess(factoryMessage.Device, WorkflowTolerance.None, ResetDeviceProcess.ResetOperation.PrepareForFlash) { Title = LocalizableStrings.Titles.DialogResettingDevice });
                     nodes.AddLast(new FirmwareUpdateProcess(factoryMessage.Device, factoryMessage.Tolerance, null) { Title = LocalizableStrings.Titles.DialogInstallingFirmware });
-                    nodes.AddLast(new ResetDeviceProcess(factoryMessage.Device, WorkflowTolerance.None, ResetDeviceProcess.ResetOperation.ResetToApplication) { Title = LocalizableStrings.Titles.DialogResettingDevice });
+                    nodes.AddLast(new ResetDeviceProcess(factoryMessage.Device, WorkflowTolerance.None, ResetDeviceProcess.ResetOperation.FinalizeFlash) { Title = LocalizableStrings.Titles.DialogResettingDevice });
                     if (eepromVoicePromptProcess != null) nodes.AddLast(eepromVoicePromptProcess);
                     if (voicePromptProcess != null) nodes.AddLast(voicePromptProcess);
                     if (externalUpdateProcess != null) nodes.AddLast(externalUpdateProcess);
