@@ -8,6 +8,7 @@ namespace BravoLio.ViewModel
     using BravoLio.Bridge.Model;
     using BravoLio.Bridge.ViewModel;
     using BravoLio.Model;
+    using BravoLio.ViewModel.Content;
     using Common;
     using Common.Messaging;
     using Common.WPF;
@@ -86,6 +87,11 @@ namespace BravoLio.ViewModel
 
             CommonDeviceManager.DefaultManager.CommonDeviceConnectionChanged += OnDeviceConnectionChanged;
             DeviceAttached(DeviceManager.DefaultManager.ConnectedDevice() as CommonDevice);
+
+            // The dashboard is the content shown from the start; its events for the parent come here.
+            contentViewModels[ContentViews.MainContentView] = MainContentViewModel.Shared;
+            MainContentViewModel.Shared.ParentEventChanged += OnParentEventChanged;
+            SelectedContent = currentContent = MainContentViewModel.Shared;
         }
 
         public void HandleKeyEventArgs(object sender, KeyEventArgs e)
