@@ -6,8 +6,8 @@ using System.Text;
 namespace BravoLio.Bridge.Model
 {
 	/// <summary>
-	/// AES with a key and IV derived by PBKDF2 from a passphrase and salt. Bridge's Util and
-	/// BravoLio (as BetaCryptoHelper) share this one implementation.
+	/// AES with a key and IV derived by PBKDF2 from a passphrase and salt. Moved here from BravoLio,
+	/// where it stood as BetaCryptoHelper, so that Bridge's Util and BravoLio share one implementation.
 	/// </summary>
 	public static class CryptoHelper
 	{
