@@ -10,6 +10,7 @@ using Common.Messaging;
 using BravoLio.Bridge.Model;
 using BravoLio.ViewModel.Content.Shared;
 using Common;
+using Common.Workflow;
 
 namespace BravoLio.ViewModel
 {

@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Windows.Threading;
 using Common;
 using Common.DTO;
+using Common.Workflow;
 using System.Text.RegularExpressions;
 using EliteUSB;
 using HEAD = BravoLio.Bridge.Resources.Constants.Enumeration.HEAD;
