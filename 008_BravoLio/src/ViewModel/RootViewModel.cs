@@ -92,6 +92,11 @@ namespace BravoLio.ViewModel
             contentViewModels[ContentViews.MainContentView] = MainContentViewModel.Shared;
             MainContentViewModel.Shared.ParentEventChanged += OnParentEventChanged;
             SelectedContent = currentContent = MainContentViewModel.Shared;
+
+            // Advanced settings (firmware update, update later, factory reset, head size) leave
+            // through the MainDialog dialog, which is the dashboard again.
+            contentViewModels[ContentViews.AdvancedSettingsView] = new AdvancedSettingsViewModel();
+            dialogViewModels[DialogViews.MainDialog] = MainContentViewModel.Shared;
         }
 
         public void HandleKeyEventArgs(object sender, KeyEventArgs e)

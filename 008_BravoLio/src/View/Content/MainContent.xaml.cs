@@ -1,10 +1,14 @@
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using BravoLio.Api;
 using BravoLio.Bridge.Model;
+using BravoLio.Bridge.ViewModel;
 using BravoLio.ViewModel.Content;
+using Common.Messaging;
+using Common.Workflow;
 
 namespace BravoLio.View.Content
 {
@@ -23,9 +27,20 @@ namespace BravoLio.View.Content
         /// </summary>
         private bool dragStarted;
 
+        /// <summary>
+        /// Opens the advanced settings on the connected devices; a confirmed firmware update comes
+        /// back to the start as a Flash workflow.
+        /// </summary>
         private void ImgAdvancedSettingIcon_MouseDown(object sender, MouseButtonEventArgs e)
         {
-
+            var devices = MainContentViewModel.Shared.Devices ?? new Dictionary<int, DeviceViewModel>();
+            Messenger.DefaultMessenger.Publish(MessageKeys.NAV_CHANGE_CONTENT, new NavigationMessage(ContentViews.AdvancedSettingsView,
+                new DialogMessageInfo
+                {
+                    CustomDialogData = new AdvancedSetting { Devices = devices, isEnabled = devices.Count > 0 },
+                    ReturnMessageKey = MessageKeys.APP_USER_CONFIRMED,
+                    ReturnMessage = new NavigationMessage(ContentViews.MainContentView) { Workflow = WorkflowTypes.Flash }
+                }));
         }
 
         /// <summary>
