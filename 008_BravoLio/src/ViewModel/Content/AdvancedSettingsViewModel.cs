@@ -215,6 +215,8 @@ namespace BravoLio.ViewModel.Content
 
             CloseCommand = new DelegateCommand(() =>
             {
+                // A closed dialog no longer waits to resume a firmware update.
+                isWaitingUpdateFW = false;
                 // While a device is in bootloader mode or an update is required, closing only
                 // hides the main window and publishes no navigation or cancel message.
                 if (ReturnMessageInfo.ExitOnClose || CheckAnyDeviceInBootloaderMode(devices) || IsUpdateRequired)
