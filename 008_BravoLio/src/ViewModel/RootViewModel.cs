@@ -7,6 +7,7 @@ namespace BravoLio.ViewModel
     using BravoLio.Bridge.Interfaces;
     using BravoLio.Bridge.Model;
     using BravoLio.Bridge.ViewModel;
+    using BravoLio.Bridge.ViewModel.Dialog;
     using BravoLio.Model;
     using BravoLio.ViewModel.Content;
     using Common;
@@ -97,6 +98,12 @@ namespace BravoLio.ViewModel
             // through the MainDialog dialog, which is the dashboard again.
             contentViewModels[ContentViews.AdvancedSettingsView] = new AdvancedSettingsViewModel();
             dialogViewModels[DialogViews.MainDialog] = MainContentViewModel.Shared;
+
+            // The error, success and information notes (Utilities, the tray's About): a title, a
+            // message and OK.
+            dialogViewModels[DialogViews.GeneralError] = new OkWithLinkViewModel();
+            dialogViewModels[DialogViews.Success] = new OkWithLinkViewModel();
+            dialogViewModels[DialogViews.Information] = new OkWithLinkViewModel();
         }
 
         public void HandleKeyEventArgs(object sender, KeyEventArgs e)
@@ -182,7 +189,8 @@ namespace BravoLio.ViewModel
         }
 
         /// <summary>
-        /// DialogViews.None closes the dialog and shows the current content again.
+        /// DialogViews.None closes the dialog and shows the current content again. A dialog that is
+        /// itself a screen (MainDialog, the dashboard) becomes the current content.
         /// </summary>
         private void OnNavigateDialog(object sender, MessengerEventArgs e)
         {
@@ -196,6 +204,10 @@ namespace BravoLio.ViewModel
             {
                 dialog.Update(message);
                 SelectedContent = dialog;
+                if (contentViewModels.ContainsValue(dialog))
+                {
+                    currentContent = dialog;
+                }
             }
         }
 
