@@ -16,7 +16,7 @@ namespace BravoLio.Manager
     /// </summary>
     public class GamePresetManager : PresetManager<GamePreset>
     {
-        private const int FACTORY_COUNT = 4;
+        public const int FACTORY_COUNT = 4;
         private const int MAX_PRESETS = 8;
 
         private static GamePresetManager shared;

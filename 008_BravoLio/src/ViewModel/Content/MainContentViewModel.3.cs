@@ -40,32 +40,6 @@ namespace BravoLio.ViewModel.Content
 
         #region Bound properties
 
-        public string ConnectionStatus
-        {
-            get { return this._connectionStatus; }
-            set
-            {
-                if (this._connectionStatus != value)
-                {
-                    this._connectionStatus = value;
-                    this.OnPropertyChanged("ConnectionStatus");
-                }
-            }
-        }
-
-        public string BatteryColor
-        {
-            get { return this._batteryColor; }
-            set
-            {
-                if (this._batteryColor != value)
-                {
-                    this._batteryColor = value;
-                    this.OnPropertyChanged("BatteryColor");
-                }
-            }
-        }
-
         public ImageSource BatteryIcon
         {
             get { return this._batteryIcon; }
@@ -300,19 +274,6 @@ namespace BravoLio.ViewModel.Content
             }
         }
 
-        public SolidColorBrush EditingPresetColor
-        {
-            get { return this._editingPresetColor; }
-            set
-            {
-                if (this._editingPresetColor != value)
-                {
-                    this._editingPresetColor = value;
-                    this.OnPropertyChanged("EditingPresetColor");
-                }
-            }
-        }
-
         public bool IsTenBandActive
         {
             get { return this._isTenBandActive; }
@@ -543,19 +504,6 @@ namespace BravoLio.ViewModel.Content
                 {
                     this._isMicPreset = value;
                     this.OnPropertyChanged("IsMicPreset");
-                }
-            }
-        }
-
-        public bool IsGlobalPreset
-        {
-            get { return this._isGlobalPreset; }
-            set
-            {
-                if (this._isGlobalPreset != value)
-                {
-                    this._isGlobalPreset = value;
-                    this.OnPropertyChanged("IsGlobalPreset");
                 }
             }
         }
@@ -805,7 +753,6 @@ namespace BravoLio.ViewModel.Content
                 if (this._batteryValue != value)
                 {
                     this._batteryValue = value;
-                    this._battery = value;
                     string image = value >= 100 ? LocalizableStrings.Images.Battery100Percent
                         : value >= 75 ? LocalizableStrings.Images.Battery75Percent
                         : value >= 50 ? LocalizableStrings.Images.Battery50Percent
@@ -1382,14 +1329,14 @@ namespace BravoLio.ViewModel.Content
             });
             this.RenameGamePresetCommand = new DelegateCommand<GamePreset>(p =>
             {
-                if (p == null || p.key < 4) return;
+                if (p == null || p.key < GamePresetManager.FACTORY_COUNT) return;
                 p.isNew = true;
                 this.isRenameGamePreset = this.IsEditingGamePreset = true;
                 this.GamePresets = new ObservableCollection<GamePreset>(this._gamePresets);
             });
             this.DeleteGamePresetCommand = new DelegateCommand<GamePreset>(p =>
             {
-                if (p == null || p.key < 4) return;
+                if (p == null || p.key < GamePresetManager.FACTORY_COUNT) return;
                 this._gamePresets.Remove(p);
                 GamePresetManager.Shared.SaveGamePresets(this._gamePresets);
                 this.GamePresets = new ObservableCollection<GamePreset>(this._gamePresets);
