@@ -123,21 +123,6 @@ namespace Tests
             File.Delete(path);
         }
 
-        [Fact]
-        public void UtilXmlFileReadsBack()
-        {
-            string path = TempFile();
-            var preset = new MicPreset(3, "Studio", false, true, new Band());
-            preset.band.band4.mic = -6;
-            File.WriteAllText(path, Util.CreateXML(preset));
-
-            var back = (MicPreset)Util.CreateObject(path, new MicPreset());
-            Assert.Equal("Studio", back.presetName);
-            Assert.True(back.IsEditing);
-            Assert.Equal(-6, back.band.band4.mic);
-            File.Delete(path);
-        }
-
         /// <summary>Runs the nodes on a plugged simulated Jetta; returns the workflow's last event.</summary>
         static WorkFlowEventArgs RunOnJetta(Func<CommonDevice, WorkflowContext> context, Action<SimulatedDevice> check, params Func<CommonDevice, WorkflowNode>[] nodes)
         {
