@@ -306,13 +306,13 @@ namespace Common
         public static byte[] DiagexWriteFlash(DiagExDst dst, DiagExSrc src, uint address, byte[] data, byte length) { return DiagexWriteZB25Flash(dst, src, address, data, length, 0); }
 
         /// <summary>
-        /// Address, 16-bit length, sequence (1 first, 2 middle, 3 last), data.
-        /// </summary>
-        /// <summary>
         /// One block for the Bluetooth module: target (0 = firmware, 1 = its EEPROM), address, length, data.
         /// </summary>
         public static byte[] DiagexBluetoothWrite(bool eeprom, uint address, byte[] data, DiagExDst dst, DiagExSrc src) { return Diagex(DX_BT_WRITE, dst, src, Join(new byte[] { (byte)(eeprom ? 1 : 0) }, Be32(address), new byte[] { (byte)data.Length }, data)); }
 
+        /// <summary>
+        /// Address, 16-bit length, sequence (1 first, 2 middle, 3 last), data.
+        /// </summary>
         public static byte[] DiagexWriteZB25Flash(DiagExDst dst, DiagExSrc src, uint address, byte[] data, ushort length, byte sequence)
         {
             return Diagex(DX_WRITE_EXT_FLASH, dst, src, Join(Be32(address), new byte[] { Hi(length), Lo(length), sequence }, Take(data, length)));
