@@ -1,7 +1,7 @@
 namespace Common.DTO
 {
     /// <summary>
-    /// One setting to write, or a read of all settings, as the settings node for this device takes it.
+    /// The settings the settings node for this device writes or reads.
     /// </summary>
     public class S600Xv2SettingsInfo
     {
@@ -13,13 +13,5 @@ namespace Common.DTO
             FastBlink,
             RestartLed
         }
-
-        public Setting setting { set; get; }
-
-        public int parameter { set; get; }
-
-        public bool isReadAll { set; get; }
-
-        public bool isPareToConsole { set; get; }
     }
 }
