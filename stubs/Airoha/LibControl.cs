@@ -72,8 +72,7 @@ namespace Common.Gardavex
         private const string Magic = "ABFW ";
         private static SimulatedDevice device;
         private static int deviceType = (int)GardavexDeviceType.UNKNOWN;
-        private static int batteryLevel;
-        private static string agentFilepath, partnerFilepath;
+        private static string agentFilepath;
         private static SDK_ResultCallback resultCallback;
         private static SDK_ApiResultCallback apiResultCallback;
 
@@ -116,9 +115,9 @@ namespace Common.Gardavex
             Report(connected == null ? StatusCode.STATUS_FAIL : StatusCode.STATUS_SUCCESS, MessageID.QUERY_SINGLE_FOTA_INFO, connected == null ? "Not connected" : connected.GardavexVersion);
         }
 
+        /// <summary>The chip's minimum battery level for DFU; the simulated chip has no battery.</summary>
         public static void setBatteryLevel(int level)
         {
-            batteryLevel = level;
         }
 
         public static void setDfuAgentFilepath(string path)
@@ -126,9 +125,9 @@ namespace Common.Gardavex
             agentFilepath = path;
         }
 
+        /// <summary>The partner earbud's image; the simulated chip has no partner.</summary>
         public static void setDfuPartnerFilepath(string path)
         {
-            partnerFilepath = path;
         }
 
         /// <summary>Sends the agent image to the chip in the background: progress in percent, then STATUS_REBOOT when it waits to be applied.</summary>

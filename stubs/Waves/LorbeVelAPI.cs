@@ -11,7 +11,6 @@ namespace MaxxAudioAPOShellCS.Native
     {
         internal class Connection
         {
-            public string Product;
             public int Type;
             public string Endpoint;
             public Dictionary<uint, double> Values = new Dictionary<uint, double>();
@@ -37,7 +36,7 @@ namespace MaxxAudioAPOShellCS.Native
                 return IntPtr.Zero;
             }
             IntPtr handle = new IntPtr(++lastHandle);
-            Connections[handle] = new Connection { Product = product, Type = type, Endpoint = endpoint };
+            Connections[handle] = new Connection { Type = type, Endpoint = endpoint };
             return handle;
         }
 
