@@ -84,7 +84,7 @@ namespace Tests
         private static string HexLine(int address, int type, params byte[] data)
         {
             byte[] record = new byte[] { (byte)data.Length, (byte)(address >> 8), (byte)address, (byte)type }.Concat(data).ToArray();
-            return ":" + BitConverter.ToString(record).Replace("-", "") + ((byte)-record.Sum(b => b)).ToString("X2") + "\n";
+            return ":" + record.BytesToHex() + ((byte)-record.Sum(b => b)).ByteToHex() + "\n";
         }
 
         /// <summary>An encrypted Intel-HEX image with some code and, at the version address, version 2.3.4.</summary>
