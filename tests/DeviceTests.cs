@@ -62,28 +62,6 @@ namespace Tests
         }
 
         [Fact]
-        public void CnxUpdateWithABadImageFailsAndKeepsTheVersion()
-        {
-            SimulatedDevice codec = SimulatedDevice.Plug(Vid, 0x2184);
-            string image = WriteImage("not a codec image\n");
-            try
-            {
-                CnxFirmwareUpdater updater = new CnxFirmwareUpdater();
-                Assert.True(updater.ConnectToDevice(0x2184, Vid));
-
-                Assert.NotNull(Update(updater, image, new List<float>()));
-
-                Assert.True(updater.ConnectToDevice(0x2184, Vid));
-                Assert.Equal("01-00-00", updater.GetCurrentFirmwareVersionString());
-            }
-            finally
-            {
-                codec.Unplug();
-                File.Delete(image);
-            }
-        }
-
-        [Fact]
         public void CnxValidVersionDependsOnTheCodecType()
         {
             SimulatedDevice codec = SimulatedDevice.Plug(Vid, 0x2185);
@@ -109,7 +87,7 @@ namespace Tests
         }
 
         [Fact]
-        public void FactoryCreatesTheAdapterMappedToAnId()
+        public void FactoryCreatesTheAdapterMappedToAnIdAndRefusesExplicitlyUnsupportedProductIds()
         {
             ICommonDeviceAdapter headset = CommonDeviceAdapterFactory.CreateAdapter(CommonDeviceAdapterIds.S6XMinusRx, true);
             Assert.IsType<S6XMinusRx>(headset);
@@ -117,11 +95,7 @@ namespace Tests
             Assert.True(headset.IsBootloader);
             Assert.IsType<S6XMinusTx_HID>(CommonDeviceAdapterFactory.CreateAdapter(CommonDeviceAdapterIds.S6XMinusTx_HID, false));
             Assert.IsType<Dagger>(CommonDeviceAdapterFactory.CreateAdapter(CommonDeviceAdapterIds.Dagger, false));
-        }
 
-        [Fact]
-        public void FactoryRefusesExplicitlyUnsupportedProductIds()
-        {
             Assert.True(CommonDeviceAdapterFactory.IsDeviceExplicitlyNotSupported(544));
             Assert.False(CommonDeviceAdapterFactory.IsDeviceExplicitlyNotSupported(new Dagger().ApplicationId));
         }

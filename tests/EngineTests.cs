@@ -180,7 +180,7 @@ namespace Tests
         }
 
         [Fact]
-        public void HexFileParsesRecordsAndPacksPic18Rows()
+        public void HexFileParsesRecordsPacksPic18RowsAndRejectsABadChecksum()
         {
             var hex = new HexFile(Encoding.ASCII.GetBytes(":020000040001F9\r\n:04000000DEADBEEFC4\r\n:02000800CAFE2E\r\n:00000001FF\r\n"));
 
@@ -195,11 +195,7 @@ namespace Tests
             new byte[] { 0xDE, 0xAD, 0xBE, 0xEF }.CopyTo(expected, 0);
             new byte[] { 0xCA, 0xFE }.CopyTo(expected, 8);
             Assert.Equal(expected, row);
-        }
 
-        [Fact]
-        public void HexRecordWithWrongChecksumIsRejected()
-        {
             var ex = Assert.Throws<Exception>(() => new HexFile(Encoding.ASCII.GetBytes(":04000000DEADBEEFC5\n")));
             Assert.Contains("checksum", ex.Message);
         }

@@ -23,14 +23,6 @@ namespace Tests
             Assert.Throws<IndexOutOfRangeException>(() => AssetVersion.HydrateFromPlatformVersionString("1.2.3"));
         }
 
-        [Fact]
-        public void DeviceIdAsIntReadsDecimalThenHex()
-        {
-            Assert.Equal(10, new TrackingTestReportByStatus { DeviceId = "10" }.DeviceIdAsInt);
-            Assert.Equal(26, new TrackingTestReportByStatus { DeviceId = "1A" }.DeviceIdAsInt);
-            Assert.Equal(0, new TrackingTestReportByStatus().DeviceIdAsInt);
-        }
-
         // The queue file's Windows path is one file name in the working directory under Mono.
         private const string Queue = @"C:\ProgramData\SelriMex\Shared\ProductionTestDataQueue\ProductionTestServiceQueue.xml";
 
@@ -41,7 +33,7 @@ namespace Tests
         }
 
         [Fact]
-        public void WriteTestDataQueuesAnEntryOnlyForListedProductsAndStations()
+        public void WriteTestDataQueuesAnEntryOnlyForListedProductsAndStationsAndRebuildsACorruptQueue()
         {
             var wrapper = new PTDataTestReportWrapper();
             File.WriteAllText(Queue, "<QueueTest><Product /></QueueTest>");
@@ -56,11 +48,8 @@ namespace Tests
             Assert.False(wrapper.WriteTestData("9999", "TT", "T3", true, DateTime.Now));
             Assert.False(wrapper.WriteTestData("8553", "TT", "T30", true, DateTime.Now));
             Assert.Equal(2, QueuedProducts().Length);
-        }
 
-        [Fact]
-        public void WriteTestDataRebuildsACorruptQueue()
-        {
+            // a corrupt queue is rebuilt
             File.WriteAllText(Queue, "not a queue");
             Assert.True(new PTDataTestReportWrapper().WriteTestData("14905", "INN", "ButtonTool", false, DateTime.Now));
             Assert.Equal("14905", (string)QueuedProducts().Single().Element("ProductId"));

@@ -31,11 +31,8 @@ namespace Tests
             Assert.True(manager.SetParameter(DeviceSettingsInfo.Setting.SSHProfile1Param2, 30, DeviceSettingsInfo.Endpoint.Chat));
             Assert.Equal(58.5, Connection(24, "GAME").Values[Parameters.NxHeadCircumference]);
             Assert.Equal(30, Connection(24, "GAME").Values[Parameters.NxHeadInterAuralArc]);
-        }
 
-        [Fact]
-        public void AnUnmappedSettingReturnsFalse()
-        {
+            // a setting with no Waves parameter
             Assert.False(manager.SetParameter(DeviceSettingsInfo.Setting.MicMute, 1));
         }
 
