@@ -8,8 +8,8 @@ namespace Common.Workflow.Nodes
     /// Writes an image into the device's EEPROM from a start address, in chunks of the device's
     /// EEPROM data size, reading each chunk back to verify it. Without data of its own it takes the
     /// workflow asset source's preset, else its EEPROM image. A preset region other than
-    /// int.MinValue (DUARegion.Preset.EEReset) makes it a reset: only chunks that differ from the
-    /// device are written. The EEPROM patch for the device's firmware version may claim writes, and
+    /// int.MinValue (such as DUARegion.Preset.EEReset) makes it a reset: only chunks that differ
+    /// from the device are written. The EEPROM patch for the device's firmware version may claim writes, and
     /// its update index is recalculated after the image is written.
     /// </summary>
     public class EepromUpdateProcess : DeviceTolerantMessagingNode
