@@ -14,7 +14,7 @@ namespace Common.Workflow.Nodes
     {
         public enum ExecuteType { Install, Uninstall }
 
-        public const string INSTALLER_FILE_NAME = "WavesDriverInstaller.msi";
+        private const string INSTALLER_FILE_NAME = "WavesDriverInstaller.msi";
 
         protected ExecuteType Execute { get; set; }
 
