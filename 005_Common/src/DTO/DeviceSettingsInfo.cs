@@ -100,7 +100,7 @@ namespace Common.DTO
             BassBoostOnOff, BassBoostVolume, TrebleBoostOnOff, TrebleBoostVolume,
             DialogBoostOnOff, DialogBoostVolume, StereoWidener, NoiseGateThreshold, WavesNX,
             // BravoLio names
-            Mute, MicMonitorResponse,
+            AdvancedKeyFunction, Mute, MicMonitorResponse, SurroundSound, ChatMix,
             // BravoLio.Bridge button and slider function names
             CHAT_BOOST, CHAT_VOLUME, GAME_BASS_BOOST, GAME_DIALOG_BOOST, GAME_SPATIALIZER,
             GAME_TREBLE_BOOST, GAME_VOLUME, GET_GAME_COMPRESSION, GET_GAME_EQUALIZATION,
