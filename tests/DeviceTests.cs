@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading;
 using Common;
 using Common.ApiDevices.Cnx;
 using Common.ApiDevices.TwoPointFive;
@@ -10,6 +14,52 @@ namespace Tests
     public class DeviceTests
     {
         private const int Vid = 0x10F5;
+
+        private static string WriteImage(string content)
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, content, Encoding.ASCII);
+            return path;
+        }
+
+        /// <summary>Runs one CNX update through SolraVel's updater; returns the failure text, or null on success.</summary>
+        private static string Update(CnxFirmwareUpdater updater, string image, List<float> progress)
+        {
+            string failure = null;
+            ManualResetEvent ended = new ManualResetEvent(false);
+            updater.OnProgressUpdate += p => { lock (progress) progress.Add(p); };
+            updater.OnUpdateSuccess += s => { updater.Disconnect(); ended.Set(); };
+            updater.OnUpdateFailure += s => { failure = s; updater.Disconnect(); ended.Set(); };
+            updater.DoFirmwareUpdate(image);
+            Assert.True(ended.WaitOne(10000));
+            return failure;
+        }
+
+        [Fact]
+        public void CnxUpdateFlashesTheCodecWhichThenReportsTheImageVersion()
+        {
+            SimulatedDevice codec = SimulatedDevice.Plug(Vid, 0x2183);
+            string image = WriteImage("CXFW 02-05-01\n" + new string('x', 5000));
+            try
+            {
+                CnxFirmwareUpdater updater = new CnxFirmwareUpdater();
+                List<float> progress = new List<float>();
+                Assert.True(updater.ConnectToDevice(0x2183, Vid));
+                Assert.Equal("01-00-00", updater.GetCurrentFirmwareVersionString());
+
+                Assert.Null(Update(updater, image, progress));
+
+                Assert.True(SpinWait.SpinUntil(() => { lock (progress) return progress.Count > 0 && progress[progress.Count - 1] == 1f; }, 5000));
+                lock (progress) Assert.All(progress, p => Assert.InRange(p, 0f, 1f));
+                Assert.True(updater.ConnectToDevice(0x2183, Vid));
+                Assert.Equal("02-05-01", updater.GetCurrentFirmwareVersionString());
+            }
+            finally
+            {
+                codec.Unplug();
+                File.Delete(image);
+            }
+        }
 
         [Fact]
         public void CnxValidVersionDependsOnTheCodecType()
