@@ -36,7 +36,7 @@ namespace Tests
         }
 
         [Fact]
-        public void CnxUpdateFlashesTheCodecWhichThenReportsTheImageVersion()
+        public void CnxUpdateFlashesTheCodecWhichThenReportsTheImageVersionAndABadImageFails()
         {
             SimulatedDevice codec = SimulatedDevice.Plug(Vid, 0x2183);
             string image = WriteImage("CXFW 02-05-01\n" + new string('x', 5000));
@@ -53,6 +53,14 @@ namespace Tests
                 lock (progress) Assert.All(progress, p => Assert.InRange(p, 0f, 1f));
                 Assert.True(updater.ConnectToDevice(0x2183, Vid));
                 Assert.Equal("02-05-01", updater.GetCurrentFirmwareVersionString());
+
+                // a bad image ends in OnUpdateFailure and the codec keeps its version
+                File.WriteAllText(image, "not a codec image\n", Encoding.ASCII);
+                CnxFirmwareUpdater second = new CnxFirmwareUpdater();
+                Assert.True(second.ConnectToDevice(0x2183, Vid));
+                Assert.NotNull(Update(second, image, new List<float>()));
+                Assert.True(second.ConnectToDevice(0x2183, Vid));
+                Assert.Equal("02-05-01", second.GetCurrentFirmwareVersionString());
             }
             finally
             {

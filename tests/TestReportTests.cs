@@ -23,6 +23,14 @@ namespace Tests
             Assert.Throws<IndexOutOfRangeException>(() => AssetVersion.HydrateFromPlatformVersionString("1.2.3"));
         }
 
+        [Fact]
+        public void DeviceIdAsIntReadsDecimalThenHex()
+        {
+            Assert.Equal(10, new TrackingTestReportByStatus { DeviceId = "10" }.DeviceIdAsInt);
+            Assert.Equal(26, new TrackingTestReportByStatus { DeviceId = "1A" }.DeviceIdAsInt);
+            Assert.Equal(0, new TrackingTestReportByStatus().DeviceIdAsInt);
+        }
+
         // The queue file's Windows path is one file name in the working directory under Mono.
         private const string Queue = @"C:\ProgramData\SelriMex\Shared\ProductionTestDataQueue\ProductionTestServiceQueue.xml";
 
