@@ -266,6 +266,10 @@ namespace Common
 
         public static byte[] DiagexS600Xv2Command(S600Xv2SettingsProcess.Setting setting, byte value, DiagExDst dst, DiagExSrc src, bool isReadAll) { return SettingCommand((byte)setting, value, dst, src, isReadAll); }
 
+        public static byte[] DiagexJettaCommand(JettaSettingsProcess.Setting setting, byte value, DiagExDst dst, DiagExSrc src, bool isReadAll) { return SettingCommand((byte)setting, value, dst, src, isReadAll); }
+
+        public static byte[] DiagexElite800Command(Elite800SettingsProcess.Setting setting, byte value, DiagExDst dst, DiagExSrc src, bool isReadAll) { return SettingCommand((byte)setting, value, dst, src, isReadAll); }
+
         public static byte[] DiagexS600v2CommandForLed(byte[] ledCommand, DiagExDst dst, DiagExSrc src) { return DiagexAppSpecificCommand(ledCommand, dst, src); }
 
         public static byte[] DiagexJaguarCommand(byte promptsLevel) { return Avr(AVR_JAGUAR_PROMPTS, 0, 1, 0, new byte[] { promptsLevel }); }

@@ -64,8 +64,7 @@ namespace Common.Workflow.Nodes
         /// </summary>
         private bool WriteThenRead(Setting cmd)
         {
-            byte[] command = { (byte)cmd, parameter, (byte)(cmd == Setting.GetDeviceSettings ? 1 : 0) };
-            if (!Device.WriteBytes(DiagHelper.DiagexAppSpecificCommand(command, Device.PropertyContainer.CommandDestination, Device.PropertyContainer.CommandSource)))
+            if (!Device.WriteBytes(DiagHelper.DiagexElite800Command(cmd, parameter, Device.PropertyContainer.CommandDestination, Device.PropertyContainer.CommandSource, cmd == Setting.GetDeviceSettings)))
             {
                 OnTryAgain(new Exception("Command Write Failed"));
                 return false;

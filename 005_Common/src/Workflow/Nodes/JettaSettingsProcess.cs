@@ -67,8 +67,7 @@ namespace Common.Workflow.Nodes
         /// </summary>
         private bool WriteThenRead(Setting cmd)
         {
-            byte[] command = { (byte)cmd, parameter, (byte)(isReadAllSetting ? 1 : 0) };
-            if (!Device.WriteBytes(DiagHelper.DiagexAppSpecificCommand(command, Device.PropertyContainer.CommandDestination, Device.PropertyContainer.CommandSource)))
+            if (!Device.WriteBytes(DiagHelper.DiagexJettaCommand(cmd, parameter, Device.PropertyContainer.CommandDestination, Device.PropertyContainer.CommandSource, isReadAllSetting)))
             {
                 OnTryAgain(new Exception("Command Write Failed"));
                 return false;
