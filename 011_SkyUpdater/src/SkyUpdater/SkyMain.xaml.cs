@@ -464,10 +464,8 @@ namespace SkyUpdater
                     Console.WriteLine("FWSM: State {0:G}", currState);
                     switch (evt)
                     {
-                        // ImageWritten is grouped with the error statuses, so in these states it
-                        // resets the machine. Progress through the three images goes forward only
-                        // on CommitConfig.
-                        case FwSmEvent.EventStatusImageWritten:
+                        // Progress through the three images goes forward only on CommitConfig.
+                        case FwSmEvent.EventStatusImageWriteError:
                         case FwSmEvent.EventStatusImageUpdateError:
                         case FwSmEvent.EventStatusImageVerifyError:
                         case FwSmEvent.EventStatusImageUpdateInterrupted:
@@ -508,7 +506,7 @@ namespace SkyUpdater
                     Console.WriteLine("FWSM: State {0:G}", currState);
                     switch (evt)
                     {
-                        case FwSmEvent.EventStatusImageWritten:
+                        case FwSmEvent.EventStatusImageWriteError:
                         case FwSmEvent.EventStatusImageUpdateError:
                         case FwSmEvent.EventStatusImageVerifyError:
                         case FwSmEvent.EventStatusImageUpdateInterrupted:
@@ -547,7 +545,7 @@ namespace SkyUpdater
                     Console.WriteLine("FWSM: State {0:G}", currState);
                     switch (evt)
                     {
-                        case FwSmEvent.EventStatusImageWritten:
+                        case FwSmEvent.EventStatusImageWriteError:
                         case FwSmEvent.EventStatusImageUpdateError:
                         case FwSmEvent.EventStatusImageVerifyError:
                         case FwSmEvent.EventStatusImageUpdateInterrupted:

@@ -78,11 +78,7 @@ namespace SkyUpdater
 		EventStatusCyclePlugin = (int)EventCategory.StatusCategory | (int)Accessory_XFace.StatusEvent.CyclePlugin,
 		EventStatusMessage = (int)EventCategory.StatusCategory | (int)Accessory_XFace.StatusEvent.Message,
 		EventStatusPrepImageError = (int)EventCategory.StatusCategory | (int)Accessory_XFace.StatusEvent.PrepImageError,
-		/// <summary>
-		/// This value equals EventStatusImageWritten, so a switch on FwSmEvent cannot have case
-		/// labels for both.
-		/// </summary>
-		EventStatusImageWriteError = (int)EventCategory.StatusCategory | (int)Accessory_XFace.StatusEvent.ImageWritten,
+		EventStatusImageWriteError = (int)EventCategory.StatusCategory | (int)Accessory_XFace.StatusEvent.ImageWriteError,
 		EventStatusImageUpdateError = (int)EventCategory.StatusCategory | (int)Accessory_XFace.StatusEvent.ImageUpdateError,
 		EventStatusImageVerifyError = (int)EventCategory.StatusCategory | (int)Accessory_XFace.StatusEvent.ImageVerifyError,
 		EventStatusImageUpdatePreparing = (int)EventCategory.StatusCategory | (int)Accessory_XFace.StatusEvent.ImageUpdatePreparing,
