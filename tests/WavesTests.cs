@@ -23,6 +23,9 @@ namespace Tests
             Assert.True(manager.SetParameter(DeviceSettingsInfo.Setting.Band3, 4.5));
             Assert.Equal(4.5, Connection(22, "GAME").Values[Parameters.GameEQBand4Gain]);
             Assert.False(Connection(22, "CHAT").Values.ContainsKey(Parameters.GameEQBand4Gain));
+            // a chat EQ band (Endpoint.Preset) leaves the game band as it is
+            Assert.True(manager.SetParameter(DeviceSettingsInfo.Setting.Band3, -2, DeviceSettingsInfo.Endpoint.Preset));
+            Assert.Equal(new[] { 4.5, -2 }, new[] { Connection(22, "GAME"), Connection(22, "CHAT") }.Select(c => c.Values[Parameters.GameEQBand4Gain]));
 
             Assert.True(manager.SetParameter(DeviceSettingsInfo.Setting.Band3, -6, DeviceSettingsInfo.Endpoint.MicrophonePreset));
             Assert.Equal(-6, Connection(25, "").Values[Parameters.MicrophoneEQBand4Gain]);
@@ -52,9 +55,11 @@ namespace Tests
             Assert.True(manager.SetSubPreset(SubPresets.SUBTYPE_SHH_1, 1));
             Assert.Equal(1u << SubPresets.SUBTYPE_SHH_1, Connection(24, "GAME").SubTypes & 0xE0);
 
+            // off clears the on/off bit and keeps the chosen chat boost
+            Assert.True(manager.SetSubPreset(SubPresets.SUBTYPE_CHAT_BOOST_2, 1));
             Assert.True(manager.SetSubPreset(SubPresets.SUBTYPE_CHAT_BOOST_ON_OFF, 1));
             Assert.True(manager.SetSubPreset(SubPresets.SUBTYPE_CHAT_BOOST_ON_OFF, 0));
-            Assert.Equal(0u, Connection(22, "CHAT").SubTypes & (1u << SubPresets.SUBTYPE_CHAT_BOOST_ON_OFF));
+            Assert.Equal(1u << SubPresets.SUBTYPE_CHAT_BOOST_2, Connection(22, "CHAT").SubTypes & (1u << SubPresets.SUBTYPE_CHAT_BOOST_ON_OFF | 1u << SubPresets.SUBTYPE_CHAT_BOOST_2));
         }
     }
 }

@@ -27,10 +27,11 @@ namespace MaxxAudioTB_API
             Default = 0,
             Game = 1,
             Chat = 2,
-            // Microphone and Preset match no single internal endpoint: only controls registered
-            // to Both accept them, and those are written to both (capture ones to the capture handle).
+            // Microphone matches no single internal endpoint: only controls registered to Both
+            // accept it, and those are written to both (capture ones to the capture handle).
             Microphone = 3,
-            Preset = 4
+            // The chat EQ's endpoint.
+            Preset = Chat
         }
 
         /// <summary>

@@ -23,6 +23,7 @@ namespace Common.ApiDevices.TwoPointFive
             // hasEEProm is false here, unlike the other headsets.
             hasEEProm = false;
             hasBluetooth = false;
+            isWirelessConnecAvailable = true;
             estimatedBootTimeMillis = 2000;
 
             hasDeviceDefaultsCheck = true;

@@ -22,6 +22,7 @@ namespace Common.ApiDevices.TwoPointFive
             lgColor = LogoColor.Red;
             hasEEProm = false;
             hasBluetooth = false;
+            isWirelessConnecAvailable = true;
             estimatedBootTimeMillis = 2000;
 
             mi = "MI_00";

@@ -17,6 +17,7 @@ namespace BravoLio.ViewModel.Content
     using Helper;
     using Helper.LoopbackOn;
     using Manager;
+    using MaxxAudioTB_API;
     using BravoLio.Bridge.ViewModel;
     using BravoLio.ViewModel.Content.Shared;
     using static Bridge.Resources.Constants.Enumeration;
@@ -929,7 +930,7 @@ namespace BravoLio.ViewModel.Content
                 if (this._chatBoost != value)
                 {
                     this._chatBoost = value;
-                    this.SetSubPreset(this.SelectedChatBoostItem, value);
+                    this.SetSubPreset(this.SelectedChatBoostItem, SubPresets.SUBTYPE_CHAT_BOOST_ON_OFF, value);
                     this.IsChatBoostLevelEnabled = value != 0;
                     this.ApplyToGlobalPreset(p => p.chatBoost = value);
                     this.OnPropertyChanged("ChatBoost");
@@ -948,7 +949,7 @@ namespace BravoLio.ViewModel.Content
                 if (this._superHumanHearing != value)
                 {
                     this._superHumanHearing = value;
-                    this.SetSubPreset(this.SelectedSSHItem, value);
+                    this.SetSubPreset(this.SelectedSSHItem, SubPresets.SUBTYPE_SHH_ON_OFF, value);
                     this.waveAPI.SetParameter(Setting.SuperHumanHearing, value != 0 ? this.SSHVolumne / 10d : 0);
                     this.IsSSHLevelEnabled = value != 0;
                     this.ApplyToGlobalPreset(p => p.superHumanHearing = value);
@@ -990,7 +991,7 @@ namespace BravoLio.ViewModel.Content
                 if (this._surround != value)
                 {
                     this._surround = value;
-                    this.SetSubPreset(this.SelectedNXItem, value);
+                    this.SetSubPreset(this.SelectedNXItem, SubPresets.SUBTYPE_NX_ON_OFF, value);
                     this.IsSurroundLevelEnabled = value != 0;
                     this.ApplyToGlobalPreset(p => p.surround = value);
                     this.OnPropertyChanged("Surround");
@@ -1171,7 +1172,7 @@ namespace BravoLio.ViewModel.Content
                     this._selectedSSHItem = value;
                     if (!this.isGlobalPresetLoading)
                     {
-                        this.SetSubPreset(value, this._superHumanHearing);
+                        this.SetSubPreset(value, SubPresets.SUBTYPE_SHH_ON_OFF, this._superHumanHearing);
                     }
 
                     this.ApplyToGlobalPreset(p => p.superHumanHearingSelected = value.Key);
@@ -1190,7 +1191,7 @@ namespace BravoLio.ViewModel.Content
                     this._selectedNXItem = value;
                     if (!this.isGlobalPresetLoading)
                     {
-                        this.SetSubPreset(value, this._surround);
+                        this.SetSubPreset(value, SubPresets.SUBTYPE_NX_ON_OFF, this._surround);
                     }
 
                     this.ApplyToGlobalPreset(p => p.surroundSelected = value.Key);
@@ -1209,7 +1210,7 @@ namespace BravoLio.ViewModel.Content
                     this._selectedChatBoostItem = value;
                     if (!this.isGlobalPresetLoading)
                     {
-                        this.SetSubPreset(value, this._chatBoost);
+                        this.SetSubPreset(value, SubPresets.SUBTYPE_CHAT_BOOST_ON_OFF, this._chatBoost);
                     }
 
                     this.ApplyToGlobalPreset(p => p.chatBoostSelected = value.Key);
@@ -1619,10 +1620,10 @@ namespace BravoLio.ViewModel.Content
                 this.waveAPI.SetParameter(Setting.NoiseGate, this._noiseGate);
                 this.NoiseGateThreshold = NoiseGateVolumeToThreshold(this._noiseGateVolume);
                 this.waveAPI.SetParameter(Setting.NoiseGateThreshold, this.NoiseGateThreshold);
-                this.SetSubPreset(this._selectedChatBoostItem, this._chatBoost);
-                this.SetSubPreset(this._selectedSSHItem, this._superHumanHearing);
+                this.SetSubPreset(this._selectedChatBoostItem, SubPresets.SUBTYPE_CHAT_BOOST_ON_OFF, this._chatBoost);
+                this.SetSubPreset(this._selectedSSHItem, SubPresets.SUBTYPE_SHH_ON_OFF, this._superHumanHearing);
                 this.waveAPI.SetParameter(Setting.SuperHumanHearing, this._superHumanHearing != 0 ? this._SSHVolumne / 10d : 0);
-                this.SetSubPreset(this._selectedNXItem, this._surround);
+                this.SetSubPreset(this._selectedNXItem, SubPresets.SUBTYPE_NX_ON_OFF, this._surround);
                 this.waveAPI.SetParameter(Setting.StereoWidener, this._gameStereoWidener);
                 this.waveAPI.SetParameter(Setting.DialogBoostOnOff, this._gameDialogBoost);
                 this.waveAPI.SetParameter(Setting.TrebleBoostOnOff, this._gameTrebleBoost);
@@ -1653,14 +1654,15 @@ namespace BravoLio.ViewModel.Content
         }
 
         /// <summary>
-        /// Turns the chosen sub-preset on (state not 0) or off. An item that is not in its list
-        /// (no label) sends nothing.
+        /// Turns the effect on (state not 0) with the chosen sub-preset, or off, through the
+        /// effect's on/off sub-preset. An item that is not in its list (no label) sends nothing.
         /// </summary>
-        private void SetSubPreset(KeyValuePair<SUB_PRESET_ID, string> item, int state)
+        private void SetSubPreset(KeyValuePair<SUB_PRESET_ID, string> item, uint onOff, int state)
         {
             if (item.Value != null)
             {
-                this.waveAPI.SetSubPreset((uint)item.Key, state != 0 ? 1 : 0);
+                this.waveAPI.SetSubPreset((uint)item.Key, 1);
+                this.waveAPI.SetSubPreset(onOff, state != 0 ? 1 : 0);
             }
         }
 
