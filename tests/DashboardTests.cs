@@ -127,6 +127,12 @@ namespace Tests
             }
 
             Assert.Equal(new[] { 4, 5, 6, 7 }, manager.GetStoredPresets().Select(p => p.key));
+
+            // Back from the advanced settings the dashboard lists the factory and stored presets again
+            // (LoadPreset), so its next save keeps the imports.
+            var shown = Enumerable.Range(0, GamePresetManager.FACTORY_COUNT).Select(key => new GamePreset(key, "Factory", false, false, new Band()));
+            manager.SaveGamePresets(shown.Concat(manager.GetStoredPresets()));
+            Assert.Equal(new[] { "Arena", "Preset 1", "Preset 2", "Preset 3" }, manager.GetStoredPresets().Select(p => p.presetName));
         }
     }
 }

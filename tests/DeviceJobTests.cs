@@ -5,6 +5,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
+using BravoLio.Model;
 using Common;
 using Common.ApiDevices.Cnx;
 using Common.DTO;
@@ -340,6 +341,12 @@ namespace Tests
         [Fact]
         public void CommonDeviceManagerPassesOnPlugAndUnplugAndReadsTheAvrApplicationIdFromHighFlash()
         {
+            // Plugged before the start: the start takes up each device the licence allows, not the first only.
+            BuildLicenseMap.InitLicense();
+            Plug(CommonDeviceAdapterIds.S700Xv2, false, out _);
+            Plug(CommonDeviceAdapterIds.S700Pv2_Rx, false, out _);
+            Assert.Equal(new[] { 0x2189, 0x218E }, BuildLicenseMap.GetConnectedDevices().Select(d => d.ProductId).OrderBy(id => id));
+
             List<DeviceChangedEventArgs> changes = new List<DeviceChangedEventArgs>();
             DeviceChangedEventHandler handler = (s, e) => { if (e.Device.ProductId == 0x100) lock (changes) changes.Add(e); };
             CommonDeviceManager.DefaultManager.CommonDeviceConnectionChanged += handler;

@@ -123,6 +123,23 @@ namespace BravoLio.Model
 			return new BuildLicenseSecurityProvider();
 		}
 
+		/// <summary>
+		/// Every plugged device the licence allows, in application or bootloader mode, found by each
+		/// allowed adapter's ids. Discovery reports the devices plugged before the start before
+		/// anyone listens, so the start takes them up from here.
+		/// </summary>
+		public static List<CommonDevice> GetConnectedDevices()
+		{
+			return License.AllowedDevices
+				.SelectMany(id => new[] { CommonDeviceAdapterFactory.CreateAdapter(id, false), CommonDeviceAdapterFactory.CreateAdapter(id, true) })
+				.Where(adapter => adapter != null)
+				.Select(adapter => EliteUSB.DeviceManager.DefaultManager.GetDeviceByUniqueKey(adapter.VendorId,
+					adapter.IsBootloader ? adapter.BootloaderId : adapter.ApplicationId) as CommonDevice)
+				.Where(device => device != null)
+				.Distinct()
+				.ToList();
+		}
+
 		public static bool IsDeviceLockCountEnabled(License buildLicense)
 		{
 			return buildLicense.Level == LicenseLevel.Full;

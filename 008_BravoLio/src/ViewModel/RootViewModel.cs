@@ -3,8 +3,6 @@ namespace BravoLio.ViewModel
     using System.Collections.Generic;
     using System.Linq;
     using System.Windows;
-    using System.Windows.Input;
-    using BravoLio.Bridge.Interfaces;
     using BravoLio.Bridge.Model;
     using BravoLio.Bridge.ViewModel;
     using BravoLio.Bridge.ViewModel.Dialog;
@@ -20,7 +18,7 @@ namespace BravoLio.ViewModel
     /// MainWindow's DataContext. It shows the screen navigation asks for as SelectedContent,
     /// receives the app's messages, and loads each connected device the licence allows.
     /// </summary>
-    public class RootViewModel : CommonViewModel, IKeyEventArgsHandler
+    public class RootViewModel : CommonViewModel
     {
         private static RootViewModel oCurrent;
 
@@ -73,7 +71,7 @@ namespace BravoLio.ViewModel
 
         /// <summary>
         /// Subscribes on the creating (UI) thread, so messages are handled there. CommonDeviceManager
-        /// must be initialised first; the device already plugged at start is loaded here.
+        /// must be initialised first; the devices already plugged at start are loaded here.
         /// </summary>
         public RootViewModel()
         {
@@ -87,7 +85,8 @@ namespace BravoLio.ViewModel
             messenger.Subscribe(ScheduledDeviceOperationMessage.KEY_ADD_OP, OnAddScheduledOperation);
 
             CommonDeviceManager.DefaultManager.CommonDeviceConnectionChanged += OnDeviceConnectionChanged;
-            DeviceAttached(DeviceManager.DefaultManager.ConnectedDevice() as CommonDevice);
+            foreach (CommonDevice device in BuildLicenseMap.GetConnectedDevices())
+                DeviceAttached(device);
 
             // The dashboard is the content shown from the start; its events for the parent come here.
             contentViewModels[ContentViews.MainContentView] = MainContentViewModel.Shared;
@@ -104,11 +103,6 @@ namespace BravoLio.ViewModel
             dialogViewModels[DialogViews.GeneralError] = new OkWithLinkViewModel();
             dialogViewModels[DialogViews.Success] = new OkWithLinkViewModel();
             dialogViewModels[DialogViews.Information] = new OkWithLinkViewModel();
-        }
-
-        public void HandleKeyEventArgs(object sender, KeyEventArgs e)
-        {
-            (SelectedContent as IKeyEventArgsHandler)?.HandleKeyEventArgs(sender, e);
         }
 
         /// <summary>

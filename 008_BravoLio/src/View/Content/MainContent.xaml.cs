@@ -28,12 +28,14 @@ namespace BravoLio.View.Content
         private bool dragStarted;
 
         /// <summary>
-        /// Opens the advanced settings on the connected devices; a confirmed firmware update comes
-        /// back to the start as a Flash workflow.
+        /// Opens the advanced settings on the connected devices, only while a device is connected; a
+        /// confirmed firmware update comes back to the start as a Flash workflow.
         /// </summary>
         private void ImgAdvancedSettingIcon_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            var devices = MainContentViewModel.Shared.Devices ?? new Dictionary<int, DeviceViewModel>();
+            var devices = MainContentViewModel.Shared.Devices;
+            if (devices == null || devices.Count == 0)
+                return;
             Messenger.DefaultMessenger.Publish(MessageKeys.NAV_CHANGE_CONTENT, new NavigationMessage(ContentViews.AdvancedSettingsView,
                 new DialogMessageInfo
                 {

@@ -5,8 +5,6 @@ namespace BravoLio.ViewModel.Content
     using System.Collections.ObjectModel;
     using System.Linq;
     using System.Threading;
-    using System.Windows.Media;
-    using System.Windows.Media.Imaging;
     using Bridge.Model;
     using Common;
     using Common.DTO;
@@ -39,19 +37,6 @@ namespace BravoLio.ViewModel.Content
         private const string INACTIVE_BUTTON_COLOR = "#636466";
 
         #region Bound properties
-
-        public ImageSource BatteryIcon
-        {
-            get { return this._batteryIcon; }
-            set
-            {
-                if (this._batteryIcon != value)
-                {
-                    this._batteryIcon = value;
-                    this.OnPropertyChanged("BatteryIcon");
-                }
-            }
-        }
 
         public List<KeyValuePair<String, String>> ButtonFunctionList
         {
@@ -196,19 +181,6 @@ namespace BravoLio.ViewModel.Content
             }
         }
 
-        public bool IsEditingGamePreset
-        {
-            get { return this._isEditingGamePreset; }
-            set
-            {
-                if (this._isEditingGamePreset != value)
-                {
-                    this._isEditingGamePreset = value;
-                    this.OnPropertyChanged("IsEditingGamePreset");
-                }
-            }
-        }
-
         public bool CanCreateGamePreset
         {
             get { return this._canCreateGamePreset; }
@@ -222,19 +194,6 @@ namespace BravoLio.ViewModel.Content
             }
         }
 
-        public bool IsEditingChatPreset
-        {
-            get { return this._isEditingChatPreset; }
-            set
-            {
-                if (this._isEditingChatPreset != value)
-                {
-                    this._isEditingChatPreset = value;
-                    this.OnPropertyChanged("IsEditingChatPreset");
-                }
-            }
-        }
-
         public bool CanCreateChatPreset
         {
             get { return this._canCreateChatPreset; }
@@ -244,19 +203,6 @@ namespace BravoLio.ViewModel.Content
                 {
                     this._canCreateChatPreset = value;
                     this.OnPropertyChanged("CanCreateChatPreset");
-                }
-            }
-        }
-
-        public bool IsEditingMicPreset
-        {
-            get { return this._isEditingMicPreset; }
-            set
-            {
-                if (this._isEditingMicPreset != value)
-                {
-                    this._isEditingMicPreset = value;
-                    this.OnPropertyChanged("IsEditingMicPreset");
                 }
             }
         }
@@ -452,19 +398,6 @@ namespace BravoLio.ViewModel.Content
                 {
                     this._isMicrophoneEQ = value;
                     this.OnPropertyChanged("IsMicrophoneEQ");
-                }
-            }
-        }
-
-        public bool IsResetEQ
-        {
-            get { return this._isResetEQ; }
-            set
-            {
-                if (this._isResetEQ != value)
-                {
-                    this._isResetEQ = value;
-                    this.OnPropertyChanged("IsResetEQ");
                 }
             }
         }
@@ -729,41 +662,6 @@ namespace BravoLio.ViewModel.Content
             }
         }
 
-        public string ConnectionStage
-        {
-            get { return this._connectionStage; }
-            set
-            {
-                if (this._connectionStage != value)
-                {
-                    this._connectionStage = value;
-                    this.OnPropertyChanged("ConnectionStage");
-                }
-            }
-        }
-
-        /// <summary>
-        /// Battery level in percent, as the headset reports it; the icon follows it.
-        /// </summary>
-        public int BatteryValue
-        {
-            get { return this._batteryValue; }
-            set
-            {
-                if (this._batteryValue != value)
-                {
-                    this._batteryValue = value;
-                    string image = value >= 100 ? LocalizableStrings.Images.Battery100Percent
-                        : value >= 75 ? LocalizableStrings.Images.Battery75Percent
-                        : value >= 50 ? LocalizableStrings.Images.Battery50Percent
-                        : value >= 25 ? LocalizableStrings.Images.Battery25Percent
-                        : LocalizableStrings.Images.BatteryZeroPercent;
-                    this.BatteryIcon = new BitmapImage(new Uri(image));
-                    this.OnPropertyChanged("BatteryValue");
-                }
-            }
-        }
-
         /// <summary>
         /// Windows master volume of the default playback device, 0..1.
         /// </summary>
@@ -897,23 +795,10 @@ namespace BravoLio.ViewModel.Content
                 if (this._noiseGateVolume != value)
                 {
                     this._noiseGateVolume = value;
-                    this.NoiseGateThreshold = NoiseGateVolumeToThreshold(value);
-                    this.waveAPI.SetParameter(Setting.NoiseGateThreshold, this.NoiseGateThreshold);
-                    this.ApplyToGlobalPreset(p => { p.noiseGateVolume = value; p.noiseGateThreshold = this.NoiseGateThreshold; });
+                    this._noiseGateThreshold = NoiseGateVolumeToThreshold(value);
+                    this.waveAPI.SetParameter(Setting.NoiseGateThreshold, this._noiseGateThreshold);
+                    this.ApplyToGlobalPreset(p => { p.noiseGateVolume = value; p.noiseGateThreshold = this._noiseGateThreshold; });
                     this.OnPropertyChanged("NoiseGateVolume");
-                }
-            }
-        }
-
-        public int NoiseGateThreshold
-        {
-            get { return this._noiseGateThreshold; }
-            set
-            {
-                if (this._noiseGateThreshold != value)
-                {
-                    this._noiseGateThreshold = value;
-                    this.OnPropertyChanged("NoiseGateThreshold");
                 }
             }
         }
@@ -1314,7 +1199,6 @@ namespace BravoLio.ViewModel.Content
                 if (!this.isAddEditGamePreset && this.CreateNewGamePreset(this._selectedGamePreset?.band, new PresetInGame()))
                 {
                     this.isAddEditGamePreset = true;
-                    this.IsEditingGamePreset = true;
                 }
             });
             this.CreateGamePresetCommand = new DelegateCommand<GamePreset>(p =>
@@ -1322,7 +1206,7 @@ namespace BravoLio.ViewModel.Content
                 if (p == null) return;
                 p.isNew = false;
                 GamePresetManager.Shared.SaveGamePresets(this._gamePresets);
-                this.isAddEditGamePreset = this.isRenameGamePreset = this.IsEditingGamePreset = false;
+                this.isAddEditGamePreset = this.isRenameGamePreset = false;
                 this.GamePresets = new ObservableCollection<GamePreset>(this._gamePresets);
                 this.SelectedGamePreset = p;
                 this.SetEnableForCreateButton();
@@ -1331,7 +1215,7 @@ namespace BravoLio.ViewModel.Content
             {
                 if (p == null || p.key < GamePresetManager.FACTORY_COUNT) return;
                 p.isNew = true;
-                this.isRenameGamePreset = this.IsEditingGamePreset = true;
+                this.isRenameGamePreset = true;
                 this.GamePresets = new ObservableCollection<GamePreset>(this._gamePresets);
             });
             this.DeleteGamePresetCommand = new DelegateCommand<GamePreset>(p =>
@@ -1351,7 +1235,7 @@ namespace BravoLio.ViewModel.Content
                 {
                     this._chatPresets.Add(ChatPresetManager.Shared.GetNewChatPreset());
                     this.ChatPresets = new ObservableCollection<ChatPreset>(this._chatPresets);
-                    this.isAddEditChatPreset = this.IsEditingChatPreset = true;
+                    this.isAddEditChatPreset = true;
                 }
             });
             this.CreateChatPresetCommand = new DelegateCommand<ChatPreset>(p =>
@@ -1359,7 +1243,7 @@ namespace BravoLio.ViewModel.Content
                 if (p == null) return;
                 p.isNew = false;
                 ChatPresetManager.Shared.SaveChatPresets(this._chatPresets);
-                this.isAddEditChatPreset = this.isRenameChatPreset = this.IsEditingChatPreset = false;
+                this.isAddEditChatPreset = this.isRenameChatPreset = false;
                 this.ChatPresets = new ObservableCollection<ChatPreset>(this._chatPresets);
                 this.SelectedChatPreset = p;
                 this.SetEnableForCreateButton();
@@ -1368,7 +1252,7 @@ namespace BravoLio.ViewModel.Content
             {
                 if (p == null || p.key < ChatPresetManager.FACTORY_COUNT) return;
                 p.isNew = true;
-                this.isRenameChatPreset = this.IsEditingChatPreset = true;
+                this.isRenameChatPreset = true;
                 this.ChatPresets = new ObservableCollection<ChatPreset>(this._chatPresets);
             });
             this.DeleteChatPresetCommand = new DelegateCommand<ChatPreset>(p =>
@@ -1388,7 +1272,7 @@ namespace BravoLio.ViewModel.Content
                 {
                     this._micPresets.Add(MicPresetManager.Shared.GetNewMicPreset());
                     this.MicPresets = new ObservableCollection<MicPreset>(this._micPresets);
-                    this.isAddEditMicPreset = this.IsEditingMicPreset = true;
+                    this.isAddEditMicPreset = true;
                 }
             });
             this.CreateMicPresetCommand = new DelegateCommand<MicPreset>(p =>
@@ -1396,7 +1280,7 @@ namespace BravoLio.ViewModel.Content
                 if (p == null) return;
                 p.isNew = false;
                 MicPresetManager.Shared.SaveMicPresets(this._micPresets);
-                this.isAddEditMicPreset = this.isRenameMicPreset = this.IsEditingMicPreset = false;
+                this.isAddEditMicPreset = this.isRenameMicPreset = false;
                 this.MicPresets = new ObservableCollection<MicPreset>(this._micPresets);
                 this.SelectedMicPreset = p;
                 this.SetEnableForCreateButton();
@@ -1405,7 +1289,7 @@ namespace BravoLio.ViewModel.Content
             {
                 if (p == null || p.key < MicPresetManager.FACTORY_COUNT) return;
                 p.isNew = true;
-                this.isRenameMicPreset = this.IsEditingMicPreset = true;
+                this.isRenameMicPreset = true;
                 this.MicPresets = new ObservableCollection<MicPreset>(this._micPresets);
             });
             this.DeleteMicPresetCommand = new DelegateCommand<MicPreset>(p =>
@@ -1505,10 +1389,8 @@ namespace BravoLio.ViewModel.Content
                     this.BindMicBand(this._selectedMicPreset);
                     break;
                 case "Reset":
-                    this.IsResetEQ = true;
                     this.Band1 = this.Band2 = this.Band3 = this.Band4 = this.Band5 = 0;
                     this.Band6 = this.Band7 = this.Band8 = this.Band9 = this.Band10 = 0;
-                    this.IsResetEQ = false;
                     break;
                 case "LoopBack":
                     if (this.loopbackThread == null || !this.loopbackThread.IsAlive)
@@ -1617,8 +1499,8 @@ namespace BravoLio.ViewModel.Content
             {
                 this.waveAPI.SetParameter(Setting.GameChatMix, this.GameChatMixToWaves());
                 this.waveAPI.SetParameter(Setting.NoiseGate, this._noiseGate);
-                this.NoiseGateThreshold = NoiseGateVolumeToThreshold(this._noiseGateVolume);
-                this.waveAPI.SetParameter(Setting.NoiseGateThreshold, this.NoiseGateThreshold);
+                this._noiseGateThreshold = NoiseGateVolumeToThreshold(this._noiseGateVolume);
+                this.waveAPI.SetParameter(Setting.NoiseGateThreshold, this._noiseGateThreshold);
                 this.SetSubPreset(this._selectedChatBoostItem, this._chatBoost);
                 this.SetSubPreset(this._selectedSSHItem, this._superHumanHearing);
                 this.waveAPI.SetParameter(Setting.SuperHumanHearing, this._superHumanHearing != 0 ? this._SSHVolumne / 10d : 0);
@@ -1763,14 +1645,15 @@ namespace BravoLio.ViewModel.Content
 
         /// <summary>
         /// Called once the view model is built: follows device connection changes and workflow
-        /// results, and takes up a headset that is already plugged in.
+        /// results, and takes up every headset the licence allows that is already plugged in.
         /// </summary>
         private void InitDeviceConnection()
         {
             DeviceManager.DefaultManager.DeviceConnectionChanged += this.DefaultManager_DeviceConnectionChanged;
             WorkflowManager.DefaultManager.WorkflowChanged += this.OnWorkflowChanged;
             this.StartWinVolumeThread();
-            this.OnDeviceConnected(DeviceManager.DefaultManager.ConnectedDevice() as CommonDevice);
+            foreach (CommonDevice device in BravoLio.Model.BuildLicenseMap.GetConnectedDevices())
+                this.OnDeviceConnected(device);
         }
 
         private void DefaultManager_DeviceConnectionChanged(object sender, DeviceChangedEventArgs args)
@@ -1825,22 +1708,52 @@ namespace BravoLio.ViewModel.Content
                 this.IsMicMonitorEnabled = this.IsChatBoostEnabled = this.IsSSHEnabled = this.IsSurroundEnabled = false;
                 this.IsVolumnLevelEnabled = this.IsGameStereoEnabled = this.IsGameDialogBoostEnabled = false;
                 this.IsGameTrebleBoostEnabled = this.IsGameBassBoostEnabled = false;
-                this.ConnectionStage = this.prevConnectionStage = null;
+                this._connectionStage = this.prevConnectionStage = null;
                 this.LoadPreset();
             }
         }
 
+        /// <summary>
+        /// Takes up the settings a headset reports and hands a finished Load's or Flash's device info
+        /// to the device's DeviceViewModel. A firmware update or a factory reset (Bridge's Restore
+        /// workflow) tells how it ended.
+        /// </summary>
         private void OnWorkflowChanged(object sender, WorkFlowEventArgs args)
         {
+            var context = (sender as Workflow)?.Context as AppWorkflowContext;
             if (args.EventType == WorkflowEventType.Finished && args.Message is DeviceSettingsInfoMessage message)
             {
                 this.Post(() => this.UpdateDeviceSettingsInfo(message));
+            }
+            else if (args.EventType == WorkflowEventType.Finished && args.Message is DeviceInfoMessage info
+                && (context?.WorkflowType == WorkflowTypes.Load || context?.WorkflowType == WorkflowTypes.Flash))
+            {
+                this.Post(() =>
+                {
+                    if (this.Devices != null && this.Devices.TryGetValue(context.Device.PropertyContainer.ApplicationId, out DeviceViewModel device))
+                    {
+                        device.UpdateInfo(context.Device, true, info, context.WorkflowType);
+                    }
+                });
+            }
+
+            if (context?.WorkflowType == WorkflowTypes.Flash || context?.WorkflowType == WorkflowTypes.Restore)
+            {
+                if (args.EventType == WorkflowEventType.Finished)
+                {
+                    this.Post(() => Utilities.ShowSuccessDialog(context.WorkflowType == WorkflowTypes.Flash ? LocalizableStrings.Titles.DialogUpdateSuccessful
+                        : LocalizableStrings.Titles.DialogRestoreSuccessful, context.Device.PropertyContainer.ReleaseDeviceNameString));
+                }
+                else if (args.EventType == WorkflowEventType.Errored)
+                {
+                    this.Post(() => Utilities.ShowErrorDialog(((Workflow)sender).Title, args.Message?.Exception?.Message ?? args.Message?.LogMessage));
+                }
             }
         }
 
         /// <summary>
         /// Takes up what the headset reported: link state (a change is raised to the parent, and
-        /// the link icon flashes while it is down), battery, and a request to close the app.
+        /// the link icon flashes while it is down) and a request to close the app.
         /// </summary>
         private void UpdateDeviceSettingsInfo(DeviceSettingsInfoMessage message)
         {
@@ -1856,17 +1769,12 @@ namespace BravoLio.ViewModel.Content
             }
 
             bool isConnected = message.ConnectionState >= CONNECTED_STATE;
-            this.ConnectionStage = isConnected ? "Connected" : "Disconnected";
-            if (this.ConnectionStage != this.prevConnectionStage)
+            this._connectionStage = isConnected ? "Connected" : "Disconnected";
+            if (this._connectionStage != this.prevConnectionStage)
             {
-                this.prevConnectionStage = this.ConnectionStage;
+                this.prevConnectionStage = this._connectionStage;
                 this.timer1.IsEnabled = !isConnected;
                 this.HandleEventOnParent(EventType.ConnectionStage, isConnected);
-            }
-
-            if (isConnected)
-            {
-                this.BatteryValue = message.BatteryLevel;
             }
         }
 

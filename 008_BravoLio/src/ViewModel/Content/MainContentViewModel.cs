@@ -134,7 +134,7 @@ namespace BravoLio.ViewModel.Content
             this.UseConsumerTitle = true;
             this.Title = BravoLio.Bridge.Model.LocalizableStrings.Titles.GetContentViewDisplay(BravoLio.Bridge.Model.ContentViews.MainContentView);
             addExtraDriverButtonMargin = true;
-            this.IsGameEQ = true;
+            this.EQAction("Game");
             // Seeds the slider from the system master volume at construction; later changes made
             // outside the app are not picked up by this line.
             this.VolumeLevel = BravoLio.Helper.Utilities.GetMasterVolume();
@@ -144,8 +144,8 @@ namespace BravoLio.ViewModel.Content
             SSHItemList = LocalizableStrings.Labels.SSHItemList();
             NXItemList = LocalizableStrings.Labels.NXItemList();
             ChatBoostItemList = LocalizableStrings.Labels.ChatBoostItemList();
-            // All four side buttons start in the same grey; IsGameEQ is set true above, so the
-            // game EQ button is the one left to show as active.
+            // The game EQ is shown from the start (EQAction above), with its preset list and its
+            // button active; the other side buttons start grey.
             ButtonChatEQBgColor = "#636466";
             ButtonMicEQBgColor = "#636466";
             ButtonLoopBackEQBgColor = "#636466";
@@ -205,6 +205,18 @@ namespace BravoLio.ViewModel.Content
         {
             base.CleanUp();
             StartAutoSplashTimer = false;
+        }
+
+        /// <summary>
+        /// Shown again after the advanced settings (MainDialog): their imports are stored, so the
+        /// presets are loaded again before the dashboard saves its lists over them.
+        /// </summary>
+        public override void Update(NavigationMessage message)
+        {
+            base.Update(message);
+            this.isGamePresetLoading = this.isGlobalPresetLoading = true;
+            this.LoadPreset();
+            this.isGamePresetLoading = this.isGlobalPresetLoading = false;
         }
         #endregion Constructor
 
