@@ -2,16 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Common;
 using Common.ApiDevices.Cnx;
 using Common.DTO;
+using Common.Net;
 using Common.Workflow;
 using Common.Workflow.Messages;
 using Common.Workflow.Nodes;
 using EliteUSB;
+using Stubs;
 using Xunit;
 
 namespace Tests
@@ -87,11 +92,11 @@ namespace Tests
             return ":" + record.BytesToHex() + ((byte)-record.Sum(b => b)).ByteToHex() + "\n";
         }
 
-        /// <summary>An encrypted Intel-HEX image with some code and, at the version address, version 2.3.4.</summary>
-        private static byte[] HexImage()
+        /// <summary>An encrypted Intel-HEX image with some code and, at the version address, version 2.3.&lt;release&gt;.</summary>
+        private static byte[] HexImage(byte release = 4)
         {
             string hex = HexLine(0, 0, Enumerable.Range(1, 16).Select(i => (byte)i).ToArray())
-                + HexLine(SimulatedDevice.FirmwareVersionAddress, 0, 2, 3, 0, 4) + HexLine(0, 1);
+                + HexLine(SimulatedDevice.FirmwareVersionAddress, 0, 2, 3, 0, release) + HexLine(0, 1);
             return Encrypted(Encoding.ASCII.GetBytes(hex));
         }
 
@@ -146,6 +151,35 @@ namespace Tests
 
                 Assert.Equal("2.3.4.0", info.FirmwareVersion.ToString());
             }
+
+            // a transmitter and its headset flashed together as the Flash workflow does, each with its own image from the server
+            Dispose();
+            string folder = Path.Combine(Path.GetTempPath(), "assets-" + Guid.NewGuid().ToString("N"));
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            using (new AssetServer(folder, port))
+            {
+                NetworkCommunicator.InitializeDefaultCommunicator(new NetworkCommunicationSettings("") { BaseUri = "http://127.0.0.1:" + port + "/", MaxConcurrentRequests = 4 });
+                Directory.CreateDirectory(Path.Combine(folder, "files/Firmware"));
+                Task<WorkFlowEventArgs>[] pair = new[] { CommonDeviceAdapterIds.Stealth500X_Tx, CommonDeviceAdapterIds.Stealth500X_Rx }.Select((id, i) =>
+                {
+                    CommonDevice device = Plug(id, false, out SimulatedDevice simulated);
+                    simulated.BootloaderProductId = device.PropertyContainer.BootloaderId;
+                    File.WriteAllBytes(Path.Combine(folder, "files/Firmware", device.PropertyContainer.ApplicationId + ".vtbhex"), HexImage((byte)(5 + i)));
+                    AssetDownloader downloader = new AssetDownloader(device, (short)AssetDownloader.ProductAssetMask.Firmware, WorkflowTolerance.None);
+                    return Task.Run(() => Run(new WorkflowContext(device, downloader), downloader,
+                        new ResetDeviceProcess(device, WorkflowTolerance.None, ResetDeviceProcess.ResetOperation.PrepareForFlash),
+                        new FirmwareUpdateProcess(device, WorkflowTolerance.None, null),
+                        new ResetDeviceProcess(device, WorkflowTolerance.None, ResetDeviceProcess.ResetOperation.FinalizeFlash),
+                        new DeviceInfoProcess(device, false, false, WorkflowTolerance.None)));
+                }).ToArray();
+                string[] versions = pair.Select(flash => (flash.Result.Message as DeviceInfoMessage)?.FirmwareVersion.ToString() ?? flash.Result.Message.Exception?.Message).ToArray();
+                NetworkCommunicator.DisposeDefaultCommunicator();
+                Assert.Equal(new[] { "2.3.5.0", "2.3.6.0" }, versions);
+            }
+            Directory.Delete(folder, true);
 
             CommonDevice corrupt = Plug(CommonDeviceAdapterIds.Stealth420X_Tx, true, out SimulatedDevice untouched);
             byte[] code = untouched.Flash.ToArray();
@@ -350,6 +384,9 @@ namespace Tests
                 plugged.Add(bootloader);
                 bootloader.Plug();
                 bootloader.Unplug();
+                // GlockATx's product id is listed as not supported: plugged, it makes no device
+                plugged.Add(SimulatedDevice.Plug(Vid, 0x300));
+                Assert.Null(DeviceManager.DefaultManager.GetDeviceByUniqueKey(Vid, 0x300));
 
                 lock (changes)
                 {

@@ -578,9 +578,10 @@ namespace Common {
 		/// <summary>
 		/// Discovery: the device manager calls this for each plugged USB device. The first adapter with the
 		/// device's vendor id and application (or bootloader) product id gives the CommonDevice; null means the
-		/// device is none of ours.
+		/// device is none of ours or its product id is listed as not supported.
 		/// </summary>
 		private static Device CreateDevice(int vendorId, int productId, bool isBootloader) {
+			if (CommonDeviceAdapterFactory.IsDeviceExplicitlyNotSupported(productId)) return null;
 			foreach (CommonDeviceAdapterIds adapterId in Enum.GetValues(typeof(CommonDeviceAdapterIds))) {
 				ICommonDeviceAdapter adapter = CommonDeviceAdapterFactory.CreateAdapter(adapterId, isBootloader);
 				if (adapter != null && adapter.VendorId == vendorId && (isBootloader ? adapter.BootloaderId : adapter.ApplicationId) == productId) {

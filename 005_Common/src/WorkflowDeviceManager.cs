@@ -163,11 +163,19 @@ namespace Common
         /// </summary>
         public void UnlockDevice(CommonDevice device)
         {
+            UnlockDevice(device.PropertyContainer.ApplicationId);
+        }
+
+        /// <summary>
+        /// Unlocks by the application id the device was locked under, which a reset can change.
+        /// </summary>
+        public void UnlockDevice(int applicationId)
+        {
             Pair<Action<bool>,Guid> onLockObtained = null;
             LinkedList<Pair<Action<bool>, Guid>> waitingForLockList;
             lock (syncState.LockedDevices)
             {
-                if (syncState.WaitingForLock.TryGetValue(device.PropertyContainer.ApplicationId, out waitingForLockList)
+                if (syncState.WaitingForLock.TryGetValue(applicationId, out waitingForLockList)
                     && waitingForLockList.Count > 0)
                 {
                     onLockObtained = waitingForLockList.First.Value;
@@ -177,7 +185,7 @@ namespace Common
                 else
                 {
                     syncState.CancelToken = Guid.Empty;
-                    syncState.LockedDevices.Remove(device.PropertyContainer.ApplicationId);
+                    syncState.LockedDevices.Remove(applicationId);
                 }
             }
 

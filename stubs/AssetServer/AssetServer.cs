@@ -11,6 +11,9 @@
 //   DELETE <file>         removes the file
 // The client uses files/<storage>/<name>, objects/<storage>/<id>.json, reports/<type>/ (tracking,
 // crash), system/<object>.json, products/<appId>/<object>.json and products/<appId>/<list>/[<preset>/].
+// A product's folder: <object>.json for Support, VoicePrompt and FirmwareVersion, Preset/<preset>/ with one
+// JSON PresetInfo file per preset, <preset> being Mode, Mic, Game, Chat, AUDIO or VOICES (always these names),
+// and VoicePrompt/ with one JSON VoicePromptInfo file per voice prompt.
 // POST and DELETE need "Authorization: Bearer <token>" except under reports/. Missing paths answer 404.
 using System;
 using System.Collections.Generic;

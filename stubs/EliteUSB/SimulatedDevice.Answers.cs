@@ -24,7 +24,7 @@ namespace EliteUSB
             DX_VIPERP_USB_MODE_CNX = 0x89, DX_AUDIO_LOOPBACK = 0x8A, DX_SC_MODE = 0x8B, DX_CHANGE_PRESET = 0x8C, DX_VOLUME = 0x8D,
             DX_SET_EFFECTS = 0x8E, DX_VIPER_MODE = 0x8F, DX_APP_SPECIFIC = 0x90, DX_ENABLE_SHH_MFB = 0x91, DX_ENABLE_MIC_MONITOR = 0x92,
             DX_MIC_MUTE = 0x93, DX_ERASE_EXT_FLASH = 0x94, DX_WRITE_EXT_FLASH = 0x95, DX_AVR_TO_PIC = 0x96, DX_ATTINY_INIT = 0x97,
-            DX_ATTINY_WRITE = 0x98,
+            DX_ATTINY_WRITE = 0x98, DX_BT_WRITE = 0x99,
             AVR_POWER_ON = 0xC0, AVR_POWER_OFF = 0xC1, AVR_QUERY_VERSION = 0xC2, AVR_TO_BOOTLOADER = 0xC3, AVR_RESET = 0xC4,
             AVR_PAIR_START = 0xC5, AVR_MAC_STATE = 0xC6, AVR_MEMORY_PEEK = 0xC7, AVR_JAGUAR_PROMPTS = 0xC8,
             AVRBL_CHIP_ID = 0xD0, AVRBL_SELECT_CHIP = 0xD1, AVRBL_ENTER_PROGRAMMING = 0xD2, AVRBL_SET_ADDRESS = 0xD3, AVRBL_SYNC = 0xD5, AVRBL_ERASE_BLOCK = 0xD4, AVRBL_READ_BLOCK = 0xD6,
@@ -90,6 +90,8 @@ namespace EliteUSB
         /// <summary>The voice prompts last streamed to the ISD chip.</summary>
         public byte[] VoicePrompts = new byte[0];
         public byte[] TinyFlash = Erased(0x2000);
+        /// <summary>The Bluetooth module's firmware and its EEPROM, as the diagex Bluetooth writes left them.</summary>
+        public byte[] BluetoothFlash = Erased(0x80000), BluetoothEeprom = Erased(0x8000);
         /// <summary>AVR data memory that memory peeks read, and the AVR chip id its bootloader reports.</summary>
         public byte[] Memory = new byte[0x10000];
         public byte AvrChipId = 0x0C;
@@ -126,7 +128,7 @@ namespace EliteUSB
                     {
                         return Error();
                     }
-                    if (command >= DX_READ_EEPROM && command <= DX_ATTINY_WRITE)
+                    if (command >= DX_READ_EEPROM && command <= DX_BT_WRITE)
                     {
                         return AnswerDiagex(packet);
                     }
@@ -406,6 +408,10 @@ namespace EliteUSB
                     return reply;
                 case DX_ATTINY_WRITE:
                     reply[3] = WriteRecord(TinyFlash, payload, false) ? ACK : ERROR;
+                    return reply;
+                case DX_BT_WRITE:
+                    // target (0 firmware, 1 EEPROM), address, length, data
+                    Array.Copy(payload, 6, payload[0] == 0 ? BluetoothFlash : BluetoothEeprom, Be32(payload, 1), payload[5]);
                     return reply;
             }
             return Error();

@@ -1,7 +1,9 @@
 // Stand-in for the USB hardware behind EliteUSB: simulated headsets and transmitters on a simulated bus.
 // Which devices are plugged at start comes from the ELITEUSB_DEVICES environment variable or, when it is
 // unset, from the file EliteUSB.devices next to the program: hexadecimal "vid:pid[:bootloader]" entries
-// separated by commas, semicolons or line breaks, e.g. "10F5:2183, 10F5:216D:bootloader".
+// separated by commas, semicolons or line breaks, e.g. "10F5:2183, 10F5:216D:bootloader". An application
+// entry may add its bootloader's ids, "vid:pid:bootloader vid:bootloader pid" (e.g. "10F5:2137:10F5:2136"),
+// so that a reset to the bootloader (the start of a firmware update) re-attaches it under them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -66,7 +68,12 @@ namespace EliteUSB
                 string[] parts = entry.Trim().Split(':');
                 if (parts.Length >= 2)
                 {
-                    Plug(Convert.ToInt32(parts[0], 16), Convert.ToInt32(parts[1], 16), parts.Length > 2 && parts[2].Trim() == "bootloader");
+                    SimulatedDevice device = Plug(Convert.ToInt32(parts[0], 16), Convert.ToInt32(parts[1], 16), parts.Length > 2 && parts[2].Trim() == "bootloader");
+                    if (parts.Length == 4)
+                    {
+                        device.BootloaderVendorId = Convert.ToInt32(parts[2], 16);
+                        device.BootloaderProductId = Convert.ToInt32(parts[3], 16);
+                    }
                 }
             }
         }

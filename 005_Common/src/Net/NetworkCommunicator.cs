@@ -62,6 +62,7 @@ namespace Common.Net
         }
 
         private readonly SemaphoreSlim requestSlots;
+        private readonly object completedSync = new object();
         private CancellationTokenSource cancelSource = new CancellationTokenSource();
         private string authToken;
 
@@ -69,7 +70,7 @@ namespace Common.Net
 
         /// <summary>
         /// Raised once per request, on a background thread, whether it succeeded, failed or was
-        /// cancelled.
+        /// cancelled; one call at a time, also when requests run concurrently.
         /// </summary>
         public event EventHandler<NetworkCommunicatorEventArgs> Completed;
 
@@ -183,13 +184,19 @@ namespace Common.Net
             Send(args, "products/" + applicationId + "/" + objectType + ".json", "GET", null, null, data => FromJson(data, type));
         }
 
+        /// <summary>
+        /// The folder of each preset type's list, by value: a fixed name, as .NET does not promise
+        /// which name ToString gives an aliased value (Chat is also CHAT).
+        /// </summary>
+        private static readonly string[] presetFolders = { "", "Mode/", "Mic/", "Game/", "Chat/", "AUDIO/", "VOICES/" };
+
         public void DownloadProductListResourceAsync(ListType listType, int applicationId, PresetType presetType)
         {
             var args = Args(DUDOperation.Download, RequestType.List);
             args.DownloadParameters.ListType = listType;
             args.DownloadParameters.PresetType = presetType;
             var type = listType == ListType.Preset ? typeof(List<PresetInfo>) : typeof(List<VoicePromptInfo>);
-            Send(args, "products/" + applicationId + "/" + listType + "/" + (presetType == PresetType.Unknown ? "" : presetType + "/"),
+            Send(args, "products/" + applicationId + "/" + listType + "/" + presetFolders[(int)presetType],
                 "GET", null, null, data => FromJson(data, type));
         }
 
@@ -316,7 +323,7 @@ namespace Common.Net
                 {
                     args.Exception = ex;
                 }
-                Completed.SafeInvoke(this, args);
+                lock (completedSync) Completed.SafeInvoke(this, args);
             });
         }
 

@@ -38,11 +38,13 @@ namespace Common.Workflow
             }
             else
             {
-                CommunicationManager.AsyncObtainDeviceLock(device, gotLock => RunOnBackgroundThread(workflow, device), Guid.NewGuid());
+                // A reset during the run can change the device's application id: unlock the one locked.
+                int lockedId = device.PropertyContainer.ApplicationId;
+                CommunicationManager.AsyncObtainDeviceLock(device, gotLock => RunOnBackgroundThread(workflow, lockedId), Guid.NewGuid());
             }
         }
 
-        private void RunOnBackgroundThread(Workflow workflow, CommonDevice lockedDevice)
+        private void RunOnBackgroundThread(Workflow workflow, int? lockedId)
         {
             Thread runner = new Thread(() =>
             {
@@ -54,9 +56,9 @@ namespace Common.Workflow
                 finally
                 {
                     workflow.WorkflowChanged -= Workflow_WorkflowChanged;
-                    if(lockedDevice != null)
+                    if(lockedId != null)
                     {
-                        CommunicationManager.UnlockDevice(lockedDevice);
+                        CommunicationManager.UnlockDevice(lockedId.Value);
                     }
                 }
             });

@@ -599,9 +599,9 @@ namespace BravoLio.Bridge.Model
         {
             LinkedList<WorkflowNode> nodes = new LinkedList<WorkflowNode>();
 
-            // Base mask 48 holds none of the bits that the cache check tests. Below, the support
-            // info (64) is added once if there is a driver installer cab, and 128 once if there is a
-            // preset that is neither Default nor Master. For example, with both, 48 | 64 | 128 = 240.
+            // Base mask 48 holds none of the bits that the cache check tests. Below, 256 is added
+            // once if there is a driver installer cab, and 128 once if there is a preset that is
+            // neither Default nor Master. For example, with both, 48 | 256 | 128 = 432.
             short aggregateMask = 48;
 
 
@@ -615,7 +615,7 @@ namespace BravoLio.Bridge.Model
                 if (assetGroup.AssetType == DeviceAssetType.DriverInstallerCab && !driverDownloaded)
                 {
                     driverDownloaded = true;
-                    aggregateMask |= (short)AggregateDownloadID.Driver;
+                    aggregateMask |= 256;
                 }
                 else if (!presetDownloaded && assetGroup.PresetType != PresetAssetType.Default && assetGroup.PresetType != PresetAssetType.Master)
                 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Common.DTO;
 using Common.Net;
@@ -79,6 +80,14 @@ namespace Common.Workflow.Nodes
         private VoicePromptInfo specificVoicePromptInfo;
 
         private AssetManifest assetManifest;
+
+        /// <summary>
+        /// A completion names no device, so downloaders take turns (a Tx and its Rx flashed together
+        /// each get their own images): one holds the turn from its first request until it has
+        /// finished, errored or been cancelled.
+        /// </summary>
+        private static readonly SemaphoreSlim downloadTurn = new SemaphoreSlim(1);
+        private int holdsTurn;
 
         #endregion
 
@@ -260,8 +269,8 @@ namespace Common.Workflow.Nodes
         #region Event Handlers
         /// <summary>
         /// Handles every completion raised by the shared communicator. Only results whose key is
-        /// still outstanding are stored, so repeated or foreign completions of the same type are
-        /// ignored.
+        /// still outstanding are stored, so repeated completions of the same type are ignored;
+        /// another downloader's results cannot arrive while this one holds the turn.
         /// </summary>
         public void OnDownloadComplete(object sender, NetworkCommunicatorEventArgs args)
         {
@@ -504,6 +513,9 @@ namespace Common.Workflow.Nodes
                     return;
                 }
 
+                downloadTurn.Wait();
+                holdsTurn = 1;
+                if (this.IsCancelled) { EndTurn(); return; }
                 NetworkCommunicator.DefaultCommunicator.Completed += new EventHandler<NetworkCommunicatorEventArgs>(this.OnDownloadComplete);
                 // Held while the list is built so that DownloadWasOnList, which takes the same
                 // lock, cannot remove entries mid-construction.
@@ -820,6 +832,12 @@ namespace Common.Workflow.Nodes
             // compare equal.
             NetworkCommunicator.DefaultCommunicator.Completed -= new EventHandler<NetworkCommunicatorEventArgs>(this.OnDownloadComplete);
             NetworkCommunicator.DefaultCommunicator.CancelAllDownloads();
+            EndTurn();
+        }
+
+        private void EndTurn()
+        {
+            if (Interlocked.Exchange(ref holdsTurn, 0) == 1) downloadTurn.Release();
         }
 
         protected override void OnCopyContext(WorkflowContext context)
@@ -857,6 +875,7 @@ namespace Common.Workflow.Nodes
                 // Unsubscribes before reporting completion, so later completions on the shared
                 // communicator do not reach this node.
                 NetworkCommunicator.DefaultCommunicator.Completed -= new EventHandler<NetworkCommunicatorEventArgs>(this.OnDownloadComplete);
+                EndTurn();
                 OnWorkflowNodeChanged(WorkflowEventType.Progress, this.progressMessage, 1.0f);
                 // Finished follows the final Progress event after 250 ms, on a continuation
                 // thread.
