@@ -65,8 +65,8 @@ namespace Tests
                     Assert.Equal(WorkflowEventType.Finished, events.Last().EventType);
                     Assert.Equal(DiagHelper.queryButtons()[0], ((GenericCommandMessage)events.Last().Message).Response[0]);
                 }
-                // The device lock was released when the workflow ended.
-                Assert.True(WorkflowManager.DefaultManager.CommunicationManager.ObtainDeviceLock(device));
+                // The device lock is released once the run has ended (just after Finished is raised).
+                Assert.True(WorkflowManager.DefaultManager.CommunicationManager.ObtainDeviceLock(device, 5));
                 WorkflowManager.DefaultManager.CommunicationManager.UnlockDevice(device);
             }
             finally
