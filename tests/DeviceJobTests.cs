@@ -125,6 +125,11 @@ namespace Tests
             CommonDevice avr = Plug(CommonDeviceAdapterIds.Gto_Tx, false, out SimulatedDevice avrSimulated);
             avrSimulated.FirmwareVersion = new[] { 1, 2, 3, 0 };
             Assert.Equal("1.2.3.0", Finished<DeviceInfoMessage>(avr, new DeviceInfoProcess(avr, false, false, WorkflowTolerance.None)).FirmwareVersion.ToString());
+
+            // a LightXU headset is powered up first and answers its version in binary
+            CommonDevice lightXU = Plug(CommonDeviceAdapterIds.S700Xv2, false, out SimulatedDevice lightXUSimulated);
+            lightXUSimulated.FirmwareVersion = new[] { 2, 0, 7, 0 };
+            Assert.Equal("2.0.7.0", Finished<DeviceInfoMessage>(lightXU, new DeviceInfoProcess(lightXU, false, false, WorkflowTolerance.None)).FirmwareVersion.ToString());
         }
 
         [Fact]

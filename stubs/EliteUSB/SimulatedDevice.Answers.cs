@@ -72,6 +72,8 @@ namespace EliteUSB
 
         /// <summary>Next-gen firmware reports its version as binary bytes, older firmware as ASCII digits.</summary>
         public bool NextGenVersioning;
+        /// <summary>Products whose LightXU firmware reports major, minor and release as binary bytes.</summary>
+        private static readonly int[] LightXUProducts = { 1318, 8585, 8590, 8699, 8741, 8743 };
         /// <summary>Firmware API level: from 2.5 on the Bluetooth version is reported as numbers, before as text.</summary>
         public float ApiLevel = 2.5f;
         public int[] BootloaderVersion = { 1, 0 };
@@ -185,6 +187,13 @@ namespace EliteUSB
                         reply[3] = (byte)v[1];
                         reply[4] = (byte)(v[2] >> 8);
                         reply[5] = (byte)v[2];
+                    }
+                    else if (LightXUProducts.Contains(ProductId))
+                    {
+                        for (int i = 0; i < 3; i++)
+                        {
+                            reply[2 + i] = (byte)v[i];
+                        }
                     }
                     else
                     {
