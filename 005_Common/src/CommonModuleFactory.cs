@@ -18,9 +18,9 @@ namespace Common
         {
             System.Reflection.Assembly entryAssembly = System.Reflection.Assembly.GetEntryAssembly();
             System.Reflection.Assembly systemAssembly = System.Reflection.Assembly.GetAssembly(typeof (CommonModuleFactory));
-            // GetEntryAssembly can return null when hosted by unmanaged code, which would throw
-            // here and fail the whole type initializer.
-            KEY_BYTES_ROOT = entryAssembly.GetName().GetPublicKey();
+            // GetEntryAssembly can return null when hosted by unmanaged code; the root key is then
+            // left null.
+            KEY_BYTES_ROOT = entryAssembly != null ? entryAssembly.GetName().GetPublicKey() : null;
             KEY_BYTES_SYS = systemAssembly.GetName().GetPublicKey();
 
             // Hooked once here so dependencies of plug-ins loaded from sub-folders can be found,
@@ -31,7 +31,7 @@ namespace Common
         static System.Reflection.Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
         {
             System.Reflection.Assembly assembly = null;
-            string path = args.Name.Substring(0, args.Name.IndexOf(",")) + ".dll";
+            string path = args.Name.Split(',')[0] + ".dll";
 
             // Lookups are cached by file name, including failures, so a later request for the same
             // name returns the cached result, null included, without probing again.
@@ -190,10 +190,17 @@ namespace Common
 
                     foreach (string module in Directory.GetFiles(folderPath, "*.dll", SearchOption.TopDirectoryOnly))
                     {
-                        if (CanLoadAssembly(module, trustedPublicKey))
+                        try
                         {
-                            aggregateCatalog.Catalogs.Add(
-                                new AssemblyCatalog(module));
+                            if (CanLoadAssembly(module, trustedPublicKey))
+                            {
+                                aggregateCatalog.Catalogs.Add(
+                                    new AssemblyCatalog(module));
+                            }
+                        }
+                        catch (BadImageFormatException bife)
+                        {
+                            Logger.LogException(bife, "Skipping file that is not a .NET assembly.");
                         }
                     }
 
@@ -234,7 +241,7 @@ namespace Common
             if (an != null)
             {
                 byte[] publicKey = an.GetPublicKey();
-                if(publicKey != null)
+                if(publicKey != null && publicKey.Length > 0)
                 {
                     return (an.GetPublicKey().SequenceEqual(trustedPublicKey));
                 }
