@@ -359,7 +359,10 @@ namespace Common.Gardavex
                 case 1:
                     // Marks completion so the next version report also raises
                     // dfuInfoResponseStatus.
-                    dfuProgress(1);
+                    if (dfuProgress != null)
+                    {
+                        dfuProgress(1);
+                    }
                     isUpdate = true;
                     if (dfuInfoResponseStatus != null)
                     {
