@@ -225,7 +225,7 @@ namespace Common.Workflow.Nodes
                     // Two consecutive bytes form a 16-bit bit field. For example, 0x05 then 0x00
                     // gives 0x0005, with bits 0 and 2 set.
                     int btnData = usbData[digitalIndexArray[i]] | usbData[digitalIndexArray[i] + 1] << 8;
-                    for (byte j = 0; j < Device.PropertyContainer.Buttons.Count(); j++)
+                    for (byte j = 0; j < 16; j++)
                     {
                         int mask = 0x1 << j;
                         if (mask == (btnData & mask))
@@ -294,6 +294,7 @@ namespace Common.Workflow.Nodes
                         if (!Device.WriteBytes(diagMessage))
                         {
                             OnTryAgain(new Exception("Button Test Process: AVR device power off command FAIL"));
+                            return;
                         }
 
                         // This gives the power-off command time (100 ms) before the node finishes.
