@@ -43,6 +43,7 @@ namespace Common.Workflow.Nodes
             else 
             {
                 OnErrored(new Exception("Device Changed Fail"));
+                return;
             }
 
             // Success needs both halves: the old device must have dropped off and the new one must
