@@ -37,11 +37,12 @@ namespace Common.Workflow.Nodes
 					Device.PropertyContainer.CommandDestination,
 					Device.PropertyContainer.CommandSource);
 
-				// A failed surround-mode write or empty read asks for a retry, but the preset
-				// packet below is still sent in the same attempt.
+				// A failed surround-mode write or empty read asks for a retry and ends this
+				// attempt before the preset packet is sent.
 				if (!Device.WriteBytes(changeSCModePacket))
 				{
 					OnTryAgain(new Exception("Change preset failed - write change surround mode packet"));
+					return;
 				}
 				else
 				{
@@ -49,6 +50,7 @@ namespace Common.Workflow.Nodes
 					if (changeSCModeResultBytes == null)
 					{
 						OnTryAgain(new Exception("Change preset failed - read change surround mode packet result"));
+						return;
 					}
                     else
                     {
