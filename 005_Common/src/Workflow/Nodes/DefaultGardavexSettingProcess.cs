@@ -40,11 +40,15 @@ namespace Common.Workflow.Nodes
 
         private void RunGardavexDeviceDefaultsProcess()
         {
-            // Devices of any other MCU type get nothing sent, and this method does not call
+            // Devices of any other MCU type get nothing sent, and this method calls
             // OnFinished for them.
             if (Device.PropertyContainer.McuType == McuType.GARDAVEX)
             {                
                 SendDefaultValue();
+            }
+            else
+            {
+                OnFinished();
             }
         }
 
