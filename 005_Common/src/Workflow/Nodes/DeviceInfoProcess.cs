@@ -97,6 +97,8 @@ namespace Common.Workflow.Nodes
         /// </summary>
         protected override void OnCancel()
         {
+            this.gardavexManager.ResponseFirmwareVersionCompleted -= this.GardavexManager_ResponseFirmwareVersionCompleted;
+            this.gardavexManager.dfuInfoResponseStatus -= this.GardavexUpdateStatus;
         }
 
         /// <summary>
@@ -155,6 +157,8 @@ namespace Common.Workflow.Nodes
 
         protected void ReadGardavexDeviceInfo()
         {
+            this.gardavexManager.ResponseFirmwareVersionCompleted -= this.GardavexManager_ResponseFirmwareVersionCompleted;
+            this.gardavexManager.dfuInfoResponseStatus -= this.GardavexUpdateStatus;
             this.gardavexManager.ResponseFirmwareVersionCompleted += this.GardavexManager_ResponseFirmwareVersionCompleted;
             this.gardavexManager.dfuInfoResponseStatus += this.GardavexUpdateStatus;
 
@@ -254,13 +258,14 @@ namespace Common.Workflow.Nodes
 
                             Common.Gardavex.GardavexManager.Inst.CloseConnection();
                             gardavexManager.dfuInfoResponseStatus -= this.GardavexUpdateStatus;
+                            return;
                         }
                     }
 
                 }
 
-                // Reached on every non-null response, so for dongle-class devices during a flash
-                // OnFinished is invoked twice.
+                // Reached on every non-null response except dongle-class devices during a flash,
+                // which have already finished above.
                 this.OnFinished();
             }
             else
@@ -285,6 +290,8 @@ namespace Common.Workflow.Nodes
                 if (countRequestFirmwareVersion == maxCount)
                 {
                     this.countRequestFirmwareVersion = 0;
+                    gardavexManager.ResponseFirmwareVersionCompleted -= this.GardavexManager_ResponseFirmwareVersionCompleted;
+                    gardavexManager.dfuInfoResponseStatus -= this.GardavexUpdateStatus;
                     OnErrored(new Exception(message));
                 }
                 else
