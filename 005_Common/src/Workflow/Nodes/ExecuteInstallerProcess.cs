@@ -203,6 +203,11 @@ namespace Common.Workflow.Nodes
                     }
                     else
                     {
+                        // 3010 and 1641 mean installed, with a restart needed or started.
+                        if (frameworkProcess.ExitCode != 0 && frameworkProcess.ExitCode != 3010 && frameworkProcess.ExitCode != 1641)
+                        {
+                            throw new Exception("msiexec.exe exited with code " + frameworkProcess.ExitCode + ".");
+                        }
                         OnWorkflowNodeChanged(WorkflowEventType.Progress, ProgressMessage, 1f);
                     }
                 }
