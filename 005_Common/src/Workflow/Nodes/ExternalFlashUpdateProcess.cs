@@ -626,6 +626,10 @@ namespace Common.Workflow.Nodes
 						dataLen = (ushort)(prevDataLen + lastDataLen);
 						address = prevAddress;
 						hexIndex = nextIndex + 1;
+						if (hexIndex >= hexLen)
+						{
+							sequenceIndicator = EXT_FLASH_LAST_PACKET;
+						}
 					}
 				}
 				else
