@@ -244,24 +244,33 @@ namespace Common.Workflow.Nodes
                 installerPath = System.IO.Directory.GetCurrentDirectory() + "\\SkyUpdaterBootloader.exe";
             }
 
+            bool failed = false;
             if (File.Exists(installerPath))
             {
                 try
                 {
                     RunProcessSilent(@installerPath);
+                    failed = silentInstaller.ExitCode != (int)EXIT_CODE.SUCCESS;
                 }
                 catch (Exception ex)
                 {
                     ProgressMessage.Exception = ex;
                     Logger.LogException(ex);
+                    failed = true;
+                    OnErrored(ex);
                 }
             }
             else
             {
+                failed = true;
                 OnErrored(new Exception("SkyUpdater.exe does not exist"));
             }
-            OnProgress(1f);
             ResetDeviceProcess.GetResettingDevices().Remove(pid);
+            if (failed)
+            {
+                return;
+            }
+            OnProgress(1f);
             OnFinished();
         }
 
@@ -656,6 +665,11 @@ namespace Common.Workflow.Nodes
                 Logger.LogInfo("[FirmwareUpdateProcess] StartUpdateFirmware " + Device.PropertyContainer.ApplicationId);
                 ResetDeviceProcess.GetResettingDevices().Add(Device.PropertyContainer.ApplicationId);
                 GardavexManager.Inst.StartUpdateFirmware(fullfileName);
+            }
+            else
+            {
+                GardavexManager.Inst.dfuInfoResponseStatus -= GardavexUpdateStatus;
+                OnTryAgain(new Exception("Firmware Update Process: Could Not Connect To Gardavex Device"));
             }
         }
 
