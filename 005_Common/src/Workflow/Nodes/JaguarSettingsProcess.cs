@@ -36,7 +36,6 @@ namespace Common.Workflow.Nodes
                             // calls.
                             if(!WritePromptsLevel(parameter))
                             {
-                               OnTryAgain(new Exception("Prompts Level Faild"));
                                return;
                             }
                             break;
