@@ -96,12 +96,14 @@ namespace Common.Workflow.Nodes
                      break;
 
                  case Common.DTO.DeviceSettingsInfo.Setting.DisableSHHAndMic:
-                     DisableMicSHH(true);
+                     if (!DisableMicSHH(true))
+                         return;
 
                      break;
 
                  case Common.DTO.DeviceSettingsInfo.Setting.DisableSHH:
-                     DisableSHH(true);
+                     if (!DisableSHH(true))
+                         return;
                      break;
 
                  case Common.DTO.DeviceSettingsInfo.Setting.EnableSHHAndMic:
@@ -134,9 +136,10 @@ namespace Common.Workflow.Nodes
                          if (deviceInfoMsg.ConnectionState >= 5)
                          {
                              // The order matters here: listening features and the mic monitor are
-                             // turned off before the headset is read. The return value is ignored,
-                             // so a failure here does not stop the headset read.
-                             DisableMicSHH(false);
+                             // turned off before the headset is read. A failed base write starts a
+                             // retry and stops here; a failed headset write does not stop the read.
+                             if (!DisableMicSHH(false))
+                                 return;
                              // Get Mic Mute commands to simulate toggle buttons. 
                              command = DiagHelper.DiagexAppSpecificCommand(new byte[] { 0x20 }, DiagHelper.DiagExDst.PairedHeadset, cDevice.PropertyContainer.CommandSource);
                              if (!WriteThenReadPairedHeadset(command, false))
@@ -182,7 +185,7 @@ namespace Common.Workflow.Nodes
         }
         /// <summary>
         /// This sends two commands in order: the base write must succeed, and it starts a retry if
-        /// it fails. A failure on the headset write is only logged. Both paths return false.
+        /// it fails. A failure on the headset write is only logged. Only the base failure returns false.
         /// </summary>
         private bool DisableMicSHH(bool isBgCallback = false)
         {
@@ -199,7 +202,7 @@ namespace Common.Workflow.Nodes
             if (!WriteThenReadPairedHeadset(command, isBgCallback))
             {
                 Logger.LogException(new Exception("Disable Mic Monitor Failed"));
-                return false;
+                return true;
             }
 
             return true;
