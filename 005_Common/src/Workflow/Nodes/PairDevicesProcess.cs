@@ -40,6 +40,7 @@ namespace Common.Workflow.Nodes
             OZML_LINKSTATE_QUICK_PAIRING,        // Device IS NOT linked AND IS IN quick-pairing mode
             OZML_LINKSTATE_UNKNOWN
         };
+        private bool pairStatusReadFailed;
         /// <span class="code-SummaryComment"><summary></span>
         /// PairDevicesProcess Node
         /// </summary>
@@ -56,6 +57,7 @@ namespace Common.Workflow.Nodes
         /// </summary>
         protected override void OnAttemptStarted()
         {
+            pairStatusReadFailed = false;
             // Pairing is skipped, and the node finishes at once, when either device does not ask
             // to pair after a firmware update.
             if (!Device.PropertyContainer.PairAfterFirmwareUpdate)
@@ -63,7 +65,7 @@ namespace Common.Workflow.Nodes
                 OnProgress(1.0f);
                 OnFinished();
             }
-            else if (SecondDevice != null && !SecondDevice.PropertyContainer.PairAfterFirmwareUpdate)
+            else if (SecondDevice == null || !SecondDevice.PropertyContainer.PairAfterFirmwareUpdate)
             {
                 OnProgress(1.0f);
                 OnFinished();
@@ -72,6 +74,10 @@ namespace Common.Workflow.Nodes
             {
                 OnProgress(1.0f);
                 OnFinished();
+            }
+            else if (pairStatusReadFailed)
+            {
+                return;
             }
             else
             {
@@ -144,6 +150,7 @@ namespace Common.Workflow.Nodes
             while (cnt-- > 0)
             {
                 System.Threading.Thread.Sleep(1000);
+                pairStatusReadFailed = true;
 
                 if (McuType.AVR == Device.PropertyContainer.McuType)
                 {
@@ -180,6 +187,8 @@ namespace Common.Workflow.Nodes
                 }
                 else
                     secondDeviceAvrMacState = PairDevicesMacCtxtState.MacCtxtState_Active; //Don't know State
+
+                pairStatusReadFailed = false;
 
                 // For a Raptor with a RaptorTx, both Ozmo states must be LINKED. The AVR check
                 // below can still succeed for this pair, because the fallback above sets both AVR
