@@ -118,8 +118,7 @@ namespace Common.Workflow.Nodes
 
         private void StartResetProcess()
         {
-            // Third-party devices finish here but do not return, so execution falls through into
-            // the steps below.
+            // Third-party devices finish here and return without running the steps below.
             if(Device.PropertyContainer.McuType == McuType.THIRDPARTY)
             {
                 //It successfully reset in the context menu, for the wait animation to last a few seconds this process was created
@@ -132,6 +131,7 @@ namespace Common.Workflow.Nodes
 
                 OnProgress(1);
                 OnFinished();
+                return;
             }
 
             // These devices are not expected to reappear after a mode switch, so only a plain
