@@ -102,29 +102,35 @@ namespace Common.Workflow.Nodes
             ResetDeviceProcess.GetResettingDevices().Add(applicationId);
 
             string bootinstallerExePath = Directory.GetCurrentDirectory() + @"\SkyUpdaterBootloader.exe";
+            bool failed = false;
             if (File.Exists(bootinstallerExePath))
             {
                 try
                 {
                     RunProcessSilent(bootinstallerExePath);
+                    failed = silentInstaller.ExitCode != (int)EXIT_CODE.SUCCESS;
                 }
                 catch (Exception ex)
                 {
                     ProgressMessage.Exception = ex;
                     Logger.LogException(ex);
+                    OnErrored(ex);
+                    failed = true;
                 }
             }
             else
             {
                 OnErrored(new Exception("SkyUpdaterBootloader.exe does not exist"));
-
+                failed = true;
             }
 
-            OnProgress(1.0f);
+            if (!failed)
+                OnProgress(1.0f);
 
             ResetDeviceProcess.GetResettingDevices().Remove(applicationId);
 
-            OnFinished();
+            if (!failed)
+                OnFinished();
         }
         private const string InstallingDriverError = "An error occured while updating the driver ({0}). Would you like to try again?";
         private Process silentInstaller;
