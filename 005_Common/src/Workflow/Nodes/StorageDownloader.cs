@@ -101,6 +101,11 @@ namespace Common.Workflow.Nodes
 
         protected void DefaultCommunicator_Completed(object sender, NetworkCommunicatorEventArgs e)
         {
+            if (e.DownloadParameters != null && e.DownloadParameters.StorageType != StorageType)
+            {
+                return;
+            }
+
             if (e.OperationType == DUDOperation.Download)
             {
                 if (e.Exception != null)
