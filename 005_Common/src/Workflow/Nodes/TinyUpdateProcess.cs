@@ -193,6 +193,10 @@ namespace Common.Workflow.Nodes
 				while (retryBuffer == null)
 				{
 					// try to refeed read until success
+					if (IsCancelled)
+					{
+						return;
+					}
 					OnWaitForDevice(25, (float)((float)roundedProgress / 100.0), 0);
 					retryBuffer = Device.ReadBytes(0);
                 }
