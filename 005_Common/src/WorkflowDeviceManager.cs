@@ -91,9 +91,8 @@ namespace Common
         public void CancelLock(CommonDevice device, Guid requestId)
         {
             bool didCancel = false;
-            // This locks syncState, not LockedDevices as the other methods do, so it does not
-            // exclude them.
-            lock (syncState)
+            // This locks LockedDevices, as the other methods do, so it excludes them.
+            lock (syncState.LockedDevices)
             { 
                 // A match means this request holds the lock now, so it is released through
                 // UnlockDevice, which hands it to the next waiter.
@@ -142,7 +141,8 @@ namespace Common
                     if (device.PropertyContainer is ApiDevices.TwoPointFive.ViperX) //if the device is a ViperX
                     {
                         // No locks outstanding.
-                        if (!syncState.WaitingForLock.TryGetValue((int)DeviceApplicationIds.ViperX, out waitingForLock))
+                        if (!syncState.WaitingForLock.TryGetValue((int)DeviceApplicationIds.ViperX, out waitingForLock)
+                            || waitingForLock.Count == 0)
                         {
                             // Unlock all old devices
                             syncState.LockedDevices.Remove((int)DeviceApplicationIds.ViperX);
