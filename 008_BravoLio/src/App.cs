@@ -117,9 +117,9 @@ namespace BravoLio
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                throw;
+                Logger.LogException(ex);
             }
         }
 
