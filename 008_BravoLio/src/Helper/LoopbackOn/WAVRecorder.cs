@@ -105,9 +105,12 @@ namespace BravoLio.Helper.LoopbackOn
         private void waveSource_RecordingStopped(object sender, StoppedEventArgs e)
         {
             Console.WriteLine("waveSource_RecordingStopped()");
-            // This can run after Stop has already cleared WaveIn and WaveFile; the null checks
-            // make that second cleanup a no-op.
+            // This can run after Stop has already cleared WaveIn and WaveFile; the capture device
+            // that raised the event is then released through the sender.
             this.Stopwatch.Stop();
+            if (WaveIn == null && sender is WaveInEvent stoppedWaveIn) {
+                stoppedWaveIn.Dispose();
+            }
             if (WaveIn != null) {
                 this.WaveIn.StopRecording();
                 this.WaveIn.Dispose();
