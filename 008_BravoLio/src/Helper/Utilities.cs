@@ -191,7 +191,7 @@ namespace BravoLio.Helper
                 // On Windows 10 apparently it can take a second or two for
                 // the device to be ready after copying the INF over, so if
                 // it's not there on the first try let's wait a bit
-                Thread.Sleep(10);
+                Thread.Sleep(500);
             } while (!found && tries < 5);
 
             return found;
