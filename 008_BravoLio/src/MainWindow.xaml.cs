@@ -183,7 +183,7 @@ namespace BravoLio {
 							localTestServiceVersion = Version.Parse((string)keyPath1.GetValue("DisplayVersion"));
 						}
 					}
-					if (localTestServiceVersion < remoteTestServiceVersion) {
+					if (localTestServiceVersion == null || localTestServiceVersion < remoteTestServiceVersion) {
 						if (this.IsNetworkLikelyAvailable()) {
 							ftpClient.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed);
 							ftpClient.DownloadProgressChanged += new DownloadProgressChangedEventHandler(FTPDownloadProgressChanged);
@@ -307,6 +307,15 @@ namespace BravoLio {
 		private void Completed(object sender, AsyncCompletedEventArgs e) {
 			if (e.Cancelled) {
 				System.Windows.MessageBox.Show("Download has been canceled.");
+			} else if (e.Error != null) {
+				Dispatcher.Invoke(new Action(() =>
+				{
+					pop.Close();
+					sdr.Owner = this;
+					this.IsEnabled = false;
+					sdr.Show();
+					this.IsEnabled = true;
+				}));
 			} else {
 				Dispatcher.Invoke(new Action(() =>
 				{
