@@ -614,9 +614,13 @@ namespace BravoLio.Manager
                     {
                         result = GamePresetManager.Shared.ImportGamePresetFromGlobalPreset(globalPreset.preset.gamePreset);
                     }
+                    else
+                    {
+                        result = true;
+                    }
 
-                    // result is only true here when the embedded game preset imported, and adding
-                    // is skipped when it did not.
+                    // result is only false here when an embedded game preset failed to import, and
+                    // adding is skipped then.
                     result = result && AddGlobalPreset(globalPreset);
 
                     if (result)
@@ -670,6 +674,7 @@ namespace BravoLio.Manager
                     {
                         globalPresetList.Add(preset);
                     }
+                    globalPresetOfDevice.GlobalPresets = globalPresetList;
                 }
 
 
