@@ -417,7 +417,7 @@ namespace BravoLio.Model
 
 		private static void ForceTBSettings(ApplicationSettings currentSettings)
 		{
-			if (currentSettings.NetworkSettings == null || currentSettings.NetworkSettings.Protocol != Common.Net.NetworkCommunicationProtocol.SFTP)
+			if (currentSettings.NetworkSettings == null)
 				currentSettings.NetworkSettings = BuildConfig.PrimaryFTPSettings.StrongTypedClone();
 
 			currentSettings.DeviceSettings.DeviceCountType = DeviceCountType.Off;
