@@ -31,7 +31,7 @@ namespace BravoLio.View.Content.Shared
         /// </summary>
         private void OnSetTextChanged(DependencyPropertyChangedEventArgs e)
         {
-            ToolTipMessage.Text = e.NewValue.ToString();
+            ToolTipMessage.Text = e.NewValue?.ToString();
         }
 
         public string Text
