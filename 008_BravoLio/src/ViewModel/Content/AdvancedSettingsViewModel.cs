@@ -14,6 +14,7 @@ using Common;
 using Common.DTO;
 using Common.Workflow;
 using System.Text.RegularExpressions;
+using System.Globalization;
 using EliteUSB;
 using HEAD = BravoLio.Bridge.Resources.Constants.Enumeration.HEAD;
 
@@ -881,7 +882,7 @@ namespace BravoLio.ViewModel.Content
         {
             if (IsValidNumber(value, type))
             {
-                double sendValue = Convert.ToDouble(value);
+                double sendValue = Convert.ToDouble(value.Replace(',', '.'), CultureInfo.InvariantCulture);
                 // Inch input is converted to centimetres; centimetre input is only rounded to a
                 // whole number, so typing 55.6 cm sends and stores 56.
                 sendValue = IsInches ? Utilities.ConvertInToCM(sendValue) : Math.Round(sendValue);
@@ -969,14 +970,14 @@ namespace BravoLio.ViewModel.Content
 
         private bool IsValidNumber(String value, HEAD type)
         {
-            Regex allow = new Regex(@"^[0-9]*(?:\.[0-9]*)?$");
+            Regex allow = new Regex(@"^[0-9]*(?:[.,][0-9]*)?$");
             if (allow.IsMatch(value))
             {
-                if (value == "" || value == ".")
+                if (value == "" || value == "." || value == ",")
                 {
                     return false;
                 }
-                double val = Convert.ToDouble(value);
+                double val = Convert.ToDouble(value.Replace(',', '.'), CultureInfo.InvariantCulture);
                 // Ranges are inclusive and depend on the current unit: circumference 35–75 cm or
                 // 13.8–29.5 in, inter-aural arc 15–40 cm or 5.9–15.7 in. Any other HEAD value
                 // falls through to false.
