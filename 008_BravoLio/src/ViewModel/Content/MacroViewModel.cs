@@ -148,6 +148,7 @@ namespace BravoLio.ViewModel.Content
             {
                 if (item.IsMacroKeyEnabled)
                 {
+                    UnRegisterKeyboardListener();
                     RegisterKeyboardListener();
                 }
                 else
