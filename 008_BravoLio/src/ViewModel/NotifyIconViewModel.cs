@@ -92,10 +92,9 @@ namespace BravoLio.ViewModel
                             {
                                 s.Start();
                                 // WaitForStatus blocks the UI thread until the service reports
-                                // StartPending or the timeout passes; TimeSpan.FromSeconds(180000)
-                                // is 50 hours, and a service already past StartPending on the
-                                // first poll keeps this waiting.
-                                s.WaitForStatus(ServiceControllerStatus.StartPending, TimeSpan.FromSeconds(180000));
+                                // Running or the timeout passes; TimeSpan.FromSeconds(180000)
+                                // is 50 hours.
+                                s.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(180000));
 
                             }
                             catch (Exception e)
@@ -170,10 +169,17 @@ namespace BravoLio.ViewModel
                             ReturnMessageKey = MessageKeys.APP_USER_CONFIRMED
                         };
 
+                        if (Application.Current.MainWindow == null)
+                        {
+                            // As in ShowWindowCommand, WPF sets Application.Current.MainWindow
+                            // to the first window constructed while it is null.
+                            var mw = new MainWindow {IsMinimized = true};
+                        }
+
                         Messenger.DefaultMessenger.Publish(MessageKeys.NAV_CHANGE_DIALOG,
                             new NavigationMessage(DialogViews.Information, dialog));
-                        // MainWindow is null after HideWindowCommand runs, so this line throws
-                        // unless the window has been restored first.
+                        // MainWindow is null after HideWindowCommand runs, so a new one is
+                        // built above before this line.
                         Application.Current.MainWindow.Show();
                     }
                 };
