@@ -55,6 +55,8 @@ namespace BravoLio.Bridge.Model
         public void AddScheduledOperation(int vendorId, int productId, Action<CommonDevice, object> operation, int intervalInSeconds, object data = null)
         {
             Dictionary<int, ScheduledDeviceOperationChain> opChain;
+            ScheduledDeviceOperationChain deviceOpChain = null;
+            // Both dictionaries are changed under the outer lock, as Remove changes them.
             lock (opChainMap)
             {
                 if (!opChainMap.TryGetValue(vendorId, out opChain))
@@ -62,13 +64,6 @@ namespace BravoLio.Bridge.Model
                     opChain = new Dictionary<int, ScheduledDeviceOperationChain>();
                     opChainMap.Add(vendorId, opChain);
                 }
-            }
-
-            ScheduledDeviceOperationChain deviceOpChain = null;
-            // The inner dictionary is locked on its own after the outer lock is released. Remove
-            // still takes only the outer lock before it changes this dictionary.
-            lock (opChain)
-            {
                 if (!opChain.TryGetValue(productId, out deviceOpChain))
                 {
 
@@ -278,30 +273,40 @@ namespace BravoLio.Bridge.Model
                         // obtained. Skipped ticks do not count toward any interval.
                         if (syncState.IsActive && device.IsConnected && workflowManager.CommunicationManager.ObtainDeviceLock(device))
                         {
-                            //Don't lock the entire duration of the iteration.  If this was
-                            //done we would be stalling the entire dispatcher.                           
-                            var opList = CloneExecutionPipeline();
-                            if (opList != null)
+                            try
                             {
-                                foreach (var op in opList)
+                                //Don't lock the entire duration of the iteration.  If this was
+                                //done we would be stalling the entire dispatcher.                           
+                                var opList = CloneExecutionPipeline();
+                                if (opList != null)
                                 {
-                                    if (syncState.IsActive && device.IsConnected)
+                                    foreach (var op in opList)
                                     {
-                                        // Each operation gains one tick, whether or not it runs.
-                                        // With an interval of 3000 it runs on the third tick and
-                                        // then resets to 0.
-                                        op.CurrentElapsedMillis += INTERVAL_TIMER_MILLIS;
-                                        if (op.CurrentElapsedMillis >= op.IntervalInMillis)
+                                        if (syncState.IsActive && device.IsConnected)
                                         {
-                                            op.Operation(device, op.Data);
-                                            op.CurrentElapsedMillis = 0;
+                                            // Each operation gains one tick, whether or not it runs.
+                                            // With an interval of 3000 it runs on the third tick and
+                                            // then resets to 0.
+                                            op.CurrentElapsedMillis += INTERVAL_TIMER_MILLIS;
+                                            if (op.CurrentElapsedMillis >= op.IntervalInMillis)
+                                            {
+                                                op.Operation(device, op.Data);
+                                                op.CurrentElapsedMillis = 0;
+                                            }
                                         }
                                     }
                                 }
                             }
-                            // The unlock is not in a finally block, so an exception thrown by an
-                            // operation leaves the device locked and the timer is not re-armed.
-                            workflowManager.CommunicationManager.UnlockDevice(device);
+                            catch (Exception ex)
+                            {
+                                // An operation that throws ends this tick; the timer is still re-armed.
+                                Logger.LogException(ex);
+                            }
+                            finally
+                            {
+                                // The device is always unlocked, even when an operation throws.
+                                workflowManager.CommunicationManager.UnlockDevice(device);
+                            }
                         }
                     }
                 }
@@ -317,12 +322,12 @@ namespace BravoLio.Bridge.Model
                     {
                            timerWorker = syncState.Worker;
                     }
-                }
-                if (timerWorker != null)
-                {
-                    // The timer is re-armed as one-shot (period -1), so callbacks never overlap.
-                    // The next tick starts after this one finishes.
-                    timerWorker.Change(INTERVAL_TIMER_MILLIS, -1);
+                    if (timerWorker != null)
+                    {
+                        // The timer is re-armed as one-shot (period -1), so callbacks never overlap.
+                        // The next tick starts after this one finishes.
+                        timerWorker.Change(INTERVAL_TIMER_MILLIS, -1);
+                    }
                 }
             }
             /// <summary>
