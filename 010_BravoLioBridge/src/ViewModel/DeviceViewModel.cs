@@ -186,7 +186,10 @@ namespace BravoLio.Bridge.ViewModel
             {
               // Every slot other than Last, Audio0–3 and Game lands here, Active included. All of
               // them share the CHAT key.
-              AvailableAssetGroups.Add(Common.DTO.PresetType.CHAT, new AssetGroupViewModel(asset, this, LocalizableStrings.Buttons.ChatPresets, true));
+              if (!AvailableAssetGroups.ContainsKey(Common.DTO.PresetType.CHAT))
+              {
+                AvailableAssetGroups.Add(Common.DTO.PresetType.CHAT, new AssetGroupViewModel(asset, this, LocalizableStrings.Buttons.ChatPresets, true));
+              }
             }
           }
         }
