@@ -1,6 +1,7 @@
 using Common.WPF;
 using BravoLio.Bridge.Model;
 using System;
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Common.Messaging;
 
@@ -81,14 +82,15 @@ namespace BravoLio.Bridge.ViewModel.Dialog
             SearchText = SearchText.Replace("&nbsp;", " ");
             MatchCollection matches = regx.Matches(SearchText);
             string http;
+            HashSet<string> linked = new HashSet<string>();
             foreach ( Match match in matches ){
-                if ( match.Value.StartsWith("http") || match.Value.StartsWith("www")){
+                if ( ( match.Value.StartsWith("http") || match.Value.StartsWith("www") ) && linked.Add(match.Value) ){
                     http = "";
                     if ( match.Value.StartsWith("www") ){
                         http = @"http://";
                     }
                     // Replace swaps every occurrence of the matched text, not only this match, so
-                    // a repeated address is wrapped each time it is found.
+                    // each distinct address is wrapped only the first time it is found.
                     SearchText = SearchText.Replace(match.Value, @"<a href='" + http + match.Value + "'>" + match.Value + "</a>");
                 }
             }
