@@ -55,7 +55,8 @@ namespace BravoLio.Bridge.ViewModel.Dialog
 
         protected override void ProcessMessage(DialogMessageInfo messageInfo)
         {
-            this.Title = messageInfo.Title;
+            if (messageInfo != null)
+                this.Title = messageInfo.Title;
             base.ProcessMessage(messageInfo);
         }
         #endregion overrides
