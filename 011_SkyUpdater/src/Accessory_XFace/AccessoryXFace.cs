@@ -104,7 +104,7 @@ namespace Accessory_XFace
                     // pointed to.
                     case "Byte": formats[i] = new InpFmt { id = ParamType.UInt8, size = sizeof(Byte), value = new IntPtr((byte)values[i]) }; break;
                     case "UInt16": UInt16 v = (UInt16)values[i]; formats[i] = new InpFmt { id = ParamType.UInt16, size = sizeof(UInt16), value = new IntPtr(v) }; break;
-                    case "UInt32": formats[i] = new InpFmt { id = ParamType.UInt32, size = sizeof(UInt32), value = new IntPtr((UInt32)values[i]) }; break;
+                    case "UInt32": formats[i] = new InpFmt { id = ParamType.UInt32, size = sizeof(UInt32), value = IntPtr.Size == 4 ? new IntPtr(unchecked((int)(UInt32)values[i])) : new IntPtr((UInt32)values[i]) }; break;
                     case "SByte": formats[i] = new InpFmt { id = ParamType.Int8, size = sizeof(SByte), value = new IntPtr((SByte)values[i]) }; break;
                     case "Int16": formats[i] = new InpFmt { id = ParamType.Int16, size = sizeof(Int16), value = new IntPtr((Int16)values[i]) }; break;
                     case "Int32": formats[i] = new InpFmt { id = ParamType.Int32, size = sizeof(Int32), value = new IntPtr((Int32)values[i]) }; break;
@@ -166,7 +166,7 @@ namespace Accessory_XFace
             bool res = true;
 
             //First arg set or get or command withou any values
-            if (args[0] != "set" && args[0] != "get" && args.Length < 2)
+            if ((args[0] != "set" && args[0] != "get") || args.Length < 2)
             {
                 return "Invalid Command";
             }
@@ -177,11 +177,15 @@ namespace Accessory_XFace
             var cmdFmt = getCommandFormat(action, args[1]);
 
             // One value per format entry; if fewer arguments are supplied than the format needs,
-            // args[inI] goes out of range.
+            // an error text is returned.
             object[] values = new object[cmdFmt.Length];
             int outI = 0;
             for (int inI = 2; outI < cmdFmt.Length; outI++, inI++)
             {
+                if (inI >= args.Length)
+                {
+                    return "Invalid Command";
+                }
                 var nfmt = getNumberFormat(args[inI]);
                 switch (cmdFmt[outI])
                 {
@@ -190,9 +194,8 @@ namespace Accessory_XFace
                     case ParamType.UInt8: byte v1 = 0; if (res = byte.TryParse(nfmt.Item1, nfmt.Item2, CultureInfo.CurrentCulture, out v1)) { values[outI] = v1; } break;
                     case ParamType.UInt16: UInt16 v2 = 0; if (res = UInt16.TryParse(nfmt.Item1, nfmt.Item2, CultureInfo.CurrentCulture, out v2)) { values[outI] = v2; } break;
                     case ParamType.UInt32: UInt32 v3 = 0; if (res = UInt32.TryParse(nfmt.Item1, nfmt.Item2, CultureInfo.CurrentCulture, out v3)) { values[outI] = v3; } break;
-                    // Int8 is parsed as an unsigned byte, so it accepts 0 to 255 and rejects
-                    // negative text.
-                    case ParamType.Int8: byte v4 = 0; if (res = byte.TryParse(nfmt.Item1, nfmt.Item2, CultureInfo.CurrentCulture, out v4)) { values[outI] = v4; } break;
+                    // Int8 is parsed as a signed byte, so it accepts -128 to 127.
+                    case ParamType.Int8: sbyte v4 = 0; if (res = sbyte.TryParse(nfmt.Item1, nfmt.Item2, CultureInfo.CurrentCulture, out v4)) { values[outI] = v4; } break;
                     case ParamType.Int16: short v5 = 0; if (res = Int16.TryParse(nfmt.Item1, nfmt.Item2, CultureInfo.CurrentCulture, out v5)) { values[outI] = v5; } break;
                     case ParamType.Int32: int v6 = 0; if (res = Int32.TryParse(nfmt.Item1, nfmt.Item2, CultureInfo.CurrentCulture, out v6)) { values[outI] = v6; } break;
                     // Floats and doubles ignore the hex prefix and use the current culture's
