@@ -41,7 +41,7 @@ namespace Tests
         }
 
         [Fact]
-        public void WriteTestDataQueuesAnEntryOnlyForListedProductsAndStationsAndRebuildsACorruptQueue()
+        public void WriteTestDataQueuesAnEntryOnlyForListedProductsAndStationsAndKeepsACorruptQueue()
         {
             var wrapper = new PTDataTestReportWrapper();
             File.WriteAllText(Queue, "<QueueTest><Product /></QueueTest>");
@@ -57,8 +57,11 @@ namespace Tests
             Assert.False(wrapper.WriteTestData("8553", "TT", "T30", true, DateTime.Now));
             Assert.Equal(2, QueuedProducts().Length);
 
-            // a corrupt queue is rebuilt
+            // a corrupt queue is kept and the entry refused; a missing queue is created with the entry
             File.WriteAllText(Queue, "not a queue");
+            Assert.False(new PTDataTestReportWrapper().WriteTestData("14905", "INN", "ButtonTool", false, DateTime.Now));
+            Assert.Equal("not a queue", File.ReadAllText(Queue));
+            File.Delete(Queue);
             Assert.True(new PTDataTestReportWrapper().WriteTestData("14905", "INN", "ButtonTool", false, DateTime.Now));
             Assert.Equal("14905", (string)QueuedProducts().Single().Element("ProductId"));
         }

@@ -64,8 +64,8 @@ namespace TBTestServiceActiveXInterface
             /// Local File Xml path
             string queuePath = @"C:\ProgramData\SelriMex\Shared\ProductionTestDataQueue\ProductionTestServiceQueue.xml";
 
-            // Only exceptions thrown while rebuilding the file in the catch below reach the outer
-            // handler; it appends the message to the log and returns false.
+            // Failures on an existing file, and exceptions thrown while creating a new file in the
+            // catch below, reach the outer handler; it appends the message to the log and returns false.
             try
             {
                 // Set value to income a Local Queue test
@@ -84,9 +84,8 @@ namespace TBTestServiceActiveXInterface
                         success = false;
                     else
                     {
-                        // When the queue file does not exist, nothing is written here, yet the
-                        // result is still true; a new file is only created when loading or
-                        // appending throws.
+                        // When the queue file does not exist, the else branch throws and the
+                        // catch below creates a new file holding this record.
                         if (File.Exists(queuePath))
                         {
                             ////Open Local Xml  Que test file
@@ -101,20 +100,23 @@ namespace TBTestServiceActiveXInterface
                                                             new XElement("TestTime", dbTestParam.TimeTest));
 
                             // Requires the root element to be named QueueTest; if it is missing,
-                            // Element returns null, the Add call throws, and the catch below
-                            // rebuilds the whole file.
+                            // Element returns null, the Add call throws, and the error is logged
+                            // with the existing file left as it is.
                             xDoc.Element("QueueTest").Add(product);
                             
                             //Save Local File after Queue test
                             xDoc.Save(@"C:\ProgramData\SelriMex\Shared\ProductionTestDataQueue\ProductionTestServiceQueue.xml");
                         }
-                        // Reached when the file was appended to and saved, or when it did not
-                        // exist and nothing was saved.
+                        else
+                            throw new FileNotFoundException("Queue file not found.", queuePath);
+                        // Reached only when the file was appended to and saved.
                         success = true;
                     }  
                 }
                 catch (Exception) // As exception for can not Load Local File 
                 {
+                    if (File.Exists(queuePath))
+                        throw;
                     //Create new File Local for Test queue data
                     XDocument xDoc = new XDocument(
 
