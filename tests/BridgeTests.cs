@@ -34,14 +34,16 @@ namespace Tests
             Stopwatch clock = Stopwatch.StartNew();
             try
             {
+                // The first run throws; the device is unlocked and the run is tried again a tick later.
                 manager.AddScheduledOperation(jetta.VendorId, jetta.ApplicationId, (device, data) =>
                 {
                     seen = device.PropertyContainer.GetType().Name + " " + data;
                     lock (runs) runs.Add(clock.ElapsedMilliseconds);
+                    if (runs.Count == 1) throw new InvalidOperationException("first run");
                 }, 2, "battery");
 
-                Assert.True(SpinWait.SpinUntil(() => { lock (runs) return runs.Count >= 2; }, 10000));
-                lock (runs) Assert.InRange(runs[1] - runs[0], 1900, 4000);
+                Assert.True(SpinWait.SpinUntil(() => { lock (runs) return runs.Count >= 3; }, 10000));
+                lock (runs) Assert.InRange(runs[2] - runs[1], 1900, 4000);
                 Assert.Equal("Jetta battery", seen);
 
                 simulated.Unplug();
@@ -77,6 +79,7 @@ namespace Tests
                     ReturnMessageKey = "APP_USER_CONFIRMED"
                 };
                 var dialog = new OkWithSubTitleViewModel();
+                dialog.Update(new NavigationMessage(DialogViews.YesNo, null));
                 dialog.Update(new NavigationMessage(DialogViews.YesNo, info));
                 Assert.Equal("Preset 2", dialog.SubTitle);
 
@@ -95,6 +98,11 @@ namespace Tests
                 info.ExitOnClose = true;
                 dialog.OkCommand.Execute(null);
                 Assert.Equal("APP_CLOSE", published.Single().Key);
+
+                // An address given twice is linked each time, once.
+                var link = new OkWithLinkViewModel();
+                link.Update(new NavigationMessage(DialogViews.GeneralError, new DialogMessageInfo { Message = "See www.example.com, then www.example.com" }));
+                Assert.Equal("See <a href='http://www.example.com'>www.example.com</a>, then <a href='http://www.example.com'>www.example.com</a>", link.MessageWithLink);
             }
             finally
             {

@@ -266,15 +266,19 @@ namespace Tests
         [Fact]
         public void ButtonTestReportsTheButtonsPressedOnTheDevice()
         {
-            CommonDevice device = Plug(CommonDeviceAdapterIds.Stealth500X_Tx, false, out SimulatedDevice simulated);
-            foreach (CommonDeviceButton button in device.PropertyContainer.Buttons)
+            // Hypersound1000's seventh button is on bit 8.
+            foreach (CommonDeviceAdapterIds id in new[] { CommonDeviceAdapterIds.Stealth500X_Tx, CommonDeviceAdapterIds.Hypersound1000_Tx })
             {
-                simulated.Buttons[button.UsbPacketIndex] |= (byte)button.BitLocation;
+                CommonDevice device = Plug(id, false, out SimulatedDevice simulated);
+                foreach (CommonDeviceButton button in device.PropertyContainer.Buttons)
+                {
+                    simulated.Buttons[button.UsbPacketIndex] |= (byte)button.BitLocation;
+                }
+
+                ButtonProgressMessage buttons = Finished<ButtonProgressMessage>(device, new ButtonTestProcess(device, WorkflowTolerance.None));
+
+                Assert.Equal(device.PropertyContainer.Buttons.Count(), buttons.ButtonsHandled.Count);
             }
-
-            ButtonProgressMessage buttons = Finished<ButtonProgressMessage>(device, new ButtonTestProcess(device, WorkflowTolerance.None));
-
-            Assert.Equal(device.PropertyContainer.Buttons.Count(), buttons.ButtonsHandled.Count);
         }
 
         [Fact]
