@@ -657,10 +657,10 @@ namespace Common {
 			// Transmitters and other classes keep the application id at different high-flash
 			// addresses, so DeviceClass must be set correctly before a bootloader unit is probed.
 			if (device.PropertyContainer.DeviceClass == CommonDeviceClass.Transmitter) {
-				address = (uint)0x1F000;
+				address = AvrApiDeviceAdapter.AVR_TX_FLASH_LAST_SECTOR_ADDRESS;
 			}
 			else {
-				address = (uint)0x7F000;
+				address = AvrApiDeviceAdapter.AVR_RX_FLASH_LAST_SECTOR_ADDRESS;
 			}
 
 			List<byte[]> blockReadCommandList = DiagHelper.bootloaderAvrFlashReadBlockSetup(address, chipType);
@@ -707,7 +707,7 @@ namespace Common {
 			// A product id is returned only when the stored vendor id is 4341. Every failure path
 			// in this method returns 0, so callers cannot tell "not programmed" from "read
 			// failed".
-			if (4341 == vid) {
+			if (ApiDeviceAdapter.VENDOR_ID == vid) {
 				return (int)pid;
 			}
 			return 0;
