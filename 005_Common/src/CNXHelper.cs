@@ -153,12 +153,12 @@ namespace Common
             buf[index++] = (byte)(payloadLength / 4);
             buf[index++] = (byte)(0x00);
             // Protocol and command are written low byte first; protocol 259 gives 0x03 then 0x01.
-            buf[index++] = (byte)((UInt16)protocol >> 0);
-            buf[index++] = (byte)((UInt16)protocol >> 8);
-            buf[index++] = (byte)((UInt32)command >> 0);
-            buf[index++] = (byte)((UInt32)command >> 8);
-            buf[index++] = (byte)((UInt32)command >> 16);
-            buf[index++] = (byte)((UInt32)command >> 24);
+            buf[index++] = (byte)(protocol >> 0);
+            buf[index++] = (byte)(protocol >> 8);
+            buf[index++] = (byte)(command >> 0);
+            buf[index++] = (byte)(command >> 8);
+            buf[index++] = (byte)(command >> 16);
+            buf[index++] = (byte)(command >> 24);
 
             if (payload != null)
             {

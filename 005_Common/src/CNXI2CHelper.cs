@@ -152,12 +152,12 @@ namespace Common
             buf[index++] = (byte)(0x00);
             // Protocol is written low byte first, then the command, giving the same 10-byte header
             // as CNXHelper.
-            buf[index++] = (byte)((UInt16)protocol >> 0);
-            buf[index++] = (byte)((UInt16)protocol >> 8);
-            buf[index++] = (byte)((UInt32)command >> 0);
-            buf[index++] = (byte)((UInt32)command >> 8);
-            buf[index++] = (byte)((UInt32)command >> 16);
-            buf[index++] = (byte)((UInt32)command >> 24);
+            buf[index++] = (byte)(protocol >> 0);
+            buf[index++] = (byte)(protocol >> 8);
+            buf[index++] = (byte)(command >> 0);
+            buf[index++] = (byte)(command >> 8);
+            buf[index++] = (byte)(command >> 16);
+            buf[index++] = (byte)(command >> 24);
 
             if (payload != null)
             {
