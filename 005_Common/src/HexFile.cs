@@ -45,13 +45,13 @@ namespace Common
             UInt32 blockStartAddress = 0;
             UInt32 hexFileRecordAddress = 0x00000000;
             bool getFirstBlockStartAddress = false;
-            UInt32 nonDataRecordIndex = 0;
+            UInt32 recordNumber = 0;
             //Need to check if the last data is placed in program memory.
             foreach (HexRecord currentHexRecord in hexRecordList)
             {
                 // Only among the last nine records, a record at offset 65528 (0xFFF8) stops
                 // packing, so it and everything after it are left out.
-                if (hexRecordList.Count - (++nonDataRecordIndex) < 9)
+                if (hexRecordList.Count - (++recordNumber) < 9)
                 {
                     if (currentHexRecord.address == 65528U)
                     {
@@ -67,17 +67,17 @@ namespace Common
                 }
                 else if (currentHexRecord.recordType == HexRecord.HexRecordType.dataRecord)
                 {
-                    var tmpAddress = currentHexRecord.address + (hexFileRecordAddress);
+                    var recordAddress = currentHexRecord.address + (hexFileRecordAddress);
                     //This is the first record we found in the sequence
                     if (!getFirstBlockStartAddress)
                     {
-                        blockStartAddress = tmpAddress;
+                        blockStartAddress = recordAddress;
                         getFirstBlockStartAddress = true;
                     }
                     //Need to pad any empty space.
-                    if (blockStartAddress != tmpAddress)
+                    if (blockStartAddress != recordAddress)
                     {
-                        while (blockStartAddress < tmpAddress)
+                        while (blockStartAddress < recordAddress)
                         {
                             flashRowDataBuffer[indexIntoFlashRowDataBuffer++] = 0xFF;
                             ++blockStartAddress;
