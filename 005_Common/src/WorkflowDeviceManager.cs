@@ -171,16 +171,16 @@ namespace Common
         /// </summary>
         public void UnlockDevice(int applicationId)
         {
-            Pair<Action<bool>,Guid> onLockObtained = null;
+            Pair<Action<bool>,Guid> lockRequest = null;
             LinkedList<Pair<Action<bool>, Guid>> waitingForLockList;
             lock (syncState.LockedDevices)
             {
                 if (syncState.WaitingForLock.TryGetValue(applicationId, out waitingForLockList)
                     && waitingForLockList.Count > 0)
                 {
-                    onLockObtained = waitingForLockList.First.Value;
+                    lockRequest = waitingForLockList.First.Value;
                     waitingForLockList.RemoveFirst();
-                    syncState.CancelToken = onLockObtained.Value2;
+                    syncState.CancelToken = lockRequest.Value2;
                 }
                 else
                 {
@@ -189,8 +189,8 @@ namespace Common
                 }
             }
 
-            if (onLockObtained != null)
-                onLockObtained.Value1(true);
+            if (lockRequest != null)
+                lockRequest.Value1(true);
         }
 
         /// <summary>
