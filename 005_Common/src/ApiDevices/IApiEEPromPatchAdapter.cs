@@ -16,6 +16,6 @@ namespace Common.ApiDevices
 
 		bool OnWriteEEPromAddress(CommonDevice device, ushort eepromAddress, byte[] bytesWritten);
 
-		IEnumerable<CommonDeviceAssetGroup> OnGenerateModifiedAssetGroup(IEnumerable<CommonDeviceAssetGroup> cDagOrig);
+		IEnumerable<CommonDeviceAssetGroup> OnGenerateModifiedAssetGroup(IEnumerable<CommonDeviceAssetGroup> originalAssetGroups);
 	}
 }

@@ -39,11 +39,11 @@ namespace Common.ApiDevices.Two.Patches {
         }
 
         /// <summary>
-        /// cDagOrig is ignored and a full replacement layout is returned. Compared with Elite800Rx,
+        /// originalAssetGroups is ignored and a full replacement layout is returned. Compared with Elite800Rx,
         /// the metadata moves from 0x1040 to 0x1080. The presets step 0x1180 apart instead of
         /// 0x1140: 0x0040, 0x11C0, 0x2340, 0x34C0.
         /// </summary>
-        public IEnumerable<CommonDeviceAssetGroup> OnGenerateModifiedAssetGroup(IEnumerable<CommonDeviceAssetGroup> cDagOrig) {
+        public IEnumerable<CommonDeviceAssetGroup> OnGenerateModifiedAssetGroup(IEnumerable<CommonDeviceAssetGroup> originalAssetGroups) {
             return new CommonDeviceAssetGroup[] {
                 new CommonDeviceAssetGroup() {
                     AssetType = DeviceAssetType.VoicePrompt,

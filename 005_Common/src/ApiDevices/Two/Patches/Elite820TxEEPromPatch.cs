@@ -26,9 +26,9 @@ namespace Common.ApiDevices.Two.Patches {
             return (ushort)((valueRead >= 10000 && valueRead != 0xffff) ? valueRead : 10000);
         }
 
-        public IEnumerable<CommonDeviceAssetGroup> OnGenerateModifiedAssetGroup(IEnumerable<CommonDeviceAssetGroup> cDagOrig) {
+        public IEnumerable<CommonDeviceAssetGroup> OnGenerateModifiedAssetGroup(IEnumerable<CommonDeviceAssetGroup> originalAssetGroups) {
             // Layout is unchanged; the original groups are passed through.
-            return cDagOrig;
+            return originalAssetGroups;
         }
         #endregion
     }

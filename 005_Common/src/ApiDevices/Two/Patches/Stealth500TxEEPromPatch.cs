@@ -25,8 +25,8 @@ namespace Common.ApiDevices.Two.Patches {
             return (ushort)((valueRead >= 10000 && valueRead != 0xffff) ? valueRead : 10000);
         }
 
-        public IEnumerable<CommonDeviceAssetGroup> OnGenerateModifiedAssetGroup(IEnumerable<CommonDeviceAssetGroup> cDagOrig) {
-            return cDagOrig;
+        public IEnumerable<CommonDeviceAssetGroup> OnGenerateModifiedAssetGroup(IEnumerable<CommonDeviceAssetGroup> originalAssetGroups) {
+            return originalAssetGroups;
         }
         #endregion
     }
