@@ -89,10 +89,10 @@ namespace Common.Gardavex
                 // side.
                 LibControl.setConnectedDeviceType((byte)actualDeviceType);
 
-                var desiredCode = LibControl.initialize(actualVendorId, actualProductId);
+                var initializeResult = LibControl.initialize(actualVendorId, actualProductId);
 
                 // Only a positive code counts as connected; callbacks are registered only then.
-                if (desiredCode > 0)
+                if (initializeResult > 0)
                 {
                     registerDfuResultCallback();
                     return true;
@@ -131,9 +131,9 @@ namespace Common.Gardavex
             LibControl.close();
             LibControl.setConnectedDeviceType((byte)actualDeviceType);
 
-            var desiredCode = LibControl.initialize(actualVendorId, actualProductId);
+            var initializeResult = LibControl.initialize(actualVendorId, actualProductId);
 
-            if (desiredCode > 0)
+            if (initializeResult > 0)
             {
                 registerDfuResultCallback();
                 return true;
@@ -193,16 +193,16 @@ namespace Common.Gardavex
         /// Delegates are held in static fields so the garbage collector cannot reclaim them while
         /// native code still calls them.
         /// </summary>
-        static private LibControl.SDK_ResultCallback renderDfu;
-		static private LibControl.SDK_ApiResultCallback renderDeviceInfo;
+        static private LibControl.SDK_ResultCallback dfuResultCallback;
+		static private LibControl.SDK_ApiResultCallback deviceInfoResultCallback;
 
         private void registerDfuResultCallback()
         {
-            renderDfu = new LibControl.SDK_ResultCallback(updateResultDfu);
-            LibControl.registerUpdateResultCallback(renderDfu);
+            dfuResultCallback = new LibControl.SDK_ResultCallback(updateResultDfu);
+            LibControl.registerUpdateResultCallback(dfuResultCallback);
 
-            renderDeviceInfo = new LibControl.SDK_ApiResultCallback(updateResultDeviceInfo);
-            LibControl.registerUpdateApiResultCallback(renderDeviceInfo);
+            deviceInfoResultCallback = new LibControl.SDK_ApiResultCallback(updateResultDeviceInfo);
+            LibControl.registerUpdateApiResultCallback(deviceInfoResultCallback);
 
             StartMsgThread();
         }
