@@ -329,23 +329,23 @@ namespace Common.Gardavex
             // progress; 0 with msgID 10003 or 10004 carries the firmware version.
             switch (info.statusCode)
             {
-                case -1:
-                case 2:
-                case 3:
-                case 4:
+                case (int)StatusCode.STATUS_UNKNOWN:
+                case (int)StatusCode.STATUS_TIMEOUT:
+                case (int)StatusCode.STATUS_CANCEL:
+                case (int)StatusCode.STATUS_FAIL:
                     if (dfuInfoResponseStatus != null)
                     {
                         dfuInfoResponseStatus(false, info.msg, info);
                     }
                     break;
-                case 5:
+                case (int)StatusCode.STATUS_REBOOT:
                     if (dfuInfoResponseStatus != null)
                     {
                         dfuInfoResponseStatus(true, info.msg, info);
                     }
                     break;
-                case 9:
-                    if (info.msgID.Equals(10000))
+                case (int)StatusCode.STATUS_NOTIFY:
+                    if (info.msgID.Equals((int)MessageID.PROGRESS))
                     {
                         var progressString = string.Format("{0}", info.msg);
                         // Percent text becomes a fraction, e.g. "45" gives 0.45.
@@ -356,7 +356,7 @@ namespace Common.Gardavex
                         }
                     }
                     break;
-                case 1:
+                case (int)StatusCode.STATUS_DFU_SUCCESS:
                     // Marks completion so the next version report also raises
                     // dfuInfoResponseStatus.
                     if (dfuProgress != null)
@@ -369,8 +369,8 @@ namespace Common.Gardavex
                         dfuInfoResponseStatus(true, info.msg, info);
                     }
                     break;
-                case 0:
-                    if (info.msgID.Equals(10003) || info.msgID.Equals(10004))
+                case (int)StatusCode.STATUS_SUCCESS:
+                    if (info.msgID.Equals((int)MessageID.QUERY_SINGLE_FOTA_INFO) || info.msgID.Equals((int)MessageID.QUERY_DUAL_FOTA_INFO))
                     {
                         var fwVersionFull = info.msg;
                         Logger.LogInfo("[GardavexManager]" + fwVersionFull);
