@@ -50,12 +50,10 @@ namespace Common.Gardavex.Utility
             {
                 // Arguments go in the order band type, gain, frequency, Q. They are all numeric,
                 // so a swapped order still compiles.
-                LibControl.EqParameter eqParameter = new LibControl.EqParameter(eqParam[i].getBandType(), eqParam[i].getGainValue(), eqParam[i].getFrequency(), eqParam[i].getQValue());
-                parameters[i] = eqParameter;
+                parameters[i] = new LibControl.EqParameter(eqParam[i].getBandType(), eqParam[i].getGainValue(), eqParam[i].getFrequency(), eqParam[i].getQValue());
             }
 
-            LibControl.EqPayload eqPayload = new LibControl.EqPayload(0, bandCount, 44100, 0.0, 0.0, 0.0, parameters);
-            return eqPayload;
+            return new LibControl.EqPayload(0, bandCount, 44100, 0.0, 0.0, 0.0, parameters);
         }
 
         /// <summary>
