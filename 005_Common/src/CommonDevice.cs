@@ -88,7 +88,7 @@ namespace Common {
 			byte[] readBytes = null;
 			// Devices with API above 1.5 use the diagex packet format. Their reply carries a
 			// 7-byte header before the data, so the reply must hold at least 7 + length bytes.
-			if (PropertyContainer.Api > 1.5f) {
+			if (PropertyContainer.Api > ApiDeviceAdapter.EEPROM_LEGACY_THRESHOLD) {
 				if (base.WriteBytes(DiagHelper.CreateDiagexReadEepromPacket(startAddress, length, PropertyContainer.CommandDestination, PropertyContainer.CommandSource))) {
 					byte[] result = base.ReadBytes(0);
 					if (result != null) {
@@ -126,7 +126,7 @@ namespace Common {
 		public bool WriteEEProm(UInt16 startAddress, byte[] bytesToWrite) {
 			bool result = true;
 			
-			if (PropertyContainer.Api > 1.5f) {
+			if (PropertyContainer.Api > ApiDeviceAdapter.EEPROM_LEGACY_THRESHOLD) {
 				result = base.WriteBytes(DiagHelper.CreateDiagexWriteEepromPacket(startAddress, bytesToWrite, PropertyContainer.CommandDestination, PropertyContainer.CommandSource));
 				if (result) {
 					// For diagex the write counts as done only after a reply is read back, which
