@@ -88,7 +88,7 @@ namespace Common {
 			byte[] readBytes = null;
 			// Devices with API above 1.5 use the diagex packet format. Their reply carries a
 			// 7-byte header before the data, so the reply must hold at least 7 + length bytes.
-			if (PropertyContainer.Api > 1.5f) {
+			if (PropertyContainer.Api > ApiDeviceAdapter.EEPROM_LEGACY_THRESHOLD) {
 				if (base.WriteBytes(DiagHelper.CreateDiagexReadEepromPacket(startAddress, length, PropertyContainer.CommandDestination, PropertyContainer.CommandSource))) {
 					byte[] result = base.ReadBytes(0);
 					if (result != null) {
@@ -126,7 +126,7 @@ namespace Common {
 		public bool WriteEEProm(UInt16 startAddress, byte[] bytesToWrite) {
 			bool result = true;
 			
-			if (PropertyContainer.Api > 1.5f) {
+			if (PropertyContainer.Api > ApiDeviceAdapter.EEPROM_LEGACY_THRESHOLD) {
 				result = base.WriteBytes(DiagHelper.CreateDiagexWriteEepromPacket(startAddress, bytesToWrite, PropertyContainer.CommandDestination, PropertyContainer.CommandSource));
 				if (result) {
 					// For diagex the write counts as done only after a reply is read back, which
@@ -657,10 +657,10 @@ namespace Common {
 			// Transmitters and other classes keep the application id at different high-flash
 			// addresses, so DeviceClass must be set correctly before a bootloader unit is probed.
 			if (device.PropertyContainer.DeviceClass == CommonDeviceClass.Transmitter) {
-				address = (uint)0x1F000;
+				address = AvrApiDeviceAdapter.AVR_TX_FLASH_LAST_SECTOR_ADDRESS;
 			}
 			else {
-				address = (uint)0x7F000;
+				address = AvrApiDeviceAdapter.AVR_RX_FLASH_LAST_SECTOR_ADDRESS;
 			}
 
 			List<byte[]> blockReadCommandList = DiagHelper.bootloaderAvrFlashReadBlockSetup(address, chipType);
@@ -707,7 +707,7 @@ namespace Common {
 			// A product id is returned only when the stored vendor id is 4341. Every failure path
 			// in this method returns 0, so callers cannot tell "not programmed" from "read
 			// failed".
-			if (4341 == vid) {
+			if (ApiDeviceAdapter.VENDOR_ID == vid) {
 				return (int)pid;
 			}
 			return 0;

@@ -89,10 +89,10 @@ namespace Common.Gardavex
                 // side.
                 LibControl.setConnectedDeviceType((byte)actualDeviceType);
 
-                var desiredCode = LibControl.initialize(actualVendorId, actualProductId);
+                var initializeResult = LibControl.initialize(actualVendorId, actualProductId);
 
                 // Only a positive code counts as connected; callbacks are registered only then.
-                if (desiredCode > 0)
+                if (initializeResult > 0)
                 {
                     registerDfuResultCallback();
                     return true;
@@ -131,9 +131,9 @@ namespace Common.Gardavex
             LibControl.close();
             LibControl.setConnectedDeviceType((byte)actualDeviceType);
 
-            var desiredCode = LibControl.initialize(actualVendorId, actualProductId);
+            var initializeResult = LibControl.initialize(actualVendorId, actualProductId);
 
-            if (desiredCode > 0)
+            if (initializeResult > 0)
             {
                 registerDfuResultCallback();
                 return true;
@@ -193,16 +193,16 @@ namespace Common.Gardavex
         /// Delegates are held in static fields so the garbage collector cannot reclaim them while
         /// native code still calls them.
         /// </summary>
-        static private LibControl.SDK_ResultCallback renderDfu;
-		static private LibControl.SDK_ApiResultCallback renderDeviceInfo;
+        static private LibControl.SDK_ResultCallback dfuResultCallback;
+		static private LibControl.SDK_ApiResultCallback deviceInfoResultCallback;
 
         private void registerDfuResultCallback()
         {
-            renderDfu = new LibControl.SDK_ResultCallback(updateResultDfu);
-            LibControl.registerUpdateResultCallback(renderDfu);
+            dfuResultCallback = new LibControl.SDK_ResultCallback(updateResultDfu);
+            LibControl.registerUpdateResultCallback(dfuResultCallback);
 
-            renderDeviceInfo = new LibControl.SDK_ApiResultCallback(updateResultDeviceInfo);
-            LibControl.registerUpdateApiResultCallback(renderDeviceInfo);
+            deviceInfoResultCallback = new LibControl.SDK_ApiResultCallback(updateResultDeviceInfo);
+            LibControl.registerUpdateApiResultCallback(deviceInfoResultCallback);
 
             StartMsgThread();
         }
@@ -329,23 +329,23 @@ namespace Common.Gardavex
             // progress; 0 with msgID 10003 or 10004 carries the firmware version.
             switch (info.statusCode)
             {
-                case -1:
-                case 2:
-                case 3:
-                case 4:
+                case (int)StatusCode.STATUS_UNKNOWN:
+                case (int)StatusCode.STATUS_TIMEOUT:
+                case (int)StatusCode.STATUS_CANCEL:
+                case (int)StatusCode.STATUS_FAIL:
                     if (dfuInfoResponseStatus != null)
                     {
                         dfuInfoResponseStatus(false, info.msg, info);
                     }
                     break;
-                case 5:
+                case (int)StatusCode.STATUS_REBOOT:
                     if (dfuInfoResponseStatus != null)
                     {
                         dfuInfoResponseStatus(true, info.msg, info);
                     }
                     break;
-                case 9:
-                    if (info.msgID.Equals(10000))
+                case (int)StatusCode.STATUS_NOTIFY:
+                    if (info.msgID.Equals((int)MessageID.PROGRESS))
                     {
                         var progressString = string.Format("{0}", info.msg);
                         // Percent text becomes a fraction, e.g. "45" gives 0.45.
@@ -356,7 +356,7 @@ namespace Common.Gardavex
                         }
                     }
                     break;
-                case 1:
+                case (int)StatusCode.STATUS_DFU_SUCCESS:
                     // Marks completion so the next version report also raises
                     // dfuInfoResponseStatus.
                     if (dfuProgress != null)
@@ -369,8 +369,8 @@ namespace Common.Gardavex
                         dfuInfoResponseStatus(true, info.msg, info);
                     }
                     break;
-                case 0:
-                    if (info.msgID.Equals(10003) || info.msgID.Equals(10004))
+                case (int)StatusCode.STATUS_SUCCESS:
+                    if (info.msgID.Equals((int)MessageID.QUERY_SINGLE_FOTA_INFO) || info.msgID.Equals((int)MessageID.QUERY_DUAL_FOTA_INFO))
                     {
                         var fwVersionFull = info.msg;
                         Logger.LogInfo("[GardavexManager]" + fwVersionFull);
