@@ -55,7 +55,7 @@ namespace Common.ApiDevices.TwoPointFive
 											new CommonDeviceButton( 2, CommonButtonBitLocation.Bit_9, new Rect( 0.78, 0.71, 0.1, 0.05 ) )
 										} ;
 
-			// 8719 is not the application id of any entry in this group.
+			// 8719 is the application id of S6PMinusRx.
 			groupedDeviceIds	=	new int[]
 									{
 										8719
