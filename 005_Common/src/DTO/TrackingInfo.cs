@@ -289,7 +289,7 @@ namespace Common.DTO
         /// </summary>
         private string GetUniqueIdentifier()
         {
-            string guid = string.Empty;
+            string identifier = string.Empty;
             // The starting value of -1 lets an interface that reports speed 0 still be chosen.
             long speed = -1;
             foreach (NetworkInterface nic in NetworkInterface.GetAllNetworkInterfaces())
@@ -299,10 +299,10 @@ namespace Common.DTO
                 if (nic.Speed > speed && !string.IsNullOrEmpty(mac) && mac.Length >= 12)
                 {
                     speed = nic.Speed;
-                    guid = mac;
+                    identifier = mac;
                 }
             }
-            return guid;
+            return identifier;
         }
         #endregion
     }
