@@ -31,33 +31,33 @@ namespace Common
         static System.Reflection.Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
         {
             System.Reflection.Assembly assembly = null;
-            string path = args.Name.Split(',')[0] + ".dll";
+            string assemblyFileName = args.Name.Split(',')[0] + ".dll";
 
             // Lookups are cached by file name, including failures, so a later request for the same
             // name returns the cached result, null included, without probing again.
-            if (!string.IsNullOrEmpty(path) && !oResolvedAssemblies.TryGetValue(path, out assembly))
+            if (!string.IsNullOrEmpty(assemblyFileName) && !oResolvedAssemblies.TryGetValue(assemblyFileName, out assembly))
             {
                 foreach (KeyValuePair<string, byte[]> pair in oModuleKeys)
                 {
                     try
                     {
-                        string fileName = System.IO.Path.Combine(pair.Key, path);
-                        if (File.Exists(fileName))
+                        string assemblyPath = System.IO.Path.Combine(pair.Key, assemblyFileName);
+                        if (File.Exists(assemblyPath))
                         {
                             // Tries the folder's own key first, then the entry assembly's key,
                             // then this library's key; an unsigned or differently signed file is
                             // never loaded.
-                            if (CanLoadAssembly(fileName, pair.Value))
+                            if (CanLoadAssembly(assemblyPath, pair.Value))
                             {
-                                assembly = System.Reflection.Assembly.LoadFrom(fileName);
+                                assembly = System.Reflection.Assembly.LoadFrom(assemblyPath);
                             }
-                            else if (KEY_BYTES_ROOT != null && CanLoadAssembly(fileName, KEY_BYTES_ROOT))
+                            else if (KEY_BYTES_ROOT != null && CanLoadAssembly(assemblyPath, KEY_BYTES_ROOT))
                             {
-                                assembly = System.Reflection.Assembly.LoadFrom(fileName);
+                                assembly = System.Reflection.Assembly.LoadFrom(assemblyPath);
                             }
-                            else if (KEY_BYTES_SYS != null && CanLoadAssembly(fileName, KEY_BYTES_SYS))
+                            else if (KEY_BYTES_SYS != null && CanLoadAssembly(assemblyPath, KEY_BYTES_SYS))
                             {
-                                assembly = System.Reflection.Assembly.LoadFrom(fileName);
+                                assembly = System.Reflection.Assembly.LoadFrom(assemblyPath);
                             }
                         }
                         // The first folder that yields an assembly wins; folders are tried in the
@@ -83,7 +83,7 @@ namespace Common
                 }
                 // Stores null as well, so a name that failed once is never retried for the life of
                 // the process.
-                oResolvedAssemblies.Add(path, assembly);
+                oResolvedAssemblies.Add(assemblyFileName, assembly);
             }
             return assembly;
         }
