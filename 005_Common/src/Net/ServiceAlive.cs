@@ -119,8 +119,7 @@ namespace Common.Net
       try
       {
         HttpResponseMessage response = await getClient.GetAsync(newUri);
-        string result = await response.Content.ReadAsStringAsync();
-        contentString = result;
+        contentString = await response.Content.ReadAsStringAsync();
 
         // Any non-empty body counts as alive, whatever the HTTP status code, since the status is
         // not checked.
