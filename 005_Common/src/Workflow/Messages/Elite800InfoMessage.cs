@@ -12,18 +12,17 @@ namespace Common.Workflow.Messages
 
         public Elite800InfoMessage() : this((byte)0, (byte)0, false) { }
         /// <summary>
-        /// Arguments map by position: arg1 to MicMonitor, arg2 to VoicePrompt, arg3 to
-        /// ShouldRefresh.
+        /// Arguments map by position: MicMonitor, VoicePrompt, then ShouldRefresh.
         /// </summary>
         public Elite800InfoMessage(
-            byte arg1,
-            byte arg2,
-            bool arg3
+            byte micMonitor,
+            byte voicePrompt,
+            bool shouldRefresh
             )
         {
-            this.MicMonitor = arg1;
-            this.VoicePrompt = arg2;
-            this.ShouldRefresh = arg3;
+            this.MicMonitor = micMonitor;
+            this.VoicePrompt = voicePrompt;
+            this.ShouldRefresh = shouldRefresh;
         }
         /// <summary>
         /// Builds the copy through the positional constructor, so a reordered parameter list would

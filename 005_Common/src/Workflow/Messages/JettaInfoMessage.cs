@@ -16,18 +16,18 @@ namespace Common.Workflow.Messages
         public JettaInfoMessage() : this((byte)0, (byte)0, false, false, DTO.JettaSettingsInfo.Setting.GetDeviceSettings) { }
 
         public JettaInfoMessage(
-            byte arg1,
-            byte arg2,
-            bool arg3,
-            bool arg4,
-            DTO.JettaSettingsInfo.Setting arg5
+            byte micMonitor,
+            byte tones,
+            bool shouldRefresh,
+            bool isPareToConsole,
+            DTO.JettaSettingsInfo.Setting setting
             )
         {
-            this.MicMonitor = arg1;
-            this.Tones = arg2;
-            this.ShouldRefresh = arg3;
-            this.IsPareToConsole = arg4;
-            this.Setting = arg5;
+            this.MicMonitor = micMonitor;
+            this.Tones = tones;
+            this.ShouldRefresh = shouldRefresh;
+            this.IsPareToConsole = isPareToConsole;
+            this.Setting = setting;
         }
         /// <summary>
         /// The argument order must match the constructor, because MicMonitor and Tones are both

@@ -16,28 +16,28 @@ namespace Common.Workflow.Messages
         /// </summary>
         public REightInfoMessage() : this((byte)0, (byte)0, (byte)0, (byte)0, (byte)0, (byte)0, false, false) { }
         /// <summary>
-        /// Arguments map in property order, arg1 MicMonitor through arg8 isPareToConsole; six
-        /// adjacent byte parameters make misordering easy to miss.
+        /// Arguments map in property order, MicMonitor through isPareToConsole; six adjacent
+        /// byte parameters make misordering easy to miss.
         /// </summary>
         public REightInfoMessage(
-            byte arg1,
-            byte arg2,
-            byte arg3,
-            byte arg4,
-            byte arg5,
-            byte arg6,
-            bool arg7,
-            bool arg8
+            byte micMonitor,
+            byte toneLevel,
+            byte voicePrompt,
+            byte gamePreset,
+            byte chatBoost,
+            byte noiseGate,
+            bool shouldRefresh,
+            bool isPareToConsole
             )
         {
-            this.MicMonitor = arg1;
-            this.ToneLevel = arg2;
-            this.VoicePrompt = arg3;
-            this.GamePreset = arg4;
-            this.ChatBoost = arg5;
-            this.NoiseGate = arg6;
-            this.ShouldRefresh = arg7;
-            this.isPareToConsole = arg8;
+            this.MicMonitor = micMonitor;
+            this.ToneLevel = toneLevel;
+            this.VoicePrompt = voicePrompt;
+            this.GamePreset = gamePreset;
+            this.ChatBoost = chatBoost;
+            this.NoiseGate = noiseGate;
+            this.ShouldRefresh = shouldRefresh;
+            this.isPareToConsole = isPareToConsole;
         }
         /// <summary>
         /// The argument order has to follow the constructor exactly, since the compiler cannot

@@ -20,34 +20,34 @@ namespace Common.Workflow.Messages
         /// </summary>
         public RaptorInfoMessage() : this((byte)0, (byte)0, (byte)0, (byte)0, (byte)0, (byte)0, (byte)0, false, false, (byte)0, false) { }
         /// <summary>
-        /// Arguments map by position in property order, arg1 MicMonitor through arg11
-        /// isSingleSetting; eight byte parameters in a row mean a misordered call still compiles.
+        /// Arguments map by position in property order, MicMonitor through isSingleSetting; eight
+        /// byte parameters in a row mean a misordered call still compiles.
         /// </summary>
         public RaptorInfoMessage(
-            byte arg1,
-            byte arg2,
-            byte arg3,
-            byte arg4,
-            byte arg5,
-            byte arg6,
-            byte arg7,
-            bool arg8,
-            bool arg9,
-            byte arg10,
-            bool arg11
+            byte micMonitor,
+            byte toneLevel,
+            byte voicePrompt,
+            byte gamePreset,
+            byte suroundPreset,
+            byte chatBoost,
+            byte noiseGate,
+            bool shouldRefresh,
+            bool checkUpdate,
+            byte spdifIsConnected,
+            bool isSingleSetting
             )
         {
-            this.MicMonitor = arg1;
-            this.ToneLevel = arg2;
-            this.VoicePrompt = arg3;
-            this.GamePreset = arg4;
-            this.SuroundPreset = arg5;
-            this.ChatBoost = arg6;
-            this.NoiseGate = arg7;
-            this.ShouldRefresh = arg8;
-            this.CheckUpdate = arg9;
-            this.SpdifIsConnected = arg10;
-            this.isSingleSetting = arg11;
+            this.MicMonitor = micMonitor;
+            this.ToneLevel = toneLevel;
+            this.VoicePrompt = voicePrompt;
+            this.GamePreset = gamePreset;
+            this.SuroundPreset = suroundPreset;
+            this.ChatBoost = chatBoost;
+            this.NoiseGate = noiseGate;
+            this.ShouldRefresh = shouldRefresh;
+            this.CheckUpdate = checkUpdate;
+            this.SpdifIsConnected = spdifIsConnected;
+            this.isSingleSetting = isSingleSetting;
         }
         /// <summary>
         /// Rebuilds the copy in constructor order; any new property must be added to both the

@@ -11,14 +11,14 @@ namespace Common.Workflow.Messages
         public S600Pv2InfoMessage() : this((byte)0, false, false, DTO.S600Pv2SettingsInfo.Setting.GetDeviceSettings) { }
 
         /// <summary>
-        /// Maps arg1 to Tones, arg3 to ShouldRefresh, arg4 to IsPareToConsole and arg5 to Setting.
+        /// Each argument sets the property of the same name.
         /// </summary>
-        public S600Pv2InfoMessage(byte arg1, bool arg3, bool arg4, DTO.S600Pv2SettingsInfo.Setting arg5)
+        public S600Pv2InfoMessage(byte tones, bool shouldRefresh, bool isPareToConsole, DTO.S600Pv2SettingsInfo.Setting setting)
         {
-            this.Tones = arg1;
-            this.ShouldRefresh = arg3;
-            this.IsPareToConsole = arg4;
-            this.Setting = arg5;
+            this.Tones = tones;
+            this.ShouldRefresh = shouldRefresh;
+            this.IsPareToConsole = isPareToConsole;
+            this.Setting = setting;
         }
         /// <summary>
         /// The clone keeps the same Setting mode, so the copy targets the same operation.

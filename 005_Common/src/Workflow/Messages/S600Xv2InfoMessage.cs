@@ -15,21 +15,21 @@ namespace Common.Workflow.Messages
         public S600Xv2InfoMessage() : this((byte)0, (byte)0, false, false, DTO.S600Xv2SettingsInfo.Setting.GetDeviceSettings) { }
 
         /// <summary>
-        /// Arguments map in property order, arg1 MicMonitor through arg5 Setting.
+        /// Arguments map in property order, MicMonitor through Setting.
         /// </summary>
         public S600Xv2InfoMessage(
-            byte arg1,
-            byte arg2,
-            bool arg3,
-            bool arg4,
-            DTO.S600Xv2SettingsInfo.Setting arg5
+            byte micMonitor,
+            byte tones,
+            bool shouldRefresh,
+            bool isPareToConsole,
+            DTO.S600Xv2SettingsInfo.Setting setting
             )
         {
-            this.MicMonitor = arg1;
-            this.Tones = arg2;
-            this.ShouldRefresh = arg3;
-            this.IsPareToConsole = arg4;
-            this.Setting = arg5;
+            this.MicMonitor = micMonitor;
+            this.Tones = tones;
+            this.ShouldRefresh = shouldRefresh;
+            this.IsPareToConsole = isPareToConsole;
+            this.Setting = setting;
         }
         /// <summary>
         /// Copies by constructor position; the two leading bytes must stay in MicMonitor, Tones

@@ -36,38 +36,37 @@ namespace Common.Workflow.Messages
                 false, 0) { }
 
         /// <summary>
-        /// Arguments follow property order: arg1 GameChatMix through arg11 StreamOutMic, then arg12
-        /// ShouldRefresh and arg13 Mode. Eleven adjacent bytes mean a misplaced argument still
-        /// compiles.
+        /// Arguments follow property order: GameChatMix through StreamOutMic, then ShouldRefresh
+        /// and Mode. Eleven adjacent bytes mean a misplaced argument still compiles.
         /// </summary>
         public ViperXInfoMessage(
-            byte arg1,
-            byte arg2,
-            byte arg3,
-            byte arg4,
-            byte arg5,
-            byte arg6,
-            byte arg7,
-            byte arg8,
-            byte arg9,
-            byte arg10,
-            byte arg11,
-            bool arg12,
-            int arg13)
+            byte gameChatMix,
+            byte micMonitorVolume,
+            byte tonesVolume,
+            byte voicePromptVolume,
+            byte gamePreset,
+            byte streamPreset,
+            byte superHumanHearing,
+            byte chatBoost,
+            byte noiseGate,
+            byte streamOutGame,
+            byte streamOutMic,
+            bool shouldRefresh,
+            int mode)
         {
-            this.GameChatMix = arg1;
-            this.MicMonitorVolume = arg2;
-            this.TonesVolume = arg3;
-            this.VoicePromptVolume = arg4;
-            this.GamePreset = arg5;
-            this.StreamPreset = arg6;
-            this.SuperHumanHearing = arg7;
-            this.ChatBoost = arg8;
-            this.NoiseGate = arg9;
-            this.StreamOutGame = arg10;
-            this.StreamOutMic = arg11;
-            this.ShouldRefresh = arg12;
-            this.Mode = arg13;
+            this.GameChatMix = gameChatMix;
+            this.MicMonitorVolume = micMonitorVolume;
+            this.TonesVolume = tonesVolume;
+            this.VoicePromptVolume = voicePromptVolume;
+            this.GamePreset = gamePreset;
+            this.StreamPreset = streamPreset;
+            this.SuperHumanHearing = superHumanHearing;
+            this.ChatBoost = chatBoost;
+            this.NoiseGate = noiseGate;
+            this.StreamOutGame = streamOutGame;
+            this.StreamOutMic = streamOutMic;
+            this.ShouldRefresh = shouldRefresh;
+            this.Mode = mode;
         }
         /// <summary>
         /// Passes all thirteen values back in constructor order; a new property needs a matching
