@@ -99,10 +99,10 @@ namespace Common.Workflow.Nodes
         /// <summary>
         /// Calls OnTryAgain itself before returning false on a write or read failure.
         /// </summary>
-        private bool WriteThenRead(Setting cmd, byte parameter, bool isReadAlls, bool isPareToConsole)
+        private bool WriteThenRead(Setting cmd, byte parameter, bool isReadAll, bool isPareToConsole)
         {
             byte[] write = null, response = null;
-            write = DiagHelper.DiagexREightCommand(cmd, parameter, Device.PropertyContainer.CommandDestination, Device.PropertyContainer.CommandSource, isReadAlls);
+            write = DiagHelper.DiagexREightCommand(cmd, parameter, Device.PropertyContainer.CommandDestination, Device.PropertyContainer.CommandSource, isReadAll);
             if (!Device.WriteBytes(write))
             {
                 OnTryAgain(new Exception("Command Write Failed"));

@@ -108,15 +108,15 @@ namespace Common.Workflow.Nodes
         }
 
         /// <summary>
-        /// Builds the command with DiagexRaptorCommand and passes isReadAlls along to it. It calls
+        /// Builds the command with DiagexRaptorCommand and passes isReadAll along to it. It calls
         /// OnTryAgain itself on a write or read failure, so the caller reports a second failure
         /// after it.
         /// </summary>
-        private bool WriteThenRead(Setting cmd, byte parameter, bool isReadAlls, bool checkUpdate, bool isSingleSetting)
+        private bool WriteThenRead(Setting cmd, byte parameter, bool isReadAll, bool checkUpdate, bool isSingleSetting)
         {
             byte[] write = null, response = null;
 
-            write = DiagHelper.DiagexRaptorCommand(cmd, parameter, Device.PropertyContainer.CommandDestination, Device.PropertyContainer.CommandSource, isReadAlls);
+            write = DiagHelper.DiagexRaptorCommand(cmd, parameter, Device.PropertyContainer.CommandDestination, Device.PropertyContainer.CommandSource, isReadAll);
             if (!Device.WriteBytes(write))
             {
                 OnTryAgain(new Exception("Command Write Failed"));

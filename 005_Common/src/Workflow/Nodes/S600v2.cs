@@ -90,7 +90,7 @@ namespace Common.Workflow.Nodes
             OnFinished();
         }
   
-        private bool WriteThenRead(S600Pv2SettingsProcess.Setting cmd, byte parameter, bool isReadAlls)
+        private bool WriteThenRead(S600Pv2SettingsProcess.Setting cmd, byte parameter, bool isReadAll)
         {
             #region Diagex 
 
@@ -126,7 +126,7 @@ namespace Common.Workflow.Nodes
             }
             else
             {
-                diagex = DiagHelper.DiagexS600Pv2Command(cmd, parameter, Device.PropertyContainer.CommandDestination, Device.PropertyContainer.CommandSource, isReadAlls);
+                diagex = DiagHelper.DiagexS600Pv2Command(cmd, parameter, Device.PropertyContainer.CommandDestination, Device.PropertyContainer.CommandSource, isReadAll);
             }
 
             //write the command
@@ -308,7 +308,7 @@ namespace Common.Workflow.Nodes
             }
         }
       
-        private bool WriteThenRead(S600Xv2SettingsProcess.Setting cmd, byte parameter, bool isReadAlls, bool isPareToConsole)
+        private bool WriteThenRead(S600Xv2SettingsProcess.Setting cmd, byte parameter, bool isReadAll, bool isPareToConsole)
         {
             #region Diagex 
 
@@ -344,7 +344,7 @@ namespace Common.Workflow.Nodes
             }
             else
             {
-                diagex = DiagHelper.DiagexS600Xv2Command(cmd, parameter, Device.PropertyContainer.CommandDestination, Device.PropertyContainer.CommandSource, isReadAlls);
+                diagex = DiagHelper.DiagexS600Xv2Command(cmd, parameter, Device.PropertyContainer.CommandDestination, Device.PropertyContainer.CommandSource, isReadAll);
             }
 
             //write the command
