@@ -101,7 +101,7 @@ namespace Common.Workflow.Nodes
             {
                 if (Device.PropertyContainer.HasCNX)
                 {
-                    ProgramFirmareForCNX();
+                    ProgramFirmwareForCNX();
                 }
                 else
                 {
@@ -113,7 +113,7 @@ namespace Common.Workflow.Nodes
             {
                 if (Device.PropertyContainer.HasLightXU)
                 {
-                    ProgramFirmareForLightXU();
+                    ProgramFirmwareForLightXU();
                 }
                 else
                 {
@@ -214,7 +214,7 @@ namespace Common.Workflow.Nodes
         }
 
         //SkyUpdater & SkyUpdaterBootloader
-        private void ProgramFirmareForLightXU()
+        private void ProgramFirmwareForLightXU()
         {
             string fullfileName = Path.Combine(FileLocations.SharedDataPath, "flash.cfs.bin");
             string fullfileName1 = Path.Combine(FileLocations.SharedDataPath, "flash1.cfs.bin");
@@ -335,7 +335,7 @@ namespace Common.Workflow.Nodes
         }
         //end skyuodater
 
-        private void ProgramFirmareForCNX()
+        private void ProgramFirmwareForCNX()
         {
             CnxFirmwareUpdater cnxFirmwareUpdater = CNXHelper.DefaultCommunicator;
             

@@ -39,7 +39,7 @@ namespace Common.Workflow.Nodes
 
         protected override void OnAttemptStarted()
         {
-            ProgramFirmareForLightXU();
+            ProgramFirmwareForLightXU();
         }
 
         protected override Exception OnValidateStart()
@@ -78,7 +78,7 @@ namespace Common.Workflow.Nodes
         {
         }
 
-        private void ProgramFirmareForLightXU()
+        private void ProgramFirmwareForLightXU()
         {
 
             var skyDataPath = Path.Combine(FileLocations.SharedDataPath, "flash.cfs.bin");
