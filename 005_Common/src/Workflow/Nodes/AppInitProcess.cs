@@ -31,12 +31,12 @@ namespace Common.Workflow.Nodes
         {
             processMessage = new Common.Workflow.Messages.AppInfoMessage();
             resetEvent = new AutoResetEvent(false);
-            ProcessThread = new Thread(CheckDeviceVersion);
+            ProcessThread = new Thread(CheckAppVersionOnServer);
             ProcessThread.IsBackground = true;
             ProcessThread.Start();
         }        
 
-        protected void CheckDeviceVersion()
+        protected void CheckAppVersionOnServer()
         {
             if (IsCancelled)
                 return;
