@@ -547,8 +547,8 @@ namespace Common.Workflow.Nodes
 			int  count;
 			string stringHex;
 			byte sequenceIndicator = EXT_FLASH_FIRST_PACKET;
-			ushort dataLen, lastDataLen;
-			uint address, lastAddressHex;
+			ushort dataLen, nextDataLen;
+			uint address, nextAddress;
 			byte[] data = new byte[32];
 			float percentage = 0.0f;
 			float percentageIncrement = 1.0f / hexLen;   //Update on each packet
@@ -611,19 +611,19 @@ namespace Common.Workflow.Nodes
 						bufHex[count++] = intelHex[nextIndex++];
 					}
 					stringHex = System.Text.Encoding.ASCII.GetString(bufHex);
-					lastDataLen = Convert.ToByte(stringHex.Substring(1, 2), 16);
-					lastAddressHex = Convert.ToUInt32(stringHex.Substring(3, 8), 16);
+					nextDataLen = Convert.ToByte(stringHex.Substring(1, 2), 16);
+					nextAddress = Convert.ToUInt32(stringHex.Substring(3, 8), 16);
 
 					// If the next packet is consecutive to this one, then combine data and move past it.
 					// Otherwise, leave it to be sent on its own.
-					if (lastAddressHex == prevAddress + prevDataLen)
+					if (nextAddress == prevAddress + prevDataLen)
 					{
 						// Use same hex string, but append data to data array and restore the dataLen / address to be written.
-						for (int i = 0; i < lastDataLen; i++)
+						for (int i = 0; i < nextDataLen; i++)
 						{
 							data[prevDataLen + i] = Convert.ToByte(stringHex.Substring(13 + i * 2, 2), 16);
 						}
-						dataLen = (ushort)(prevDataLen + lastDataLen);
+						dataLen = (ushort)(prevDataLen + nextDataLen);
 						address = prevAddress;
 						hexIndex = nextIndex + 1;
 						if (hexIndex >= hexLen)
