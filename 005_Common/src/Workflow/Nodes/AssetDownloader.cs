@@ -480,10 +480,10 @@ namespace Common.Workflow.Nodes
         /// Builds the tracking key: the enum name, plus "/" and the suffix when one is given. For
         /// example, (PresetInfoList, "Chat") gives "PresetInfoList/Chat".
         /// </summary>
-        protected string FormRequestKey(ProductAssetMask assetMaskValue, string relativeUri = null)
+        protected string FormRequestKey(ProductAssetMask assetMaskValue, string suffix = null)
         {
             var retVal = assetMaskValue.ToString();
-            if (relativeUri != null) retVal += "/" + relativeUri;
+            if (suffix != null) retVal += "/" + suffix;
             return retVal;
         }
         /// <summary>
