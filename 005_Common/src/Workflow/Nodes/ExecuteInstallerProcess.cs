@@ -153,9 +153,9 @@ namespace Common.Workflow.Nodes
                             break;
                         }
                     }
-                    catch (Exception subExcption)
+                    catch (Exception subException)
                     {
-                        Logger.LogException(subExcption);
+                        Logger.LogException(subException);
                     }                    
                 }
                 frameworkProcess.WaitForExit();
