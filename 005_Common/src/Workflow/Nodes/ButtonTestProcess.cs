@@ -116,7 +116,7 @@ namespace Common.Workflow.Nodes
             //Build a list of which USB buffer indexes we need to monitor (both digital and analog.)
             for (byte i = 0; i < countParsedButtons; i++)
             {
-                CommonDeviceButton button = (CommonDeviceButton)Device.PropertyContainer.Buttons.ElementAt(i);
+                CommonDeviceButton button = Device.PropertyContainer.Buttons.ElementAt(i);
                 // Per-button test state is cleared on every attempt, so a retry starts with fresh
                 // min/max tracking.
                 button.ResetTestState();
@@ -232,7 +232,7 @@ namespace Common.Workflow.Nodes
                         {
                             for (byte k = 0; k < Device.PropertyContainer.Buttons.Count(); k++)
                             {
-                                CommonDeviceButton button = (CommonDeviceButton)Device.PropertyContainer.Buttons.ElementAt(k);
+                                CommonDeviceButton button = Device.PropertyContainer.Buttons.ElementAt(k);
                                 // A button counts only when both its packet index and its
                                 // single-bit BitLocation match the set bit.
                                 if (button.UsbPacketIndex == digitalIndexArray[i] && (int)button.BitLocation == mask)
@@ -252,7 +252,7 @@ namespace Common.Workflow.Nodes
                     byte analogData = usbData[analogIndexArray[i]];
                     for (byte j = 0; j < Device.PropertyContainer.Buttons.Count(); j++)
                     {
-                        CommonDeviceButton button = (CommonDeviceButton)Device.PropertyContainer.Buttons.ElementAt(j);
+                        CommonDeviceButton button = Device.PropertyContainer.Buttons.ElementAt(j);
                         if (button.UsbPacketIndex == analogIndexArray[i])
                         {
                             // track the min and max observed analog values
