@@ -114,7 +114,7 @@ namespace Common.Workflow.Nodes
 				shouldSkip = true;
 				return;
 			}
-			IWorkflowAssetSource assetSource = (IWorkflowAssetSource)context.GetAssetSourceByKey(AssetSourceKey);
+			IWorkflowAssetSource assetSource = context.GetAssetSourceByKey(AssetSourceKey);
 			if (assetSource != null)
 			{
 				if (assetSource.ExternalFlashFiles != null && assetSource.ExternalFlashFiles.Count() > 0)
@@ -311,7 +311,7 @@ namespace Common.Workflow.Nodes
 						return;
 					}
 					var secondSector = Device.PropertyContainer.SecondFlashSectors.ElementAt(0);
-					uint startAddress = (uint)secondSector.StartAddress;
+					uint startAddress = secondSector.StartAddress;
 					if (ProgramExternalFlashSector(startAddress, secondFlashEncrypted, remainingPercentage, erasePercentage) == false)
 					{
 						return;
@@ -323,7 +323,7 @@ namespace Common.Workflow.Nodes
 				//Sector-based External flash erases and programming
 				foreach (var sect in sectors)
 				{
-					byte[] eraseCommand = DiagHelper.ExternalFlashSectorErase((uint)sect.StartAddress, DiagHelper.EraseFlashSubCommand.Sector64k);
+					byte[] eraseCommand = DiagHelper.ExternalFlashSectorErase(sect.StartAddress, DiagHelper.EraseFlashSubCommand.Sector64k);
 					if (Device.WriteBytes(eraseCommand) == false)
 					{
 						OnTryAgain(new Exception("External Flash Update: Write Erase Command Failed"));
@@ -339,7 +339,7 @@ namespace Common.Workflow.Nodes
 						return;
 					}
 					if (eraseTime > 0)
-						OnProgress((float)(sect.EraseTimeInMillis / (float)(eraseTime) * erasePercentage));
+						OnProgress(sect.EraseTimeInMillis / (float)(eraseTime) * erasePercentage);
 					else
 						OnProgress(erasePercentage);
 				}
@@ -348,7 +348,7 @@ namespace Common.Workflow.Nodes
 				int index = 0;
 				foreach (var sect in sectors)
 				{
-					if (ProgramExternalFlashSector((uint)sect.StartAddress, sectorFlash.ElementAt(index), percentageIncrement, (index * percentageIncrement + erasePercentage)) == false)
+					if (ProgramExternalFlashSector(sect.StartAddress, sectorFlash.ElementAt(index), percentageIncrement, (index * percentageIncrement + erasePercentage)) == false)
 					{
 						return;
 					}
