@@ -168,7 +168,7 @@ namespace Common.Workflow.Nodes
             bool isInitialized = false;
 
             Logger.LogInfo("[DeviceInfoProcess] InitConnection : " + this.Device.PropertyContainer.ApplicationId);
-            isInitialized = gardavexManager.InitConnection(Device.PropertyContainer.VendorId, (int)Device.PropertyContainer.ApplicationId, isApp, this.wfContext);
+            isInitialized = gardavexManager.InitConnection(Device.PropertyContainer.VendorId, Device.PropertyContainer.ApplicationId, isApp, this.wfContext);
 
             if (isInitialized)
             {
