@@ -344,14 +344,14 @@ namespace Common.Workflow.Nodes
         {
             if (_parameter == 0) return 0x00;
             else
-                return (byte)((byte)0x04 - (byte)_parameter);
+                return (byte)((byte)0x04 - _parameter);
         }
 
         private byte MicmonitorFromDevice(byte _micValueFromDevice) //Device -> UI
         {
             if (_micValueFromDevice == 0) return 0x00;
             else
-                return (byte)((byte)0x04 - (byte)_micValueFromDevice);
+                return (byte)((byte)0x04 - _micValueFromDevice);
         }
 
         protected void DefaultManager_DeviceConnectionChanged(object sender, DeviceChangedEventArgs args)
