@@ -506,7 +506,7 @@ namespace Common.Workflow.Nodes
                 if (ptcProgressTotal != ptcProgress)
                 {
                     ptcProgressTotal = ptcProgress;
-                    OnProgress((float)(((float)ptcProgress) / percentGoal));
+                    OnProgress((float)(ptcProgress / percentGoal));
                 }
             }
 
@@ -630,7 +630,7 @@ namespace Common.Workflow.Nodes
                 if (ptcProgressTotal != ptcProgress)
                 {
                     ptcProgressTotal = ptcProgress;
-                    OnProgress((float)(((float)ptcProgress) / percentGoal));
+                    OnProgress((float)(ptcProgress / percentGoal));
                 }
             }
 
@@ -814,7 +814,7 @@ namespace Common.Workflow.Nodes
                 return null;
             }
 
-            if (responsePacket[(int)COMMAND_CODE.CMD_IDX_DATA] == (int)0x00)
+            if (responsePacket[(int)COMMAND_CODE.CMD_IDX_DATA] == 0x00)
             {
                 return null;
             }
