@@ -188,7 +188,7 @@ namespace Common.Workflow.Nodes
                     OnTryAgain(new Exception("ATtiny Update Process: ATtiny Flash Device Write Failed"));
                     return;
                 }
-                OnWaitForDevice(25, (float)( (float)roundedProgress / 100.0 ), 0);
+                OnWaitForDevice(25, (float)( roundedProgress / 100.0 ), 0);
                 var retryBuffer = Device.ReadBytes(0);
 				while (retryBuffer == null)
 				{
@@ -197,7 +197,7 @@ namespace Common.Workflow.Nodes
 					{
 						return;
 					}
-					OnWaitForDevice(25, (float)((float)roundedProgress / 100.0), 0);
+					OnWaitForDevice(25, (float)(roundedProgress / 100.0), 0);
 					retryBuffer = Device.ReadBytes(0);
                 }
 

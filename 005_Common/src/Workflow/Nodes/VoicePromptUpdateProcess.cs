@@ -145,7 +145,7 @@ namespace Common.Workflow.Nodes
                 {
                     lastPercent = thisPercent;
 
-                    OnProgress((float)((float) thisPercent / 100.0));
+                    OnProgress((float)(thisPercent / 100.0));
                 }
 
                 // A cancel leaves the ISD write open without sending the final packet or the done
