@@ -343,7 +343,6 @@ namespace Common.Workflow.Nodes
             {
                 // The handler unsubscribes itself on the first Removed event, so it runs at most
                 // once per subscription.
-                var device = args.Device;
                 EliteUSB.DeviceManager.DefaultManager.DeviceConnectionChanged -= this.DefaultManager_DeviceConnectionChanged;
             }
         }

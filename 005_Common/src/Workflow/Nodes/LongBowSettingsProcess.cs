@@ -297,7 +297,7 @@ namespace Common.Workflow.Nodes
                     Logger.LogException(new Exception("Command Write Failed. Hex:" + command[0] + " in " + new StackTrace(true).GetFrame(0).GetFileName() + " at line " + new StackTrace(true).GetFrame(0).GetFileLineNumber()));
                     return false;
                 }
-                byte[] response = Device.ReadBytesBg();
+                Device.ReadBytesBg();
             }
             else
             {
@@ -306,7 +306,7 @@ namespace Common.Workflow.Nodes
                     Logger.LogException(new Exception("Command Write Failed. Hex:" + command[0] + " in " + new StackTrace(true).GetFrame(0).GetFileName() + " at line " + new StackTrace(true).GetFrame(0).GetFileLineNumber()));
                     return false;
                 }
-                byte[] response = Device.ReadBytes();
+                Device.ReadBytes();
 
             }
             return true;
@@ -457,7 +457,6 @@ namespace Common.Workflow.Nodes
         {
             if (args.Action == EliteUSB.DeviceChangedAction.Added)
             {
-                var device = args.Device;
                 // Restore default behavior
                 EliteUSB.DeviceManager.DefaultManager.DeviceConnectionChanged -= new EliteUSB.DeviceChangedEventHandler(DefaultManager_DeviceConnectionChanged);
             }
