@@ -691,7 +691,6 @@ namespace Common.Workflow.Nodes
             }
             else if (isSuccess)
             {
-                int pid = Device.PropertyContainer.ApplicationId;
                 if (info.statusCode == 5)
                 {
                     Logger.LogInfo("[FirmwareUpdateProcess] ApplyNewFirmware " + Device.PropertyContainer.ApplicationId + message);

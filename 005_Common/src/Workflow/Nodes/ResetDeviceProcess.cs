@@ -507,7 +507,6 @@ namespace Common.Workflow.Nodes
         protected static bool ResetDeviceToApplicationForPic32(CommonDevice device)
         {
             byte[] message = new byte[64];
-            byte[] tempVal = new byte[64];
 
             message = DiagHelper.bootloaderPIC32JumpToApp();
 

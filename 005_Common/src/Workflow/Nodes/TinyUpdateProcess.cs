@@ -144,8 +144,6 @@ namespace Common.Workflow.Nodes
             UInt32 oldRoundedProgress = 0;
             UInt32 roundedProgress = 0;
             UInt32 totalHexRecords = 0;
-            UInt32 hugeStartRadressIndex = 0;
-            String id;
             //1 bootswitch
             //--------------
             byte[] buffer = DiagHelper.attinyInitFlash((byte)Device.PropertyContainer.CommandDestination, (byte)Device.PropertyContainer.CommandSource);
