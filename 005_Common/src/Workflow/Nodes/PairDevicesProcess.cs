@@ -240,11 +240,8 @@ namespace Common.Workflow.Nodes
         /// </summary>
         private byte[] WriteThenRead(CommonDevice device, byte[] command)
         {
-            byte[] response = null;
-
             if (!device.WriteBytes(command))    return null;
-            response = device.ReadBytes();
-            return response;
+            return device.ReadBytes();
         }
         /// <summary>
         /// Both branches read byte 3; the device class does not change the offset. Any byte value
@@ -254,17 +251,11 @@ namespace Common.Workflow.Nodes
         {
             if (device.PropertyContainer.DeviceClass == CommonDeviceClass.Transmitter)
             {
-                PairDevicesOzmoState txState;
-
-                txState = ((PairDevicesOzmoState)response[3]);
-                return txState;
+                return ((PairDevicesOzmoState)response[3]);
             }
             else
             {
-                PairDevicesOzmoState headsetState;
-
-                headsetState = ((PairDevicesOzmoState)response[3]);
-                return headsetState;
+                return ((PairDevicesOzmoState)response[3]);
             }
         }
 
@@ -275,17 +266,11 @@ namespace Common.Workflow.Nodes
         {
             if (device.PropertyContainer.DeviceClass == CommonDeviceClass.Transmitter)
             {
-                PairDevicesMacCtxtState txState;
-
-                txState = ((PairDevicesMacCtxtState)response[11]);
-                return txState;
+                return ((PairDevicesMacCtxtState)response[11]);
             }
             else
             {
-                PairDevicesMacCtxtState headsetState;
-
-                headsetState = ((PairDevicesMacCtxtState)response[11]);
-                return headsetState;
+                return ((PairDevicesMacCtxtState)response[11]);
             }
         }
 
