@@ -666,25 +666,19 @@ namespace Common.Workflow.Nodes
 		// True if the current connected device uses an SST25 external flash chip
 		private bool DoesDeviceUseSST25()
 		{
-			bool ret = false;
-
-			ret = Device.PropertyContainer is FlagshipRx || Device.PropertyContainer is FlagshipTx
+			return Device.PropertyContainer is FlagshipRx || Device.PropertyContainer is FlagshipTx
 				|| Device.PropertyContainer is PerformanceRx
 				|| Device.PropertyContainer is Quick7PRx
 				|| Device.PropertyContainer is Quick7X
 				|| Device.PropertyContainer is Quick7MXPRx
 				|| Device.PropertyContainer is Quick7MXPRx_Blue;
-			return ret;
 		}
 
 		// True if the current connected device is a haloPRx/haloPTx/haloXRx/haloXTx device
 		private bool DoesDeviceUseZB25()
 		{
-			bool ret = false;
-
-			ret = Device.PropertyContainer is HaloPRx || Device.PropertyContainer is HaloPTx || Device.PropertyContainer is HaloXRx
+			return Device.PropertyContainer is HaloPRx || Device.PropertyContainer is HaloPTx || Device.PropertyContainer is HaloXRx
 					|| Device.PropertyContainer is HaloXTx;
-			return ret;
 		}
 	}
 }
