@@ -793,8 +793,7 @@ namespace Common.Workflow.Nodes
 
         private byte[] SendCommandARM(byte[] command)
         {
-            byte[] storageOpenCommand = command;
-            if (!Device.WriteBytes(storageOpenCommand))
+            if (!Device.WriteBytes(command))
             {
                 OnTryAgain(new Exception("Firmware Update Process: ARM WriteBytes Fail on DATA_REQUEST"));
                 return null;
