@@ -793,8 +793,7 @@ namespace Common.Workflow.Nodes
             var daeDevice = this.Device.ConnectGardavexDevice(this.Device.VendorId, this.Device.ProductId, this.Device.ProductString);
             // The code string is parsed as hexadecimal; a non-hex string throws FormatException.
             ushort _codeUInt16 = Convert.ToUInt16(_code, 16);
-            bool result = daeDevice.AppkeyCode(_codeUInt16, WithRead);
-            return result;
+            return daeDevice.AppkeyCode(_codeUInt16, WithRead);
         }
 
         private bool SendCommandSettingGardavex(S600Xv2SettingsInfo.Setting _setting, int value)

@@ -213,8 +213,7 @@ namespace Common.Workflow.Nodes
 			{
 				using (var writeStream = new StreamWriter(eePromReaderMessage.OutputPath, false))
 				{
-					var outputString = totalBytesRead.BytesToHex();
-					writeStream.Write(outputString);
+					writeStream.Write(totalBytesRead.BytesToHex());
 				}
 
 			}

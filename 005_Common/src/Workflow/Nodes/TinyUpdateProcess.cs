@@ -176,8 +176,7 @@ namespace Common.Workflow.Nodes
                     return;
                 }
                 // calcualte progress
-                Double fProgress = 100;
-                roundedProgress = (UInt32)((fProgress * totalHexRecords++) / hexFile.hexRecordList.Count);
+                roundedProgress = (UInt32)((100.0 * totalHexRecords++) / hexFile.hexRecordList.Count);
 
                 buffer = DiagHelper.attinyWriteHexRecord((byte)Device.PropertyContainer.CommandDestination, (byte)Device.PropertyContainer.CommandSource, record);
 
