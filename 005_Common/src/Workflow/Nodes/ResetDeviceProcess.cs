@@ -460,7 +460,7 @@ namespace Common.Workflow.Nodes
             {
                 RemoveResettingApplicationId(args.Device.ProductId);
 
-                AddResettingApplicationId(8571);
+                AddResettingApplicationId((int)DeviceApplicationIds.ViperX);
             }
         }
 
