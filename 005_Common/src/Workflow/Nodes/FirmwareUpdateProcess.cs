@@ -735,7 +735,7 @@ namespace Common.Workflow.Nodes
         {
             if (firmwareBytes == null) return;
 
-            int imgSize = BitConverter.ToInt32(firmwareBytes, 0);
+            int imgSize = BitConverter.ToInt32(firmwareBytes, (int)COMMAND_CODE.IMG_IDX_SIZE);
 
             byte[] storageOpenCommand = DiagHelper.storageOpenCommand(imgSize);
             if (SendCommandARM(storageOpenCommand) == null)
@@ -776,13 +776,13 @@ namespace Common.Workflow.Nodes
                 return;
             }
 
-            if (GetInt(checksumReceived, 8) != BitConverter.ToInt32(firmwareBytes, 12))
+            if (GetInt(checksumReceived, 8) != BitConverter.ToInt32(firmwareBytes, (int)COMMAND_CODE.IMG_IDX_CHECKSUM))
             {
                 OnTryAgain(new Exception("Firmware Update Process: ARM Wrong CHECKSUM"));
                 return;
             }
 
-            byte[] dataInstallCommand = DiagHelper.dataInstallCommand(BitConverter.ToInt32(firmwareBytes, 8));
+            byte[] dataInstallCommand = DiagHelper.dataInstallCommand(BitConverter.ToInt32(firmwareBytes, (int)COMMAND_CODE.IMG_IDX_VERSION));
 
             if (SendCommandARM(dataInstallCommand) == null)
             {
@@ -822,7 +822,7 @@ namespace Common.Workflow.Nodes
 
         private int ValidateImage(int size, int fwId)
         {
-            int expectedSize = BitConverter.ToInt32(firmwareBytes, 0) + (int)COMMAND_CODE.IMG_HEADER_SIZE;
+            int expectedSize = BitConverter.ToInt32(firmwareBytes, (int)COMMAND_CODE.IMG_IDX_SIZE) + (int)COMMAND_CODE.IMG_HEADER_SIZE;
             if (size != expectedSize)
             {
                 return -1;
