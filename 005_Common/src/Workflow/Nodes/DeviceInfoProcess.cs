@@ -168,7 +168,7 @@ namespace Common.Workflow.Nodes
             bool isInitialized = false;
 
             Logger.LogInfo("[DeviceInfoProcess] InitConnection : " + this.Device.PropertyContainer.ApplicationId);
-            isInitialized = gardavexManager.InitConnection(Device.PropertyContainer.VendorId, (int)Device.PropertyContainer.ApplicationId, isApp, this.wfContext);
+            isInitialized = gardavexManager.InitConnection(Device.PropertyContainer.VendorId, Device.PropertyContainer.ApplicationId, isApp, this.wfContext);
 
             if (isInitialized)
             {
@@ -793,8 +793,7 @@ namespace Common.Workflow.Nodes
             var daeDevice = this.Device.ConnectGardavexDevice(this.Device.VendorId, this.Device.ProductId, this.Device.ProductString);
             // The code string is parsed as hexadecimal; a non-hex string throws FormatException.
             ushort _codeUInt16 = Convert.ToUInt16(_code, 16);
-            bool result = daeDevice.AppkeyCode(_codeUInt16, WithRead);
-            return result;
+            return daeDevice.AppkeyCode(_codeUInt16, WithRead);
         }
 
         private bool SendCommandSettingGardavex(S600Xv2SettingsInfo.Setting _setting, int value)

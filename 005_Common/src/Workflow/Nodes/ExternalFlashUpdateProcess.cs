@@ -114,7 +114,7 @@ namespace Common.Workflow.Nodes
 				shouldSkip = true;
 				return;
 			}
-			IWorkflowAssetSource assetSource = (IWorkflowAssetSource)context.GetAssetSourceByKey(AssetSourceKey);
+			IWorkflowAssetSource assetSource = context.GetAssetSourceByKey(AssetSourceKey);
 			if (assetSource != null)
 			{
 				if (assetSource.ExternalFlashFiles != null && assetSource.ExternalFlashFiles.Count() > 0)
@@ -311,7 +311,7 @@ namespace Common.Workflow.Nodes
 						return;
 					}
 					var secondSector = Device.PropertyContainer.SecondFlashSectors.ElementAt(0);
-					uint startAddress = (uint)secondSector.StartAddress;
+					uint startAddress = secondSector.StartAddress;
 					if (ProgramExternalFlashSector(startAddress, secondFlashEncrypted, remainingPercentage, erasePercentage) == false)
 					{
 						return;
@@ -323,7 +323,7 @@ namespace Common.Workflow.Nodes
 				//Sector-based External flash erases and programming
 				foreach (var sect in sectors)
 				{
-					byte[] eraseCommand = DiagHelper.ExternalFlashSectorErase((uint)sect.StartAddress, DiagHelper.EraseFlashSubCommand.Sector64k);
+					byte[] eraseCommand = DiagHelper.ExternalFlashSectorErase(sect.StartAddress, DiagHelper.EraseFlashSubCommand.Sector64k);
 					if (Device.WriteBytes(eraseCommand) == false)
 					{
 						OnTryAgain(new Exception("External Flash Update: Write Erase Command Failed"));
@@ -339,7 +339,7 @@ namespace Common.Workflow.Nodes
 						return;
 					}
 					if (eraseTime > 0)
-						OnProgress((float)(sect.EraseTimeInMillis / (float)(eraseTime) * erasePercentage));
+						OnProgress(sect.EraseTimeInMillis / (float)(eraseTime) * erasePercentage);
 					else
 						OnProgress(erasePercentage);
 				}
@@ -348,7 +348,7 @@ namespace Common.Workflow.Nodes
 				int index = 0;
 				foreach (var sect in sectors)
 				{
-					if (ProgramExternalFlashSector((uint)sect.StartAddress, sectorFlash.ElementAt(index), percentageIncrement, (index * percentageIncrement + erasePercentage)) == false)
+					if (ProgramExternalFlashSector(sect.StartAddress, sectorFlash.ElementAt(index), percentageIncrement, (index * percentageIncrement + erasePercentage)) == false)
 					{
 						return;
 					}
@@ -547,8 +547,8 @@ namespace Common.Workflow.Nodes
 			int  count;
 			string stringHex;
 			byte sequenceIndicator = EXT_FLASH_FIRST_PACKET;
-			ushort dataLen, lastDataLen;
-			uint address, lastAddressHex;
+			ushort dataLen, nextDataLen;
+			uint address, nextAddress;
 			byte[] data = new byte[32];
 			float percentage = 0.0f;
 			float percentageIncrement = 1.0f / hexLen;   //Update on each packet
@@ -611,19 +611,19 @@ namespace Common.Workflow.Nodes
 						bufHex[count++] = intelHex[nextIndex++];
 					}
 					stringHex = System.Text.Encoding.ASCII.GetString(bufHex);
-					lastDataLen = Convert.ToByte(stringHex.Substring(1, 2), 16);
-					lastAddressHex = Convert.ToUInt32(stringHex.Substring(3, 8), 16);
+					nextDataLen = Convert.ToByte(stringHex.Substring(1, 2), 16);
+					nextAddress = Convert.ToUInt32(stringHex.Substring(3, 8), 16);
 
 					// If the next packet is consecutive to this one, then combine data and move past it.
 					// Otherwise, leave it to be sent on its own.
-					if (lastAddressHex == prevAddress + prevDataLen)
+					if (nextAddress == prevAddress + prevDataLen)
 					{
 						// Use same hex string, but append data to data array and restore the dataLen / address to be written.
-						for (int i = 0; i < lastDataLen; i++)
+						for (int i = 0; i < nextDataLen; i++)
 						{
 							data[prevDataLen + i] = Convert.ToByte(stringHex.Substring(13 + i * 2, 2), 16);
 						}
-						dataLen = (ushort)(prevDataLen + lastDataLen);
+						dataLen = (ushort)(prevDataLen + nextDataLen);
 						address = prevAddress;
 						hexIndex = nextIndex + 1;
 						if (hexIndex >= hexLen)
@@ -666,25 +666,19 @@ namespace Common.Workflow.Nodes
 		// True if the current connected device uses an SST25 external flash chip
 		private bool DoesDeviceUseSST25()
 		{
-			bool ret = false;
-
-			ret = Device.PropertyContainer is FlagshipRx || Device.PropertyContainer is FlagshipTx
+			return Device.PropertyContainer is FlagshipRx || Device.PropertyContainer is FlagshipTx
 				|| Device.PropertyContainer is PerformanceRx
 				|| Device.PropertyContainer is Quick7PRx
 				|| Device.PropertyContainer is Quick7X
 				|| Device.PropertyContainer is Quick7MXPRx
 				|| Device.PropertyContainer is Quick7MXPRx_Blue;
-			return ret;
 		}
 
 		// True if the current connected device is a haloPRx/haloPTx/haloXRx/haloXTx device
 		private bool DoesDeviceUseZB25()
 		{
-			bool ret = false;
-
-			ret = Device.PropertyContainer is HaloPRx || Device.PropertyContainer is HaloPTx || Device.PropertyContainer is HaloXRx
+			return Device.PropertyContainer is HaloPRx || Device.PropertyContainer is HaloPTx || Device.PropertyContainer is HaloXRx
 					|| Device.PropertyContainer is HaloXTx;
-			return ret;
 		}
 	}
 }

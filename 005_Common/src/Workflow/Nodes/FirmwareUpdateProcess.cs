@@ -101,7 +101,7 @@ namespace Common.Workflow.Nodes
             {
                 if (Device.PropertyContainer.HasCNX)
                 {
-                    ProgramFirmareForCNX();
+                    ProgramFirmwareForCNX();
                 }
                 else
                 {
@@ -113,7 +113,7 @@ namespace Common.Workflow.Nodes
             {
                 if (Device.PropertyContainer.HasLightXU)
                 {
-                    ProgramFirmareForLightXU();
+                    ProgramFirmwareForLightXU();
                 }
                 else
                 {
@@ -214,7 +214,7 @@ namespace Common.Workflow.Nodes
         }
 
         //SkyUpdater & SkyUpdaterBootloader
-        private void ProgramFirmareForLightXU()
+        private void ProgramFirmwareForLightXU()
         {
             string fullfileName = Path.Combine(FileLocations.SharedDataPath, "flash.cfs.bin");
             string fullfileName1 = Path.Combine(FileLocations.SharedDataPath, "flash1.cfs.bin");
@@ -335,7 +335,7 @@ namespace Common.Workflow.Nodes
         }
         //end skyuodater
 
-        private void ProgramFirmareForCNX()
+        private void ProgramFirmwareForCNX()
         {
             CnxFirmwareUpdater cnxFirmwareUpdater = CNXHelper.DefaultCommunicator;
             
@@ -506,7 +506,7 @@ namespace Common.Workflow.Nodes
                 if (ptcProgressTotal != ptcProgress)
                 {
                     ptcProgressTotal = ptcProgress;
-                    OnProgress((float)(((float)ptcProgress) / percentGoal));
+                    OnProgress((float)(ptcProgress / percentGoal));
                 }
             }
 
@@ -630,7 +630,7 @@ namespace Common.Workflow.Nodes
                 if (ptcProgressTotal != ptcProgress)
                 {
                     ptcProgressTotal = ptcProgress;
-                    OnProgress((float)(((float)ptcProgress) / percentGoal));
+                    OnProgress((float)(ptcProgress / percentGoal));
                 }
             }
 
@@ -691,7 +691,6 @@ namespace Common.Workflow.Nodes
             }
             else if (isSuccess)
             {
-                int pid = Device.PropertyContainer.ApplicationId;
                 if (info.statusCode == 5)
                 {
                     Logger.LogInfo("[FirmwareUpdateProcess] ApplyNewFirmware " + Device.PropertyContainer.ApplicationId + message);
@@ -736,7 +735,7 @@ namespace Common.Workflow.Nodes
         {
             if (firmwareBytes == null) return;
 
-            int imgSize = BitConverter.ToInt32(firmwareBytes, 0);
+            int imgSize = BitConverter.ToInt32(firmwareBytes, (int)COMMAND_CODE.IMG_IDX_SIZE);
 
             byte[] storageOpenCommand = DiagHelper.storageOpenCommand(imgSize);
             if (SendCommandARM(storageOpenCommand) == null)
@@ -777,13 +776,13 @@ namespace Common.Workflow.Nodes
                 return;
             }
 
-            if (GetInt(checksumReceived, 8) != BitConverter.ToInt32(firmwareBytes, 12))
+            if (GetInt(checksumReceived, 8) != BitConverter.ToInt32(firmwareBytes, (int)COMMAND_CODE.IMG_IDX_CHECKSUM))
             {
                 OnTryAgain(new Exception("Firmware Update Process: ARM Wrong CHECKSUM"));
                 return;
             }
 
-            byte[] dataInstallCommand = DiagHelper.dataInstallCommand(BitConverter.ToInt32(firmwareBytes, 8));
+            byte[] dataInstallCommand = DiagHelper.dataInstallCommand(BitConverter.ToInt32(firmwareBytes, (int)COMMAND_CODE.IMG_IDX_VERSION));
 
             if (SendCommandARM(dataInstallCommand) == null)
             {
@@ -794,8 +793,7 @@ namespace Common.Workflow.Nodes
 
         private byte[] SendCommandARM(byte[] command)
         {
-            byte[] storageOpenCommand = command;
-            if (!Device.WriteBytes(storageOpenCommand))
+            if (!Device.WriteBytes(command))
             {
                 OnTryAgain(new Exception("Firmware Update Process: ARM WriteBytes Fail on DATA_REQUEST"));
                 return null;
@@ -814,7 +812,7 @@ namespace Common.Workflow.Nodes
                 return null;
             }
 
-            if (responsePacket[(int)COMMAND_CODE.CMD_IDX_DATA] == (int)0x00)
+            if (responsePacket[(int)COMMAND_CODE.CMD_IDX_DATA] == 0x00)
             {
                 return null;
             }
@@ -824,7 +822,7 @@ namespace Common.Workflow.Nodes
 
         private int ValidateImage(int size, int fwId)
         {
-            int expectedSize = BitConverter.ToInt32(firmwareBytes, 0) + (int)COMMAND_CODE.IMG_HEADER_SIZE;
+            int expectedSize = BitConverter.ToInt32(firmwareBytes, (int)COMMAND_CODE.IMG_IDX_SIZE) + (int)COMMAND_CODE.IMG_HEADER_SIZE;
             if (size != expectedSize)
             {
                 return -1;

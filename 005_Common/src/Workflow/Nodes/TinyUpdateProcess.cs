@@ -144,8 +144,6 @@ namespace Common.Workflow.Nodes
             UInt32 oldRoundedProgress = 0;
             UInt32 roundedProgress = 0;
             UInt32 totalHexRecords = 0;
-            UInt32 hugeStartRadressIndex = 0;
-            String id;
             //1 bootswitch
             //--------------
             byte[] buffer = DiagHelper.attinyInitFlash((byte)Device.PropertyContainer.CommandDestination, (byte)Device.PropertyContainer.CommandSource);
@@ -178,8 +176,7 @@ namespace Common.Workflow.Nodes
                     return;
                 }
                 // calcualte progress
-                Double fProgress = 100;
-                roundedProgress = (UInt32)((fProgress * totalHexRecords++) / hexFile.hexRecordList.Count);
+                roundedProgress = (UInt32)((100.0 * totalHexRecords++) / hexFile.hexRecordList.Count);
 
                 buffer = DiagHelper.attinyWriteHexRecord((byte)Device.PropertyContainer.CommandDestination, (byte)Device.PropertyContainer.CommandSource, record);
 
@@ -188,7 +185,7 @@ namespace Common.Workflow.Nodes
                     OnTryAgain(new Exception("ATtiny Update Process: ATtiny Flash Device Write Failed"));
                     return;
                 }
-                OnWaitForDevice(25, (float)( (float)roundedProgress / 100.0 ), 0);
+                OnWaitForDevice(25, (float)( roundedProgress / 100.0 ), 0);
                 var retryBuffer = Device.ReadBytes(0);
 				while (retryBuffer == null)
 				{
@@ -197,7 +194,7 @@ namespace Common.Workflow.Nodes
 					{
 						return;
 					}
-					OnWaitForDevice(25, (float)((float)roundedProgress / 100.0), 0);
+					OnWaitForDevice(25, (float)(roundedProgress / 100.0), 0);
 					retryBuffer = Device.ReadBytes(0);
                 }
 

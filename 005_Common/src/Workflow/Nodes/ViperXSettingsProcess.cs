@@ -344,14 +344,14 @@ namespace Common.Workflow.Nodes
         {
             if (_parameter == 0) return 0x00;
             else
-                return (byte)((byte)0x04 - (byte)_parameter);
+                return (byte)((byte)0x04 - _parameter);
         }
 
         private byte MicmonitorFromDevice(byte _micValueFromDevice) //Device -> UI
         {
             if (_micValueFromDevice == 0) return 0x00;
             else
-                return (byte)((byte)0x04 - (byte)_micValueFromDevice);
+                return (byte)((byte)0x04 - _micValueFromDevice);
         }
 
         protected void DefaultManager_DeviceConnectionChanged(object sender, DeviceChangedEventArgs args)
@@ -367,7 +367,7 @@ namespace Common.Workflow.Nodes
                         0x7C, 0xFB, 0xB2, 0x4A, 0x2D, 0xE6, 0xB1, 0x03, 0x93, 0xC0, 0x1C, 0x10, 0x1C, 0x69, 0x57, 0xD5, 0xC3, 0xC2, 0x5F, 0x20, 0x17, 0x77, 0xC6, 0xD7, 0x18, 0x37, 0x2A,
                         0x11, 0xD5, 0x0F, 0xD1, 0x7D, 0x8B, 0x6E, 0xAE, 0x21, 0xB5, 0xE0, 0x80, 0xBE, 0xE1 };
                     args.Device.WriteBytes(bufferVol);
-                    Byte[] readBuffer = args.Device.ReadBytes(0);
+                    args.Device.ReadBytes(0);
                 }
             }
         }
