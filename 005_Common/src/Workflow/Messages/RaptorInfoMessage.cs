@@ -20,7 +20,7 @@ namespace Common.Workflow.Messages
         /// </summary>
         public RaptorInfoMessage() : this((byte)0, (byte)0, (byte)0, (byte)0, (byte)0, (byte)0, (byte)0, false, false, (byte)0, false) { }
         /// <summary>
-        /// Arguments map by position in property order, MicMonitor through isSingleSetting; eight
+        /// Arguments map by position in property order, MicMonitor through isSingleSetting; seven
         /// byte parameters in a row mean a misordered call still compiles.
         /// </summary>
         public RaptorInfoMessage(
