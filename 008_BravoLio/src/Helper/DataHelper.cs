@@ -18,7 +18,6 @@ namespace BravoLio.Helper {
         }
         #endregion
 
-       // (FR# 39837) Start
        private static double MAX_SLIDER_VALUE = 20;
 
         /// <summary>
@@ -97,6 +96,5 @@ namespace BravoLio.Helper {
 
             return isGetMin ? minVal : maxVal;
         }
-        // (FR# 39837) End
     }
 }
