@@ -122,9 +122,9 @@ namespace BravoLio.Helper.LoopbackOn
             }
         }
 
-        public static string String(RECORDING_STATE playbackState)
+        public static string String(RECORDING_STATE recordingState)
         {
-            switch (playbackState) {
+            switch (recordingState) {
                 case RECORDING_STATE.STOPPED: return "STOPPED";
                 case RECORDING_STATE.RECORDING: return "RECORDING";
                 default: return "UNKNOWN";
