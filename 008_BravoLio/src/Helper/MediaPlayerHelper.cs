@@ -19,11 +19,11 @@ namespace BravoLio.Helper
 
         private static WaveFileReader waveFileReader = null;
         private static DirectSoundOut directSoundOut = null;
-        private static SoundPlayer SPlayer = null;
+        private static SoundPlayer soundPlayer = null;
         #endregion
 
         #region MediaPlayer
-        private static MediaPlayer oPlayer;
+        private static MediaPlayer mediaPlayer;
         #endregion
 
         public static string GetAudioSampleFileName(string audioFileName)
@@ -47,7 +47,7 @@ namespace BravoLio.Helper
 
         public static MediaPlayer Player
         {
-            get { return oPlayer; }
+            get { return mediaPlayer; }
         }
 
         /// <summary>
@@ -56,12 +56,12 @@ namespace BravoLio.Helper
         /// </summary>
         static MediaPlayerHelper()
         {
-            oPlayer = new MediaPlayer();
-            oPlayer.MediaEnded += new EventHandler(Player_MediaEnded);
-            oPlayer.MediaOpened += new EventHandler(oPlayer_MediaOpened);
+            mediaPlayer = new MediaPlayer();
+            mediaPlayer.MediaEnded += new EventHandler(Player_MediaEnded);
+            mediaPlayer.MediaOpened += new EventHandler(Player_MediaOpened);
         }
 
-        private static void oPlayer_MediaOpened(object sender, EventArgs e)
+        private static void Player_MediaOpened(object sender, EventArgs e)
         {
             // Playback starts only once the media has opened, because Open is asynchronous.
             Player.Volume = 0.75;
@@ -100,21 +100,21 @@ namespace BravoLio.Helper
                 string fileName = MediaPlayerHelper.GetAudioSampleFileName(audio);
 
                 // The previous player is stopped and disposed first so that tones do not overlap.
-                if (SPlayer != null)
+                if (soundPlayer != null)
                 {
-                    SPlayer.Stop();
-                    SPlayer.Dispose();
-                    SPlayer = null;
+                    soundPlayer.Stop();
+                    soundPlayer.Dispose();
+                    soundPlayer = null;
                 }
                 if (fileName == null)
                     return;
                 if (fileName.Length == 0)
                     return;
-                SPlayer = new SoundPlayer();
-                SPlayer.SoundLocation = fileName;
+                soundPlayer = new SoundPlayer();
+                soundPlayer.SoundLocation = fileName;
                 // Load is synchronous, so a missing file throws here and is swallowed.
-                SPlayer.Load();
-                SPlayer.Play();
+                soundPlayer.Load();
+                soundPlayer.Play();
             }
             catch (Exception)
             {
