@@ -29,14 +29,12 @@ namespace BravoLio.Helper
             // Build maps to ReleaseVersion. Revision is dropped, so OptionalVersion stays at its
             // default here.
             var version = Assembly.GetExecutingAssembly().GetName().Version;
-            var versionInfo = new VersionInfo
+            return new VersionInfo
             {
                 MajorVersion = version.Major,
                 MinorVersion = version.Minor,
                 ReleaseVersion = version.Build
             };
-
-            return versionInfo;
         }
 
         public static VersionInfo GetAppVersionFromString(string appVersion)
