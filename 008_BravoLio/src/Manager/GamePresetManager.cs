@@ -157,13 +157,13 @@ namespace BravoLio.Manager
         {
             try
             {
-                var myFile = Util.CreateOpenFileDialog("XML|*.xml", "xml", "Import");
-                if (myFile.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                var openFileDialog = Util.CreateOpenFileDialog("XML|*.xml", "xml", "Import");
+                if (openFileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
                     return GetListGamePresets().ToList();
                 }
 
-                if (ImportGamePresetFromFile(myFile.FileName))
+                if (ImportGamePresetFromFile(openFileDialog.FileName))
                 {
                     Helper.Utilities.ShowSuccessDialog(LocalizableStrings.Titles.DialogGamePreset,
                         LocalizableStrings.Messages.DialogMessageImportPresetSuccess);
@@ -200,13 +200,13 @@ namespace BravoLio.Manager
                     return;
                 }
 
-                var gamePresetFile = Util.CreateSaveFileDialog("XML|*.xml", "xml", "Export");
-                if (gamePresetFile.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                var saveFileDialog = Util.CreateSaveFileDialog("XML|*.xml", "xml", "Export");
+                if (saveFileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
                     return;
                 }
 
-                ExportGamePresetToFile(gamePreset, gamePresetFile.FileName);
+                ExportGamePresetToFile(gamePreset, saveFileDialog.FileName);
                 Helper.Utilities.ShowSuccessDialog(LocalizableStrings.Titles.DialogGamePreset,
                     LocalizableStrings.Messages.DialogMessageExportPresetSuccess);
             }

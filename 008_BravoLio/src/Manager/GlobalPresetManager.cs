@@ -570,14 +570,14 @@ namespace BravoLio.Manager
                 globalPresetLists = GetGlobalPresets().ToList();
 
                 // OpenFileDialog
-                var myFile = Util.CreateOpenFileDialog("XML|*.xml", "xml", "Import");
-                if (myFile.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                var openFileDialog = Util.CreateOpenFileDialog("XML|*.xml", "xml", "Import");
+                if (openFileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
                     return globalPresetLists;
                 }
 
                 // Create global preset object
-                var globalPreset = Util.CreateObject(myFile.FileName, new GlobalPreset()) as GlobalPreset;
+                var globalPreset = Util.CreateObject(openFileDialog.FileName, new GlobalPreset()) as GlobalPreset;
                 if (globalPreset == null)
                 {
                     return globalPresetLists;
@@ -799,15 +799,15 @@ namespace BravoLio.Manager
                 }
 
                 // Save file dialog
-                var globalPresetFile = Util.CreateSaveFileDialog("XML|*.xml", "xml", "Export");
-                if (globalPresetFile.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                var saveFileDialog = Util.CreateSaveFileDialog("XML|*.xml", "xml", "Export");
+                if (saveFileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
                     return;
                 }
 
                 // Save to xml file global preset file
                 var globalPresetXml = Util.CreateXML(globalPresetToSave);
-                File.WriteAllText(globalPresetFile.FileName, globalPresetXml);
+                File.WriteAllText(saveFileDialog.FileName, globalPresetXml);
                 Helper.Utilities.ShowSuccessDialog(LocalizableStrings.Titles.DialogGlobalPreset,
                     LocalizableStrings.Messages.DialogMessageExportPresetSuccess);
             }
