@@ -283,9 +283,9 @@ namespace BravoLio.Manager
         /// At most 5 presets per device. The same limit is checked in AddGlobalPreset and
         /// IsLimitNumberGlobalPreset.
         /// </summary>
-        public bool IsAllowToCreateGlobalPreset(ObservableCollection<GlobalPreset> _globalPresets)
+        public bool IsAllowToCreateGlobalPreset(ObservableCollection<GlobalPreset> globalPresets)
         {
-            if (_globalPresets.Count() < 5)
+            if (globalPresets.Count() < 5)
             {
                 return true;
             }
@@ -587,20 +587,20 @@ namespace BravoLio.Manager
                 globalPreset.key = globalPresetLists.Max(x => x.key) + 1;
 
                 // Check exist global preset
-                var existPresetName =
+                var existingPreset =
                     globalPresetLists.FirstOrDefault(p => p.presetName.Equals(globalPreset.presetName));
 
-                if (existPresetName != null)
+                if (existingPreset != null)
                 {
                     // Exist renamed global preset
-                    if (existPresetName.key < 1)
+                    if (existingPreset.key < 1)
                     {
                         globalPreset.key = globalPresetLists.Max(x => x.key) + 1;
                         globalPreset.presetName += "[Imported]";
                     }
                     else
                     {
-                        globalPreset.key = existPresetName.key;
+                        globalPreset.key = existingPreset.key;
                     }
 
                 }
@@ -755,20 +755,20 @@ namespace BravoLio.Manager
                 return;
             }
             
-            var globalPreSetList = globalPresetOfDevice.GlobalPresets;
+            var globalPresetList = globalPresetOfDevice.GlobalPresets;
 
-            var p = globalPreSetList.FirstOrDefault(x => x.key == globalPreset.key);
+            var p = globalPresetList.FirstOrDefault(x => x.key == globalPreset.key);
             if (p != null)
             {
-                var index = globalPreSetList.IndexOf(p);
-                globalPreSetList[index] = globalPreset;
+                var index = globalPresetList.IndexOf(p);
+                globalPresetList[index] = globalPreset;
             }
             else
             {
-                globalPreSetList.Insert(1, globalPreset);
+                globalPresetList.Insert(1, globalPreset);
             }
 
-            this.SaveGlobalPresetTemp(globalPreSetList);
+            this.SaveGlobalPresetTemp(globalPresetList);
         }
 
         public void ExportGlobalPresetToFile()
