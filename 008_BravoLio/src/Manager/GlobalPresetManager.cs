@@ -40,14 +40,12 @@ namespace BravoLio.Manager
         {
             get
             {
-                var preset = new GlobalPreset(
+                return new GlobalPreset(
                     0,
                     LocalizableStrings.Labels.DefaultGlobalPreset,
                     false,
                     InitPreset(GamePresetManager.Shared.FactoryGamePreset),
                     false);
-
-                return preset;
             }
         }
 
@@ -58,14 +56,12 @@ namespace BravoLio.Manager
         {
             get
             {
-                var preset = new GlobalPreset(
+                return new GlobalPreset(
                     -1,
                     "",
                     false,
                     InitPreset(null),
                     false);
-
-                return preset;
             }
         }
 
@@ -295,14 +291,12 @@ namespace BravoLio.Manager
 
         public void SaveGlobalPreset(ListGlobalPreset currentListGlobalPreset)
         {
-            var globalPresetPath = FileLocations.SharedGlobalPresetDataPath;
-            Util.WriteToJsonFile<ListGlobalPreset>(globalPresetPath, currentListGlobalPreset, false);
+            Util.WriteToJsonFile<ListGlobalPreset>(FileLocations.SharedGlobalPresetDataPath, currentListGlobalPreset, false);
         }
 
         public void SaveGlobalPresetTemp(ListGlobalPreset currentListGlobalPreset)
         {
-            var globalPresetPath = FileLocations.SharedGlobalPresetTempDataPath;
-            Util.WriteToJsonFile<ListGlobalPreset>(globalPresetPath, currentListGlobalPreset, false);
+            Util.WriteToJsonFile<ListGlobalPreset>(FileLocations.SharedGlobalPresetTempDataPath, currentListGlobalPreset, false);
         }
 
         public ObservableCollection<GlobalPreset> CreateNewGlobalPresets(int key, string presetName, bool isNew, Preset currentPreset, bool isEditingGlobalPreset)
@@ -314,11 +308,10 @@ namespace BravoLio.Manager
                 currentPreset.macroList = InitMacroList();
             }
 
-            var newGlobalPresetLists = new ObservableCollection<GlobalPreset>
+            return new ObservableCollection<GlobalPreset>
             {
                 new GlobalPreset(key, presetName, isNew, currentPreset, isEditingGlobalPreset)
             };
-            return newGlobalPresetLists;
         }
 
         public ListGlobalPreset UpdateListGlobalPreset(VersionInfo currentVersion, int productId, ObservableCollection<GlobalPreset> globalPreset, ListGlobalPreset globalPresetData)
@@ -348,11 +341,9 @@ namespace BravoLio.Manager
                                           && x.key != 100)
                 .Max(x => x.key) + 1;
 
-            var globalPreset = new GlobalPreset(key, LocalizableStrings.Labels.DefaultPresetName, true,
+            return new GlobalPreset(key, LocalizableStrings.Labels.DefaultPresetName, true,
                 new Preset(preset),
                 false);
-
-            return globalPreset;
         }
 
         public ObservableCollection<GlobalPreset> GetGlobalPresets()
