@@ -55,10 +55,10 @@ namespace BravoLio {
 			}
 		}
 
-		private DownloadTestServiceDialog pop;
-		private ServiceDownloadComplete sdc;
-		private TestServiceDownloadError sdr;
-		private TestServiceCommonError tsce;
+		private DownloadTestServiceDialog downloadDialog;
+		private ServiceDownloadComplete downloadCompleteDialog;
+		private TestServiceDownloadError downloadErrorDialog;
+		private TestServiceCommonError commonErrorDialog;
 
 		protected DispatcherTimer mTimer;
 
@@ -88,10 +88,10 @@ namespace BravoLio {
 			mTimer = new DispatcherTimer(DispatcherPriority.Background);
 			mTimer.Interval = TimeSpan.FromSeconds(20);
 			mTimer.Tick += mTimer_Tick;
-			pop = new DownloadTestServiceDialog(this);
-			sdc = new ServiceDownloadComplete(this);
-			sdr = new TestServiceDownloadError(this);
-			tsce = new TestServiceCommonError(this);
+			downloadDialog = new DownloadTestServiceDialog(this);
+			downloadCompleteDialog = new ServiceDownloadComplete(this);
+			downloadErrorDialog = new TestServiceDownloadError(this);
+			commonErrorDialog = new TestServiceCommonError(this);
 			DataContext = ViewModel.RootViewModel.Current;
 		}
 
@@ -190,17 +190,17 @@ namespace BravoLio {
 							ftpClient.DownloadFileAsync(new Uri(BuildConfig.PrimaryFTPSettings.Uri + "ReleaseTestService.msi"), @"C:\ProgramData\SelriMex\Downloads\ReleaseTestService.msi");
 							Dispatcher.Invoke(new Action(() =>
 							{
-								pop.Owner = this;
+								downloadDialog.Owner = this;
 								this.IsEnabled = false;
-								pop.ShowDialog();
+								downloadDialog.ShowDialog();
 								this.IsEnabled = true;
 							}));
 						} else {
 							Dispatcher.Invoke(new Action(() =>
 							{
-								sdr.Owner = this;
+								downloadErrorDialog.Owner = this;
 								this.IsEnabled = false;
-								sdr.Show();
+								downloadErrorDialog.Show();
 								this.IsEnabled = true;
 							}));
 						}
@@ -208,9 +208,9 @@ namespace BravoLio {
 				} else {
 					Dispatcher.Invoke(new Action(() =>
 					{
-						tsce.Owner = this;
+						commonErrorDialog.Owner = this;
 						this.IsEnabled = false;
-						tsce.Show();
+						commonErrorDialog.Show();
 						this.IsEnabled = true;
 					}));
 				}
@@ -229,26 +229,26 @@ namespace BravoLio {
 						client.DownloadFileAsync(new Uri(BuildConfig.PrimaryFTPSettings.Uri + "ReleaseTestService.msi"), @"C:\ProgramData\SelriMex\Downloads\ReleaseTestService.msi");
 						Dispatcher.Invoke(new Action(() =>
 						{
-							pop.Owner = this;
+							downloadDialog.Owner = this;
 							this.IsEnabled = false;
-							pop.ShowDialog();
+							downloadDialog.ShowDialog();
 							this.IsEnabled = true;
 						}));
 					} else {
 						Dispatcher.Invoke(new Action(() =>
 						{
-							sdr.Owner = this;
+							downloadErrorDialog.Owner = this;
 							this.IsEnabled = false;
-							sdr.Show();
+							downloadErrorDialog.Show();
 							this.IsEnabled = true;
 						}));
 					}
 				} catch (Exception e) {
 					Dispatcher.Invoke(new Action(() =>
 					{
-						sdr.Owner = this;
+						downloadErrorDialog.Owner = this;
 						this.IsEnabled = false;
-						sdr.Show();
+						downloadErrorDialog.Show();
 						this.IsEnabled = true;
 					}));
 				}
@@ -300,8 +300,8 @@ namespace BravoLio {
 		}
 
 		private void FTPDownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e) {
-			pop.progress.MaxRange = 89579;
-			pop.progress.Progress = e.BytesReceived/100;
+			downloadDialog.progress.MaxRange = 89579;
+			downloadDialog.progress.Progress = e.BytesReceived/100;
 		}
 
 		private void Completed(object sender, AsyncCompletedEventArgs e) {
@@ -310,19 +310,19 @@ namespace BravoLio {
 			} else if (e.Error != null) {
 				Dispatcher.Invoke(new Action(() =>
 				{
-					pop.Close();
-					sdr.Owner = this;
+					downloadDialog.Close();
+					downloadErrorDialog.Owner = this;
 					this.IsEnabled = false;
-					sdr.Show();
+					downloadErrorDialog.Show();
 					this.IsEnabled = true;
 				}));
 			} else {
 				Dispatcher.Invoke(new Action(() =>
 				{
-					pop.Close();
-					sdc.Owner = this;
+					downloadDialog.Close();
+					downloadCompleteDialog.Owner = this;
 					this.IsEnabled = false;
-					sdc.Show();
+					downloadCompleteDialog.Show();
 					this.IsEnabled = true;
 				}));
 			}
