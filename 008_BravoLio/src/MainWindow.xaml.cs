@@ -129,9 +129,9 @@ namespace BravoLio {
 		}
 
 		public void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e) {
-			Messenger tm = Messenger.DefaultMessenger;
-			if (tm != null) {
-				tm.Publish("APP_CLOSING", null, true);
+			Messenger messenger = Messenger.DefaultMessenger;
+			if (messenger != null) {
+				messenger.Publish("APP_CLOSING", null, true);
 			}
 		}
 
@@ -173,14 +173,14 @@ namespace BravoLio {
 					Version remoteTestServiceVersion = Version.Parse(recentVersion);
 					Version localTestServiceVersion = null;
 					RegistryKey localKey = Registry.LocalMachine;
-					string registryKey = @"SOFTWARE\Wow6432Node\Microsoft\Windows\CurrentVersion\Uninstall";
-					RegistryKey keyPath = localKey.OpenSubKey(registryKey);
-					string[] subkeyNames = keyPath.GetSubKeyNames();
+					string uninstallKeyPath = @"SOFTWARE\Wow6432Node\Microsoft\Windows\CurrentVersion\Uninstall";
+					RegistryKey uninstallKey = localKey.OpenSubKey(uninstallKeyPath);
+					string[] subkeyNames = uninstallKey.GetSubKeyNames();
 					foreach (string subkeyName in subkeyNames) {
-						var keyPath1 = localKey.OpenSubKey(registryKey + "\\" + subkeyName);
-						var programName = (string)keyPath1.GetValue("DisplayName");
+						var programKey = localKey.OpenSubKey(uninstallKeyPath + "\\" + subkeyName);
+						var programName = (string)programKey.GetValue("DisplayName");
 						if (programName == "Production Test Service") {
-							localTestServiceVersion = Version.Parse((string)keyPath1.GetValue("DisplayVersion"));
+							localTestServiceVersion = Version.Parse((string)programKey.GetValue("DisplayVersion"));
 						}
 					}
 					if (localTestServiceVersion == null || localTestServiceVersion < remoteTestServiceVersion) {
