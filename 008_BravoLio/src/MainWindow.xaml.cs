@@ -223,7 +223,6 @@ namespace BravoLio {
 						request.Credentials = new NetworkCredential(BuildConfig.PrimaryFTPSettings.UserName, "<ftp-password>");
 						request.Method = WebRequestMethods.Ftp.GetFileSize;
 						FtpWebResponse response = (FtpWebResponse)request.GetResponse();
-						long size = response.ContentLength;
 						client.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed);
 						client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(FTPDownloadProgressChanged);
 						client.DownloadFileAsync(new Uri(BuildConfig.PrimaryFTPSettings.Uri + "ReleaseTestService.msi"), @"C:\ProgramData\SelriMex\Downloads\ReleaseTestService.msi");
@@ -282,7 +281,6 @@ namespace BravoLio {
 		}
 
 		private void FadeInButton() {
-			double curOpacity = this.DriverDownloadButton.Opacity;
 			this.DriverDownloadButton.Visibility = Visibility.Visible;
 			this.DriverDownloadButton.BeginAnimation(Button.OpacityProperty, CreateAnimation(0, 1, new SineEase { EasingMode = EasingMode.EaseOut },
 				(s, e) => {
