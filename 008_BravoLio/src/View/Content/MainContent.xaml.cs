@@ -78,7 +78,6 @@ namespace BravoLio.View.Content
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
-            var viewModel = DataContext as MainContentViewModel;
         }
     }
 }
