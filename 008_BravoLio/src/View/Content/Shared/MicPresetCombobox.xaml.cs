@@ -87,7 +87,7 @@ namespace BravoLio.View.Content.Shared
         {
             // The listener is removed only for a visible box, so typing a name is not caught as
             // macro input.
-            if ((sender as TextBox) is TextBox textBox && textBox.IsVisible)
+            if (sender is TextBox textBox && textBox.IsVisible)
             {
                 MainContentViewModel.Shared.MacroViewModel.UnRegisterKeyboardListener();
                 textBox.SelectAll();
