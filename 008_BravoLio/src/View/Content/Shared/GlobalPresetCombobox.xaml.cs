@@ -88,13 +88,13 @@ namespace BravoLio.View.Content.Shared
         }
         private void UIElement_OnGotFocus(object sender, RoutedEventArgs e)
         {
-            var a = sender as TextBox;
+            var textBox = sender as TextBox;
             // Only a visible name box pauses shortcuts, but losing focus always re-registers them.
-            if (a != null && a.IsVisible)
+            if (textBox != null && textBox.IsVisible)
             {
                 ViewModel.Content.MainContentViewModel.Shared.MacroViewModel.UnRegisterKeyboardListener();
                 
-                a.SelectAll();
+                textBox.SelectAll();
             }
 
         }
