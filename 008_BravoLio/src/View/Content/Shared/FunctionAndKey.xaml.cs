@@ -103,17 +103,17 @@ namespace BravoLio.View.Content.Shared
         /// for unmodified Delete, Back or Escape and for lone modifier, Clear or Apps keys, "" for
         /// Alt+F4, otherwise the Hotkey text.
         /// </summary>
-        private string ProcessKeysPressed(KeyEventArgs str)
+        private string ProcessKeysPressed(KeyEventArgs e)
         {
             string s = string.Empty;
 
-            str.Handled = true;
+            e.Handled = true;
 
             // Modifier keys.
             ModifierKeys modifier = Keyboard.Modifiers;
 
             // Primary keys.
-            Key keyPressed = str.Key == Key.System ? str.SystemKey : str.Key;
+            Key keyPressed = e.Key == Key.System ? e.SystemKey : e.Key;
 
 
             if (modifier == ModifierKeys.None && (keyPressed == Key.Delete
