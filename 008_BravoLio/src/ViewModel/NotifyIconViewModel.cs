@@ -69,7 +69,7 @@ namespace BravoLio.ViewModel
                             // The new window is not assigned here; Show() further down relies on
                             // WPF having set Application.Current.MainWindow to the first window
                             // constructed while it is null.
-                            var mw = new MainWindow {IsMinimized = true};
+                            new MainWindow {IsMinimized = true};
                         }
 
                         var s =
@@ -173,7 +173,7 @@ namespace BravoLio.ViewModel
                         {
                             // As in ShowWindowCommand, WPF sets Application.Current.MainWindow
                             // to the first window constructed while it is null.
-                            var mw = new MainWindow {IsMinimized = true};
+                            new MainWindow {IsMinimized = true};
                         }
 
                         Messenger.DefaultMessenger.Publish(MessageKeys.NAV_CHANGE_DIALOG,
