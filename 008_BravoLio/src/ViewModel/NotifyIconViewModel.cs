@@ -72,12 +72,12 @@ namespace BravoLio.ViewModel
                             new MainWindow {IsMinimized = true};
                         }
 
-                        var s =
+                        var service =
                             ServiceController.GetServices().FirstOrDefault(sc => sc.ServiceName == "SelriMexProductionToolTestDataService");
 
                         // When the service is not installed the window still opens on the home
                         // view, but no start is tried.
-                        if (s == null)
+                        if (service == null)
                         {
                             Messenger.DefaultMessenger.Publish(MessageKeys.NAV_CHANGE_CONTENT,
                                       new NavigationMessage(ContentViews.HomeView, null));
@@ -86,15 +86,15 @@ namespace BravoLio.ViewModel
                         }
                         // Only a Stopped service is started; any other state, pending ones
                         // included, falls straight through to showing the home view.
-                        if (s.Status == ServiceControllerStatus.Stopped)
+                        if (service.Status == ServiceControllerStatus.Stopped)
                         {
                             try
                             {
-                                s.Start();
+                                service.Start();
                                 // WaitForStatus blocks the UI thread until the service reports
                                 // Running or the timeout passes; TimeSpan.FromSeconds(180000)
                                 // is 50 hours.
-                                s.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(180000));
+                                service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(180000));
 
                             }
                             catch (Exception e)
@@ -156,11 +156,11 @@ namespace BravoLio.ViewModel
                     CommandAction = () =>
                     {
 
-                        var v = Assembly.GetExecutingAssembly().GetName().Version;
+                        var version = Assembly.GetExecutingAssembly().GetName().Version;
                         DialogMessageInfo dialog = new DialogMessageInfo()
                         {
                             Message =
-                                    "Application Version: " + buildLicense.LicenseKey + @" v" + Convert.ToString(v) + "\n" +
+                                    "Application Version: " + buildLicense.LicenseKey + @" v" + Convert.ToString(version) + "\n" +
                                     "Test Service Version: " + buildLicense.LicenseKey + @" Tsvc v1.0.0.0",
                             Title = "About Application & Test Service Version",
                             ReturnMessage =
@@ -197,23 +197,23 @@ namespace BravoLio.ViewModel
                 {
                     CommandAction = () =>
                     {
-                        ProcessStartInfo p = new ProcessStartInfo();
+                        ProcessStartInfo startInfo = new ProcessStartInfo();
 
-                        p.CreateNoWindow = true;
-                        p.UseShellExecute = false;
+                        startInfo.CreateNoWindow = true;
+                        startInfo.UseShellExecute = false;
 
-                        p.FileName = "TASKKILL";
-                        p.WindowStyle = ProcessWindowStyle.Hidden;
+                        startInfo.FileName = "TASKKILL";
+                        startInfo.WindowStyle = ProcessWindowStyle.Hidden;
                         // /F forces the kill, /IM matches by image name and /T also ends child
                         // processes, so every running instance of this executable is ended, not
                         // only the current process.
-                        p.Arguments = @"/F /IM BravoLio.exe /T";
+                        startInfo.Arguments = @"/F /IM BravoLio.exe /T";
 
 
                         // The process is started without waiting, so this action returns before
                         // taskkill ends the application; no normal WPF shutdown or window Closing
                         // handlers run.
-                        Process.Start(p);
+                        Process.Start(startInfo);
 
                     }
                 };
