@@ -73,8 +73,7 @@ namespace BravoLio.ViewModel.Content
                 MacroFunctionItems = new ListMacroFunctionItem();
                 foreach (var macroItem in macroListReplacementManufacturerFunction)
                 {
-                    var macroFunctionItem = MacroFunctionItems;
-                    macroFunctionItem.Add(new MacroFunctionItem()
+                    MacroFunctionItems.Add(new MacroFunctionItem()
                     {
                         Key = macroItem.key,
                         NameFunction = LocalizableStrings.Labels.MicroFunctionList().FirstOrDefault(x => x.Key == macroItem.function).Value,
