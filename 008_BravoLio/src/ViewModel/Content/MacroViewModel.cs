@@ -62,16 +62,16 @@ namespace BravoLio.ViewModel.Content
         /// <param name="macroList"></param>
         public void InitListMacroFunctionItem(List<Macro> macroList)
         {
-            var macroListReplacementManufacturerFunction = new List<Macro>();
+            var macroListCopy = new List<Macro>();
             foreach (var macro in macroList)
             {
-                macroListReplacementManufacturerFunction.Add(new Macro(macro));
+                macroListCopy.Add(new Macro(macro));
             }
 
             if (MacroFunctionItems == null)
             {
                 MacroFunctionItems = new ListMacroFunctionItem();
-                foreach (var macroItem in macroListReplacementManufacturerFunction)
+                foreach (var macroItem in macroListCopy)
                 {
                     MacroFunctionItems.Add(new MacroFunctionItem()
                     {
@@ -90,7 +90,7 @@ namespace BravoLio.ViewModel.Content
                     macroFunctionItem.Key = DefaultMacroKeyText;
                 }
 
-                foreach (var macroItem in macroListReplacementManufacturerFunction)
+                foreach (var macroItem in macroListCopy)
                 {
                     var macroFunctionItem = MacroFunctionItems.FirstOrDefault(x => x.IdFunction == macroItem.function);
                     if (macroFunctionItem != null)
@@ -196,9 +196,9 @@ namespace BravoLio.ViewModel.Content
 
         private void KeyboardListener_s_KeyEventHandler(object sender, EventArgs e)
         {
-            var key = (Model.KbdListener.UniversalKeyEventArgs)e;
-            var message = key.m_Msg;
-            var keyCode = key.m_Key;
+            var keyEventArgs = (Model.KbdListener.UniversalKeyEventArgs)e;
+            var message = keyEventArgs.m_Msg;
+            var keyCode = keyEventArgs.m_Key;
 
             if (!IsMacroEnabled || AnyEditingMacroItem())
             {
@@ -208,7 +208,7 @@ namespace BravoLio.ViewModel.Content
             if (Keyboard.Modifiers == ModifierKeys.None
                 && message == 256u && keyCode != 17)
             {
-                var hotKey = new Hotkey(key.KeyCode, Keyboard.Modifiers).ToString();
+                var hotKey = new Hotkey(keyEventArgs.KeyCode, Keyboard.Modifiers).ToString();
                 var macroFunctionItem = MacroFunctionItems.FirstOrDefault(x => x.Key == hotKey);
                 if (macroFunctionItem != null)
                 {
@@ -222,7 +222,7 @@ namespace BravoLio.ViewModel.Content
                 {
                     if (keyCode != 17)
                     {
-                        var hotKey = new Hotkey(key.KeyCode, Keyboard.Modifiers).ToString();
+                        var hotKey = new Hotkey(keyEventArgs.KeyCode, Keyboard.Modifiers).ToString();
                         var macroFunctionItem = MacroFunctionItems.FirstOrDefault(x => x.Key == hotKey);
                         if (macroFunctionItem != null)
                         {
