@@ -122,7 +122,7 @@ namespace BravoLio.ViewModel.Content
             // "Enable" carries out or finishes the step.
             ButtonCommand = new DelegateCommand<string>((action) =>
             {
-                int index;
+                int expectedDeviceCount;
                 switch (action)
                 {
                     case "UpdateFWEnable":
@@ -142,8 +142,8 @@ namespace BravoLio.ViewModel.Content
                         // The expected number of devices is the first device's grouped ids plus
                         // the device itself. With fewer connected, the user is asked to connect
                         // the others instead of proceeding.
-                        index = MainContentViewModel.Shared.Devices.First().Value.Device.PropertyContainer.GroupedDeviceIds.Count() + 1;
-                        if (MainContentViewModel.Shared.Devices.Count() < index)
+                        expectedDeviceCount = MainContentViewModel.Shared.Devices.First().Value.Device.PropertyContainer.GroupedDeviceIds.Count() + 1;
+                        if (MainContentViewModel.Shared.Devices.Count() < expectedDeviceCount)
                         {
                             Message = LocalizableStrings.Messages.DialogAdditionalDevices;
                             isWaitingUpdateFW = true;
