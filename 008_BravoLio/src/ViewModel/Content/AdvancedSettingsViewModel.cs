@@ -553,7 +553,7 @@ namespace BravoLio.ViewModel.Content
 
         /// <summary>
         /// Changing the unit converts both displayed values in place through SwitchHeadValue. It
-        /// writes the backing fields directly, so OnStart does not run and nothing is sent to the
+        /// writes the backing fields directly, so ApplyHeadSize does not run and nothing is sent to the
         /// API. The unit flag on the selected preset is then synced and the preset is marked as
         /// edited.
         /// </summary>
@@ -588,7 +588,7 @@ namespace BravoLio.ViewModel.Content
 
         /// <summary>
         /// A null value is ignored. Any other value that differs from the current text is stored
-        /// first and only then validated by OnStart, which may overwrite it with the default.
+        /// first and only then validated by ApplyHeadSize, which may overwrite it with the default.
         /// </summary>
         public string HeadCircumference
         {
@@ -603,7 +603,7 @@ namespace BravoLio.ViewModel.Content
                     if (_headCircumference != value)
                     {
                         _headCircumference = value;
-                        OnStart(_headCircumference, HEAD.Circumference);
+                        ApplyHeadSize(_headCircumference, HEAD.Circumference);
                         OnPropertyChanged("HeadCircumference");
                     }
                 }
@@ -623,7 +623,7 @@ namespace BravoLio.ViewModel.Content
                     if (_headInterAuralArc != value)
                     {
                         _headInterAuralArc = value;
-                        OnStart(_headInterAuralArc, HEAD.InterAuralArc);
+                        ApplyHeadSize(_headInterAuralArc, HEAD.InterAuralArc);
                         OnPropertyChanged("HeadInterAuralArc");
                     }
                 }
@@ -878,7 +878,7 @@ namespace BravoLio.ViewModel.Content
         /// and into the selected global preset, always in centimetres. An invalid one shows an
         /// error dialog and resets the field to its default.
         /// </summary>
-        private void OnStart(string value, HEAD type)
+        private void ApplyHeadSize(string value, HEAD type)
         {
             if (IsValidNumber(value, type))
             {
