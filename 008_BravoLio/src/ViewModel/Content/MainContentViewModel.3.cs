@@ -1692,7 +1692,7 @@ namespace BravoLio.ViewModel.Content
             this.isGamePresetLoading = this.isGlobalPresetLoading = false;
 
             // A wireless headset is polled for its link and battery state.
-            this.timer.IsEnabled = this.IsRequireConnection;
+            this.deviceSettingsTimer.IsEnabled = this.IsRequireConnection;
         }
 
         private void OnDeviceRemoved(CommonDevice device)
@@ -1704,7 +1704,7 @@ namespace BravoLio.ViewModel.Content
 
             if (this.Devices == null || this.Devices.Count == 0)
             {
-                this.timer.IsEnabled = this.timer1.IsEnabled = false;
+                this.deviceSettingsTimer.IsEnabled = this.flashTimer.IsEnabled = false;
                 this.IsTenBandActive = this.IsTenBandSlidersActive = false;
                 this.IsGameChatMixEnabled = this.IsMicrophoneBoostEnabled = this.IsNoiseGateEnabled = false;
                 this.IsMicMonitorEnabled = this.IsChatBoostEnabled = this.IsSSHEnabled = this.IsSurroundEnabled = false;
@@ -1775,7 +1775,7 @@ namespace BravoLio.ViewModel.Content
             if (this._connectionStage != this.prevConnectionStage)
             {
                 this.prevConnectionStage = this._connectionStage;
-                this.timer1.IsEnabled = !isConnected;
+                this.flashTimer.IsEnabled = !isConnected;
                 this.HandleEventOnParent(EventType.ConnectionStage, isConnected);
             }
         }
@@ -1783,7 +1783,7 @@ namespace BravoLio.ViewModel.Content
         /// <summary>
         /// Every 3 s while a wireless headset is plugged in: ask it for its settings.
         /// </summary>
-        private void timer_Tick(object sender, EventArgs e)
+        private void DeviceSettingsTimer_Tick(object sender, EventArgs e)
         {
             this.SendDeviceSettingCommand(Setting.GetDeviceSettings, 0);
         }
@@ -1791,7 +1791,7 @@ namespace BravoLio.ViewModel.Content
         /// <summary>
         /// Every second while the headset's link is down: flash.
         /// </summary>
-        private void timer1_Tick(object sender, EventArgs e)
+        private void FlashTimer_Tick(object sender, EventArgs e)
         {
             this.isRed = !this.isRed;
             this.HandleEventOnParent(EventType.Flash, this.isRed);

@@ -47,8 +47,8 @@ namespace BravoLio.ViewModel.Content
         private Thread winVolumeThread;
 
        
-        private System.Windows.Threading.DispatcherTimer timer;
-        private System.Windows.Threading.DispatcherTimer timer1;
+        private System.Windows.Threading.DispatcherTimer deviceSettingsTimer;
+        private System.Windows.Threading.DispatcherTimer flashTimer;
         public Thread cmdThread;
         private WavesApiManager waveAPI;
 
@@ -156,21 +156,21 @@ namespace BravoLio.ViewModel.Content
             GameBassBoostMax = 50;
             // The timer is started and then disabled at once, so it ends up stopped. Ticking
             // begins only when other code sets IsEnabled or calls Start. Interval is 3000 ms, so
-            // timer_Tick fires every 3 seconds while enabled.
-            this.timer = new System.Windows.Threading.DispatcherTimer();
-            this.timer.Tick += new EventHandler(timer_Tick);
+            // DeviceSettingsTimer_Tick fires every 3 seconds while enabled.
+            this.deviceSettingsTimer = new System.Windows.Threading.DispatcherTimer();
+            this.deviceSettingsTimer.Tick += new EventHandler(DeviceSettingsTimer_Tick);
             // TimeSpan(days, hours, minutes, seconds, milliseconds): 0,0,0,0,3000 is 3 seconds.
-            this.timer.Interval = new TimeSpan(0, 0, 0, 0, 3000);
-            this.timer.Start();
-            this.timer.IsEnabled = false;
+            this.deviceSettingsTimer.Interval = new TimeSpan(0, 0, 0, 0, 3000);
+            this.deviceSettingsTimer.Start();
+            this.deviceSettingsTimer.IsEnabled = false;
 
             // Same pattern as the first timer: created stopped, with a 1000 ms interval, so
-            // timer1_Tick fires once a second while enabled.
-            this.timer1 = new System.Windows.Threading.DispatcherTimer();
-            this.timer1.Tick += new EventHandler(timer1_Tick);
-            this.timer1.Interval = new TimeSpan(0, 0, 0, 0, 1000);
-            this.timer1.Start();
-            this.timer1.IsEnabled = false;
+            // FlashTimer_Tick fires once a second while enabled.
+            this.flashTimer = new System.Windows.Threading.DispatcherTimer();
+            this.flashTimer.Tick += new EventHandler(FlashTimer_Tick);
+            this.flashTimer.Interval = new TimeSpan(0, 0, 0, 0, 1000);
+            this.flashTimer.Start();
+            this.flashTimer.IsEnabled = false;
             IsRequireConnection = true;
             this.RecordingPercentageValue = 0;
             // The loopback control starts in the idle "Record" state with no progress;
