@@ -674,7 +674,7 @@ namespace BravoLio.ViewModel.Content
                 if (this._volumeLevel != value)
                 {
                     this._volumeLevel = value;
-                    this.windVolumeLel = value;
+                    this.windowsVolumeLevel = value;
                     Utilities.SetMasterVolume(value);
                     this.OnPropertyChanged("VolumeLevel");
                 }
@@ -1826,9 +1826,9 @@ namespace BravoLio.ViewModel.Content
                 while (true)
                 {
                     float volume = Utilities.GetMasterVolume();
-                    if (volume != this.windVolumeLel)
+                    if (volume != this.windowsVolumeLevel)
                     {
-                        this.windVolumeLel = volume;
+                        this.windowsVolumeLevel = volume;
                         this.Post(() =>
                         {
                             this._volumeLevel = volume;

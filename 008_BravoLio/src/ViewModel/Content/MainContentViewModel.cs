@@ -60,7 +60,7 @@ namespace BravoLio.ViewModel.Content
         /// <summary>
         /// Holds a Windows volume level as a float, kept apart from VolumeLevel.
         /// </summary>
-        private float windVolumeLel { get; set; }
+        private float windowsVolumeLevel { get; set; }
 
         public MacroViewModel MacroViewModel { get; set; }
 
