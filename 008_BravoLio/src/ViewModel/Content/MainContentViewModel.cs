@@ -146,10 +146,10 @@ namespace BravoLio.ViewModel.Content
             ChatBoostItemList = LocalizableStrings.Labels.ChatBoostItemList();
             // The game EQ is shown from the start (EQAction above), with its preset list and its
             // button active; the other side buttons start grey.
-            ButtonChatEQBgColor = "#636466";
-            ButtonMicEQBgColor = "#636466";
-            ButtonLoopBackEQBgColor = "#636466";
-            ButtonResetEQBgColor = "#636466";
+            ButtonChatEQBgColor = INACTIVE_BUTTON_COLOR;
+            ButtonMicEQBgColor = INACTIVE_BUTTON_COLOR;
+            ButtonLoopBackEQBgColor = INACTIVE_BUTTON_COLOR;
+            ButtonResetEQBgColor = INACTIVE_BUTTON_COLOR;
             ButtonLoopbackLabel = LocalizableStrings.Labels.LabelLoopbackOn;
             // Upper bound for the game bass boost slider, applied before any preset values are
             // loaded.
