@@ -691,7 +691,7 @@ namespace BravoLio.ViewModel.Content
             {
                 // New game presets always go in at index 4. Insert throws
                 // ArgumentOutOfRangeException if the list holds fewer than four entries.
-                this._gamePresets.Insert(4, GamePresetManager.Shared.GetNewGamePreset(band, preset));
+                this._gamePresets.Insert(GamePresetManager.FACTORY_COUNT, GamePresetManager.Shared.GetNewGamePreset(band, preset));
 
                 // The number of presets is changed so we need to reset the state
                 this.GamePresets = GamePresetManager.Shared.ResetStateGamePreset(this._gamePresets);
