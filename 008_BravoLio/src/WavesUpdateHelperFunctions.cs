@@ -80,7 +80,7 @@ internal static class WavesUpdateHelperFunctions
         uint infStatus = WavesInstallUtils.WavesAudioINFInstaller((int)WavesDriverInstallerMode.QueryInstallStatus, null);
         //  If either of the Driver Missing or Driver not properly installed
         //  bits were not set, then the driver was installed properly.
-        if (((infStatus & 0x00000080) == 0) && ((infStatus & 0x00000100) == 0))
+        if (((infStatus & WavesInstallUtils.WAII_STATUS_EXT_INF_NOT_INSTALLED) == 0) && ((infStatus & WavesInstallUtils.WAII_STATUS_APO_INF_NOT_INSTALLED) == 0))
         {
             return true;
         }
@@ -94,7 +94,7 @@ internal static class WavesUpdateHelperFunctions
         //  then the system status has our driver assigned
         //  to the audio endpoints. If this is not set, an open connect/
         //  loopback connect will fail.
-        if ((infStatus & 0x00000400) == 0)
+        if ((infStatus & WavesInstallUtils.WAII_STATUS_APOS_NOT_ASSIGNED) == 0)
         {
             return true;
         }
@@ -106,7 +106,7 @@ internal static class WavesUpdateHelperFunctions
         uint infStatus = WavesInstallUtils.WavesAudioINFInstaller((int)WavesDriverInstallerMode.QueryInstallStatus, null);
         //  If neither WavesSvc is running / WavesSvc not running bits are
         //  on, then the driver is running correctly.
-        if ((infStatus & 0x00000020) == 0)
+        if ((infStatus & WavesInstallUtils.WAII_STATUS_WAVESTBSVC_NOT_RUNNING) == 0)
         {
             return true;
         }
@@ -117,7 +117,7 @@ internal static class WavesUpdateHelperFunctions
     {
         uint infStatus = WavesInstallUtils.WavesAudioINFInstaller((int)WavesDriverInstallerMode.QueryInstallStatus, null);
         //  If the WavesSysFX not running bit is off, we are running correctly.
-        if ((infStatus & 0x00000040) == 0)
+        if ((infStatus & WavesInstallUtils.WAII_STATUS_WAVESLOOPBACK_NOT_RUNNING) == 0)
         {
             return true;
         }
