@@ -20,7 +20,7 @@ internal static class WavesUpdateHelperFunctions
 
     public static bool IsUninstallForUpdateComplete()
     {
-        string filePath = Path.Combine(GetStateDirtectoryPath(), UNINSTALL_TIMESTAMP_FILENAME);
+        string filePath = Path.Combine(GetStateDirectoryPath(), UNINSTALL_TIMESTAMP_FILENAME);
         return File.Exists(filePath);
     }
 
@@ -60,7 +60,7 @@ internal static class WavesUpdateHelperFunctions
 
     public static void SetUpdateCompleted()
     {
-        string fileToDeletePath = Path.Combine(GetStateDirtectoryPath(), UNINSTALL_TIMESTAMP_FILENAME);
+        string fileToDeletePath = Path.Combine(GetStateDirectoryPath(), UNINSTALL_TIMESTAMP_FILENAME);
         if (File.Exists(fileToDeletePath))
         {
             // After this deletion, IsUninstallForUpdateComplete returns false and the reboot check
@@ -127,7 +127,7 @@ internal static class WavesUpdateHelperFunctions
     public static bool IsBlacklistRestartRequired()
     {
         uint infStatus = WavesInstallUtils.WavesAudioINFInstaller((int)WavesDriverInstallerMode.QueryBlacklistStatus, null);
-        string filePath = Path.Combine(GetStateDirtectoryPath(), BLACKLIST_TIMESTAMP_FILENAME);
+        string filePath = Path.Combine(GetStateDirectoryPath(), BLACKLIST_TIMESTAMP_FILENAME);
 
         //  If the file exists AND the system has not been restarted
         //  to take action on the blacklist, we need a restart.
@@ -170,16 +170,16 @@ internal static class WavesUpdateHelperFunctions
     public static void WriteCurrentTimeToUninstallTimestampFile()
     {
         //    Create the state folder if it doesn't exist.
-        if (!Directory.Exists(GetStateDirtectoryPath()))
+        if (!Directory.Exists(GetStateDirectoryPath()))
         {
-            Directory.CreateDirectory(GetStateDirtectoryPath());
+            Directory.CreateDirectory(GetStateDirectoryPath());
         }
 
         //  Write a timestamp file with the time we finished the uninstall.
         //  Format is to UTC so that we are not depending on a potentially
         //  wrongly set local computer time value.
         //  "r" format  = RFC 1123 standard
-        string filePath = Path.Combine(GetStateDirtectoryPath(), UNINSTALL_TIMESTAMP_FILENAME);
+        string filePath = Path.Combine(GetStateDirectoryPath(), UNINSTALL_TIMESTAMP_FILENAME);
         // WriteAllText overwrites the file, so only the latest uninstall time is kept. Its
         // existence alone is what IsUninstallForUpdateComplete reports.
         File.WriteAllText(filePath, DateTime.Now.ToUniversalTime().ToString("r"), System.Text.Encoding.UTF8);
@@ -187,7 +187,7 @@ internal static class WavesUpdateHelperFunctions
 
     public static bool GetUninstallTimeFromTimestampFile(out DateTime dateTime)
     {
-        string filePath = Path.Combine(GetStateDirtectoryPath(), UNINSTALL_TIMESTAMP_FILENAME);
+        string filePath = Path.Combine(GetStateDirectoryPath(), UNINSTALL_TIMESTAMP_FILENAME);
         if (File.Exists(filePath))
         {
             string text = File.ReadAllText(filePath);
@@ -206,22 +206,22 @@ internal static class WavesUpdateHelperFunctions
     public static void WriteCurrentTimeToBlacklistTimestampFile()
     {
         //    Create the state folder if it doesn't exist.
-        if (!Directory.Exists(GetStateDirtectoryPath()))
+        if (!Directory.Exists(GetStateDirectoryPath()))
         {
-            Directory.CreateDirectory(GetStateDirtectoryPath());
+            Directory.CreateDirectory(GetStateDirectoryPath());
         }
 
         //  Write a timestamp file with the time we finished the blacklist.
         //  Format is to UTC so that we are not depending on a potentially
         //  wrongly set local computer time value.
         //  "r" format  = RFC 1123 standard
-        string filePath = Path.Combine(GetStateDirtectoryPath(), BLACKLIST_TIMESTAMP_FILENAME);
+        string filePath = Path.Combine(GetStateDirectoryPath(), BLACKLIST_TIMESTAMP_FILENAME);
         File.WriteAllText(filePath, DateTime.Now.ToUniversalTime().ToString("r"), System.Text.Encoding.UTF8);
     }
 
     public static bool GetBlacklistTimeFromTimestampFile(out DateTime dateTime)
     {
-        string filePath = Path.Combine(GetStateDirtectoryPath(), BLACKLIST_TIMESTAMP_FILENAME);
+        string filePath = Path.Combine(GetStateDirectoryPath(), BLACKLIST_TIMESTAMP_FILENAME);
         if (File.Exists(filePath))
         {
             string text = File.ReadAllText(filePath);
@@ -288,7 +288,7 @@ internal static class WavesUpdateHelperFunctions
         
     }
 
-    private static string GetStateDirtectoryPath()
+    private static string GetStateDirectoryPath()
     {
         return WavesUpdateHelperFunctions.STATE_DIRECTORY_PATH;
     }
