@@ -126,9 +126,9 @@ namespace BravoLio
         protected void CheckProdTestServiceIsInstalled()
         {
             //Check the production test service is running
-            System.Diagnostics.Process[] pname = System.Diagnostics.Process.GetProcessesByName("PTTestServiceUIHidden");
+            System.Diagnostics.Process[] processes = System.Diagnostics.Process.GetProcessesByName("PTTestServiceUIHidden");
 
-            if (pname.Length == 0)
+            if (processes.Length == 0)
             {
                 string path = @"C:\Program Files (x86)\SelriMex\Production Tools Test Service\PTTestServiceUIHidden.exe";
 
