@@ -242,7 +242,7 @@ namespace BravoLio {
 							this.IsEnabled = true;
 						}));
 					}
-				} catch (Exception e) {
+				} catch (Exception) {
 					Dispatcher.Invoke(new Action(() =>
 					{
 						downloadErrorDialog.Owner = this;

@@ -97,7 +97,7 @@ namespace BravoLio.ViewModel
                                 service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(180000));
 
                             }
-                            catch (Exception e)
+                            catch (Exception)
                             {
                                 throw;
                             }
