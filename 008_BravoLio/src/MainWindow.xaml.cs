@@ -55,10 +55,10 @@ namespace BravoLio {
 			}
 		}
 
-		private DownloadTestServiceDialog pop;
-		private ServiceDownloadComplete sdc;
-		private TestServiceDownloadError sdr;
-		private TestServiceCommonError tsce;
+		private DownloadTestServiceDialog downloadDialog;
+		private ServiceDownloadComplete downloadCompleteDialog;
+		private TestServiceDownloadError downloadErrorDialog;
+		private TestServiceCommonError commonErrorDialog;
 
 		protected DispatcherTimer mTimer;
 
@@ -88,10 +88,10 @@ namespace BravoLio {
 			mTimer = new DispatcherTimer(DispatcherPriority.Background);
 			mTimer.Interval = TimeSpan.FromSeconds(20);
 			mTimer.Tick += mTimer_Tick;
-			pop = new DownloadTestServiceDialog(this);
-			sdc = new ServiceDownloadComplete(this);
-			sdr = new TestServiceDownloadError(this);
-			tsce = new TestServiceCommonError(this);
+			downloadDialog = new DownloadTestServiceDialog(this);
+			downloadCompleteDialog = new ServiceDownloadComplete(this);
+			downloadErrorDialog = new TestServiceDownloadError(this);
+			commonErrorDialog = new TestServiceCommonError(this);
 			DataContext = ViewModel.RootViewModel.Current;
 		}
 
@@ -129,9 +129,9 @@ namespace BravoLio {
 		}
 
 		public void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e) {
-			Messenger tm = Messenger.DefaultMessenger;
-			if (tm != null) {
-				tm.Publish("APP_CLOSING", null, true);
+			Messenger messenger = Messenger.DefaultMessenger;
+			if (messenger != null) {
+				messenger.Publish("APP_CLOSING", null, true);
 			}
 		}
 
@@ -173,14 +173,14 @@ namespace BravoLio {
 					Version remoteTestServiceVersion = Version.Parse(recentVersion);
 					Version localTestServiceVersion = null;
 					RegistryKey localKey = Registry.LocalMachine;
-					string registryKey = @"SOFTWARE\Wow6432Node\Microsoft\Windows\CurrentVersion\Uninstall";
-					RegistryKey keyPath = localKey.OpenSubKey(registryKey);
-					string[] subkeyNames = keyPath.GetSubKeyNames();
+					string uninstallKeyPath = @"SOFTWARE\Wow6432Node\Microsoft\Windows\CurrentVersion\Uninstall";
+					RegistryKey uninstallKey = localKey.OpenSubKey(uninstallKeyPath);
+					string[] subkeyNames = uninstallKey.GetSubKeyNames();
 					foreach (string subkeyName in subkeyNames) {
-						var keyPath1 = localKey.OpenSubKey(registryKey + "\\" + subkeyName);
-						var programName = (string)keyPath1.GetValue("DisplayName");
+						var programKey = localKey.OpenSubKey(uninstallKeyPath + "\\" + subkeyName);
+						var programName = (string)programKey.GetValue("DisplayName");
 						if (programName == "Production Test Service") {
-							localTestServiceVersion = Version.Parse((string)keyPath1.GetValue("DisplayVersion"));
+							localTestServiceVersion = Version.Parse((string)programKey.GetValue("DisplayVersion"));
 						}
 					}
 					if (localTestServiceVersion == null || localTestServiceVersion < remoteTestServiceVersion) {
@@ -190,17 +190,17 @@ namespace BravoLio {
 							ftpClient.DownloadFileAsync(new Uri(BuildConfig.PrimaryFTPSettings.Uri + "ReleaseTestService.msi"), @"C:\ProgramData\SelriMex\Downloads\ReleaseTestService.msi");
 							Dispatcher.Invoke(new Action(() =>
 							{
-								pop.Owner = this;
+								downloadDialog.Owner = this;
 								this.IsEnabled = false;
-								pop.ShowDialog();
+								downloadDialog.ShowDialog();
 								this.IsEnabled = true;
 							}));
 						} else {
 							Dispatcher.Invoke(new Action(() =>
 							{
-								sdr.Owner = this;
+								downloadErrorDialog.Owner = this;
 								this.IsEnabled = false;
-								sdr.Show();
+								downloadErrorDialog.Show();
 								this.IsEnabled = true;
 							}));
 						}
@@ -208,9 +208,9 @@ namespace BravoLio {
 				} else {
 					Dispatcher.Invoke(new Action(() =>
 					{
-						tsce.Owner = this;
+						commonErrorDialog.Owner = this;
 						this.IsEnabled = false;
-						tsce.Show();
+						commonErrorDialog.Show();
 						this.IsEnabled = true;
 					}));
 				}
@@ -223,32 +223,31 @@ namespace BravoLio {
 						request.Credentials = new NetworkCredential(BuildConfig.PrimaryFTPSettings.UserName, "<ftp-password>");
 						request.Method = WebRequestMethods.Ftp.GetFileSize;
 						FtpWebResponse response = (FtpWebResponse)request.GetResponse();
-						long size = response.ContentLength;
 						client.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed);
 						client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(FTPDownloadProgressChanged);
 						client.DownloadFileAsync(new Uri(BuildConfig.PrimaryFTPSettings.Uri + "ReleaseTestService.msi"), @"C:\ProgramData\SelriMex\Downloads\ReleaseTestService.msi");
 						Dispatcher.Invoke(new Action(() =>
 						{
-							pop.Owner = this;
+							downloadDialog.Owner = this;
 							this.IsEnabled = false;
-							pop.ShowDialog();
+							downloadDialog.ShowDialog();
 							this.IsEnabled = true;
 						}));
 					} else {
 						Dispatcher.Invoke(new Action(() =>
 						{
-							sdr.Owner = this;
+							downloadErrorDialog.Owner = this;
 							this.IsEnabled = false;
-							sdr.Show();
+							downloadErrorDialog.Show();
 							this.IsEnabled = true;
 						}));
 					}
-				} catch (Exception e) {
+				} catch (Exception) {
 					Dispatcher.Invoke(new Action(() =>
 					{
-						sdr.Owner = this;
+						downloadErrorDialog.Owner = this;
 						this.IsEnabled = false;
-						sdr.Show();
+						downloadErrorDialog.Show();
 						this.IsEnabled = true;
 					}));
 				}
@@ -282,7 +281,6 @@ namespace BravoLio {
 		}
 
 		private void FadeInButton() {
-			double curOpacity = this.DriverDownloadButton.Opacity;
 			this.DriverDownloadButton.Visibility = Visibility.Visible;
 			this.DriverDownloadButton.BeginAnimation(Button.OpacityProperty, CreateAnimation(0, 1, new SineEase { EasingMode = EasingMode.EaseOut },
 				(s, e) => {
@@ -300,8 +298,8 @@ namespace BravoLio {
 		}
 
 		private void FTPDownloadProgressChanged(object sender, DownloadProgressChangedEventArgs e) {
-			pop.progress.MaxRange = 89579;
-			pop.progress.Progress = e.BytesReceived/100;
+			downloadDialog.progress.MaxRange = 89579;
+			downloadDialog.progress.Progress = e.BytesReceived/100;
 		}
 
 		private void Completed(object sender, AsyncCompletedEventArgs e) {
@@ -310,19 +308,19 @@ namespace BravoLio {
 			} else if (e.Error != null) {
 				Dispatcher.Invoke(new Action(() =>
 				{
-					pop.Close();
-					sdr.Owner = this;
+					downloadDialog.Close();
+					downloadErrorDialog.Owner = this;
 					this.IsEnabled = false;
-					sdr.Show();
+					downloadErrorDialog.Show();
 					this.IsEnabled = true;
 				}));
 			} else {
 				Dispatcher.Invoke(new Action(() =>
 				{
-					pop.Close();
-					sdc.Owner = this;
+					downloadDialog.Close();
+					downloadCompleteDialog.Owner = this;
 					this.IsEnabled = false;
-					sdc.Show();
+					downloadCompleteDialog.Show();
 					this.IsEnabled = true;
 				}));
 			}

@@ -40,14 +40,12 @@ namespace BravoLio.Manager
         {
             get
             {
-                var preset = new GlobalPreset(
+                return new GlobalPreset(
                     0,
                     LocalizableStrings.Labels.DefaultGlobalPreset,
                     false,
                     InitPreset(GamePresetManager.Shared.FactoryGamePreset),
                     false);
-
-                return preset;
             }
         }
 
@@ -58,14 +56,12 @@ namespace BravoLio.Manager
         {
             get
             {
-                var preset = new GlobalPreset(
+                return new GlobalPreset(
                     -1,
                     "",
                     false,
                     InitPreset(null),
                     false);
-
-                return preset;
             }
         }
 
@@ -283,9 +279,9 @@ namespace BravoLio.Manager
         /// At most 5 presets per device. The same limit is checked in AddGlobalPreset and
         /// IsLimitNumberGlobalPreset.
         /// </summary>
-        public bool IsAllowToCreateGlobalPreset(ObservableCollection<GlobalPreset> _globalPresets)
+        public bool IsAllowToCreateGlobalPreset(ObservableCollection<GlobalPreset> globalPresets)
         {
-            if (_globalPresets.Count() < 5)
+            if (globalPresets.Count() < 5)
             {
                 return true;
             }
@@ -295,14 +291,12 @@ namespace BravoLio.Manager
 
         public void SaveGlobalPreset(ListGlobalPreset currentListGlobalPreset)
         {
-            var globalPresetPath = FileLocations.SharedGlobalPresetDataPath;
-            Util.WriteToJsonFile<ListGlobalPreset>(globalPresetPath, currentListGlobalPreset, false);
+            Util.WriteToJsonFile<ListGlobalPreset>(FileLocations.SharedGlobalPresetDataPath, currentListGlobalPreset, false);
         }
 
         public void SaveGlobalPresetTemp(ListGlobalPreset currentListGlobalPreset)
         {
-            var globalPresetPath = FileLocations.SharedGlobalPresetTempDataPath;
-            Util.WriteToJsonFile<ListGlobalPreset>(globalPresetPath, currentListGlobalPreset, false);
+            Util.WriteToJsonFile<ListGlobalPreset>(FileLocations.SharedGlobalPresetTempDataPath, currentListGlobalPreset, false);
         }
 
         public ObservableCollection<GlobalPreset> CreateNewGlobalPresets(int key, string presetName, bool isNew, Preset currentPreset, bool isEditingGlobalPreset)
@@ -314,11 +308,10 @@ namespace BravoLio.Manager
                 currentPreset.macroList = InitMacroList();
             }
 
-            var newGlobalPresetLists = new ObservableCollection<GlobalPreset>
+            return new ObservableCollection<GlobalPreset>
             {
                 new GlobalPreset(key, presetName, isNew, currentPreset, isEditingGlobalPreset)
             };
-            return newGlobalPresetLists;
         }
 
         public ListGlobalPreset UpdateListGlobalPreset(VersionInfo currentVersion, int productId, ObservableCollection<GlobalPreset> globalPreset, ListGlobalPreset globalPresetData)
@@ -348,11 +341,9 @@ namespace BravoLio.Manager
                                           && x.key != 100)
                 .Max(x => x.key) + 1;
 
-            var globalPreset = new GlobalPreset(key, LocalizableStrings.Labels.DefaultPresetName, true,
+            return new GlobalPreset(key, LocalizableStrings.Labels.DefaultPresetName, true,
                 new Preset(preset),
                 false);
-
-            return globalPreset;
         }
 
         public ObservableCollection<GlobalPreset> GetGlobalPresets()
@@ -570,14 +561,14 @@ namespace BravoLio.Manager
                 globalPresetLists = GetGlobalPresets().ToList();
 
                 // OpenFileDialog
-                var myFile = Util.CreateOpenFileDialog("XML|*.xml", "xml", "Import");
-                if (myFile.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                var openFileDialog = Util.CreateOpenFileDialog("XML|*.xml", "xml", "Import");
+                if (openFileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
                     return globalPresetLists;
                 }
 
                 // Create global preset object
-                var globalPreset = Util.CreateObject(myFile.FileName, new GlobalPreset()) as GlobalPreset;
+                var globalPreset = Util.CreateObject(openFileDialog.FileName, new GlobalPreset()) as GlobalPreset;
                 if (globalPreset == null)
                 {
                     return globalPresetLists;
@@ -587,20 +578,20 @@ namespace BravoLio.Manager
                 globalPreset.key = globalPresetLists.Max(x => x.key) + 1;
 
                 // Check exist global preset
-                var existPresetName =
+                var existingPreset =
                     globalPresetLists.FirstOrDefault(p => p.presetName.Equals(globalPreset.presetName));
 
-                if (existPresetName != null)
+                if (existingPreset != null)
                 {
                     // Exist renamed global preset
-                    if (existPresetName.key < 1)
+                    if (existingPreset.key < 1)
                     {
                         globalPreset.key = globalPresetLists.Max(x => x.key) + 1;
                         globalPreset.presetName += "[Imported]";
                     }
                     else
                     {
-                        globalPreset.key = existPresetName.key;
+                        globalPreset.key = existingPreset.key;
                     }
 
                 }
@@ -755,20 +746,20 @@ namespace BravoLio.Manager
                 return;
             }
             
-            var globalPreSetList = globalPresetOfDevice.GlobalPresets;
+            var globalPresetList = globalPresetOfDevice.GlobalPresets;
 
-            var p = globalPreSetList.FirstOrDefault(x => x.key == globalPreset.key);
+            var p = globalPresetList.FirstOrDefault(x => x.key == globalPreset.key);
             if (p != null)
             {
-                var index = globalPreSetList.IndexOf(p);
-                globalPreSetList[index] = globalPreset;
+                var index = globalPresetList.IndexOf(p);
+                globalPresetList[index] = globalPreset;
             }
             else
             {
-                globalPreSetList.Insert(1, globalPreset);
+                globalPresetList.Insert(1, globalPreset);
             }
 
-            this.SaveGlobalPresetTemp(globalPreSetList);
+            this.SaveGlobalPresetTemp(globalPresetList);
         }
 
         public void ExportGlobalPresetToFile()
@@ -799,15 +790,15 @@ namespace BravoLio.Manager
                 }
 
                 // Save file dialog
-                var globalPresetFile = Util.CreateSaveFileDialog("XML|*.xml", "xml", "Export");
-                if (globalPresetFile.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                var saveFileDialog = Util.CreateSaveFileDialog("XML|*.xml", "xml", "Export");
+                if (saveFileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
                     return;
                 }
 
                 // Save to xml file global preset file
                 var globalPresetXml = Util.CreateXML(globalPresetToSave);
-                File.WriteAllText(globalPresetFile.FileName, globalPresetXml);
+                File.WriteAllText(saveFileDialog.FileName, globalPresetXml);
                 Helper.Utilities.ShowSuccessDialog(LocalizableStrings.Titles.DialogGlobalPreset,
                     LocalizableStrings.Messages.DialogMessageExportPresetSuccess);
             }

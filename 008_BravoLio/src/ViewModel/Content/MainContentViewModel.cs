@@ -47,8 +47,8 @@ namespace BravoLio.ViewModel.Content
         private Thread winVolumeThread;
 
        
-        private System.Windows.Threading.DispatcherTimer timer;
-        private System.Windows.Threading.DispatcherTimer timer1;
+        private System.Windows.Threading.DispatcherTimer deviceSettingsTimer;
+        private System.Windows.Threading.DispatcherTimer flashTimer;
         public Thread cmdThread;
         private WavesApiManager waveAPI;
 
@@ -60,7 +60,7 @@ namespace BravoLio.ViewModel.Content
         /// <summary>
         /// Holds a Windows volume level as a float, kept apart from VolumeLevel.
         /// </summary>
-        private float windVolumeLel { get; set; }
+        private float windowsVolumeLevel { get; set; }
 
         public MacroViewModel MacroViewModel { get; set; }
 
@@ -146,31 +146,31 @@ namespace BravoLio.ViewModel.Content
             ChatBoostItemList = LocalizableStrings.Labels.ChatBoostItemList();
             // The game EQ is shown from the start (EQAction above), with its preset list and its
             // button active; the other side buttons start grey.
-            ButtonChatEQBgColor = "#636466";
-            ButtonMicEQBgColor = "#636466";
-            ButtonLoopBackEQBgColor = "#636466";
-            ButtonResetEQBgColor = "#636466";
+            ButtonChatEQBgColor = INACTIVE_BUTTON_COLOR;
+            ButtonMicEQBgColor = INACTIVE_BUTTON_COLOR;
+            ButtonLoopBackEQBgColor = INACTIVE_BUTTON_COLOR;
+            ButtonResetEQBgColor = INACTIVE_BUTTON_COLOR;
             ButtonLoopbackLabel = LocalizableStrings.Labels.LabelLoopbackOn;
             // Upper bound for the game bass boost slider, applied before any preset values are
             // loaded.
             GameBassBoostMax = 50;
             // The timer is started and then disabled at once, so it ends up stopped. Ticking
             // begins only when other code sets IsEnabled or calls Start. Interval is 3000 ms, so
-            // timer_Tick fires every 3 seconds while enabled.
-            this.timer = new System.Windows.Threading.DispatcherTimer();
-            this.timer.Tick += new EventHandler(timer_Tick);
+            // DeviceSettingsTimer_Tick fires every 3 seconds while enabled.
+            this.deviceSettingsTimer = new System.Windows.Threading.DispatcherTimer();
+            this.deviceSettingsTimer.Tick += new EventHandler(DeviceSettingsTimer_Tick);
             // TimeSpan(days, hours, minutes, seconds, milliseconds): 0,0,0,0,3000 is 3 seconds.
-            this.timer.Interval = new TimeSpan(0, 0, 0, 0, 3000);
-            this.timer.Start();
-            this.timer.IsEnabled = false;
+            this.deviceSettingsTimer.Interval = new TimeSpan(0, 0, 0, 0, 3000);
+            this.deviceSettingsTimer.Start();
+            this.deviceSettingsTimer.IsEnabled = false;
 
             // Same pattern as the first timer: created stopped, with a 1000 ms interval, so
-            // timer1_Tick fires once a second while enabled.
-            this.timer1 = new System.Windows.Threading.DispatcherTimer();
-            this.timer1.Tick += new EventHandler(timer1_Tick);
-            this.timer1.Interval = new TimeSpan(0, 0, 0, 0, 1000);
-            this.timer1.Start();
-            this.timer1.IsEnabled = false;
+            // FlashTimer_Tick fires once a second while enabled.
+            this.flashTimer = new System.Windows.Threading.DispatcherTimer();
+            this.flashTimer.Tick += new EventHandler(FlashTimer_Tick);
+            this.flashTimer.Interval = new TimeSpan(0, 0, 0, 0, 1000);
+            this.flashTimer.Start();
+            this.flashTimer.IsEnabled = false;
             IsRequireConnection = true;
             this.RecordingPercentageValue = 0;
             // The loopback control starts in the idle "Record" state with no progress;
