@@ -94,7 +94,6 @@ namespace Accessory_XFace
             InpFmt[] formats = new InpFmt[valCount];
             for (int i = 0; i < valCount; i++)
             {
-                var test = values[i].GetType();
                 var typeName = values[i].GetType().Name;
                 switch (typeName)
                 {
