@@ -102,7 +102,7 @@ namespace Accessory_XFace
                     // Integers up to 32 bits are carried inside the pointer field itself, not
                     // pointed to.
                     case "Byte": formats[i] = new InpFmt { id = ParamType.UInt8, size = sizeof(Byte), value = new IntPtr((byte)values[i]) }; break;
-                    case "UInt16": UInt16 v = (UInt16)values[i]; formats[i] = new InpFmt { id = ParamType.UInt16, size = sizeof(UInt16), value = new IntPtr(v) }; break;
+                    case "UInt16": formats[i] = new InpFmt { id = ParamType.UInt16, size = sizeof(UInt16), value = new IntPtr((UInt16)values[i]) }; break;
                     case "UInt32": formats[i] = new InpFmt { id = ParamType.UInt32, size = sizeof(UInt32), value = IntPtr.Size == 4 ? new IntPtr(unchecked((int)(UInt32)values[i])) : new IntPtr((UInt32)values[i]) }; break;
                     case "SByte": formats[i] = new InpFmt { id = ParamType.Int8, size = sizeof(SByte), value = new IntPtr((SByte)values[i]) }; break;
                     case "Int16": formats[i] = new InpFmt { id = ParamType.Int16, size = sizeof(Int16), value = new IntPtr((Int16)values[i]) }; break;
