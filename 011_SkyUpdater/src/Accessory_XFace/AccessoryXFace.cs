@@ -190,17 +190,17 @@ namespace Accessory_XFace
                 {
                     // Only the exact lowercase text "true" gives 1; any other text gives 0.
                     case ParamType.Bool: values[outI] = args[inI] == "true" ? (UInt32)1 : (UInt32)0; break;
-                    case ParamType.UInt8: byte v1 = 0; if (res = byte.TryParse(nfmt.Item1, nfmt.Item2, CultureInfo.CurrentCulture, out v1)) { values[outI] = v1; } break;
-                    case ParamType.UInt16: UInt16 v2 = 0; if (res = UInt16.TryParse(nfmt.Item1, nfmt.Item2, CultureInfo.CurrentCulture, out v2)) { values[outI] = v2; } break;
-                    case ParamType.UInt32: UInt32 v3 = 0; if (res = UInt32.TryParse(nfmt.Item1, nfmt.Item2, CultureInfo.CurrentCulture, out v3)) { values[outI] = v3; } break;
+                    case ParamType.UInt8: byte uint8Value = 0; if (res = byte.TryParse(nfmt.Item1, nfmt.Item2, CultureInfo.CurrentCulture, out uint8Value)) { values[outI] = uint8Value; } break;
+                    case ParamType.UInt16: UInt16 uint16Value = 0; if (res = UInt16.TryParse(nfmt.Item1, nfmt.Item2, CultureInfo.CurrentCulture, out uint16Value)) { values[outI] = uint16Value; } break;
+                    case ParamType.UInt32: UInt32 uint32Value = 0; if (res = UInt32.TryParse(nfmt.Item1, nfmt.Item2, CultureInfo.CurrentCulture, out uint32Value)) { values[outI] = uint32Value; } break;
                     // Int8 is parsed as a signed byte, so it accepts -128 to 127.
-                    case ParamType.Int8: sbyte v4 = 0; if (res = sbyte.TryParse(nfmt.Item1, nfmt.Item2, CultureInfo.CurrentCulture, out v4)) { values[outI] = v4; } break;
-                    case ParamType.Int16: short v5 = 0; if (res = Int16.TryParse(nfmt.Item1, nfmt.Item2, CultureInfo.CurrentCulture, out v5)) { values[outI] = v5; } break;
-                    case ParamType.Int32: int v6 = 0; if (res = Int32.TryParse(nfmt.Item1, nfmt.Item2, CultureInfo.CurrentCulture, out v6)) { values[outI] = v6; } break;
+                    case ParamType.Int8: sbyte int8Value = 0; if (res = sbyte.TryParse(nfmt.Item1, nfmt.Item2, CultureInfo.CurrentCulture, out int8Value)) { values[outI] = int8Value; } break;
+                    case ParamType.Int16: short int16Value = 0; if (res = Int16.TryParse(nfmt.Item1, nfmt.Item2, CultureInfo.CurrentCulture, out int16Value)) { values[outI] = int16Value; } break;
+                    case ParamType.Int32: int int32Value = 0; if (res = Int32.TryParse(nfmt.Item1, nfmt.Item2, CultureInfo.CurrentCulture, out int32Value)) { values[outI] = int32Value; } break;
                     // Floats and doubles ignore the hex prefix and use the current culture's
                     // decimal separator.
-                    case ParamType.Float: float v7 = 0; if (res = float.TryParse(args[inI], out v7)) { values[outI] = v7; } break;
-                    case ParamType.Double: double v8 = 0; if (res = double.TryParse(args[inI], out v8)) { values[outI] = v8; } break;
+                    case ParamType.Float: float floatValue = 0; if (res = float.TryParse(args[inI], out floatValue)) { values[outI] = floatValue; } break;
+                    case ParamType.Double: double doubleValue = 0; if (res = double.TryParse(args[inI], out doubleValue)) { values[outI] = doubleValue; } break;
                     // A Data entry consumes every argument from index 2 to the end as one byte
                     // each, e.g. "set cmd 0x01 2" gives {1, 2}, and it is always stored at
                     // values[0].
