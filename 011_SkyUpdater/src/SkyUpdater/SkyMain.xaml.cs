@@ -357,7 +357,7 @@ namespace SkyUpdater
         public FwSmAction handleEvent(AdminEvent evt)
         {
             // Tag the event with the admin event bit
-            FwSmEvent newEvt = (FwSmEvent)(0x40000000 | (Int32)evt);
+            FwSmEvent newEvt = (FwSmEvent)((Int32)EventCategory.AdminCategory | (Int32)evt);
             eventQueue.Add(newEvt);
 
             return FwSmAction.ActionNone;
@@ -367,7 +367,7 @@ namespace SkyUpdater
         public FwSmAction handleEvent(StatusEvent evt)
         {
             // Tag the event with the status event bit
-            FwSmEvent newEvt = (FwSmEvent)(0x20000000 | (Int32)evt);
+            FwSmEvent newEvt = (FwSmEvent)((Int32)EventCategory.StatusCategory | (Int32)evt);
             eventQueue.Add(newEvt);
 
             return FwSmAction.ActionNone;
@@ -377,7 +377,7 @@ namespace SkyUpdater
         public FwSmAction handleEvent(CommandEvent evt)
         {
             // Tag the event with the command event bit
-            FwSmEvent newEvt = (FwSmEvent)(0x10000000 | (Int32)evt);
+            FwSmEvent newEvt = (FwSmEvent)((Int32)EventCategory.CommandCategory | (Int32)evt);
             eventQueue.Add(newEvt);
 
             return FwSmAction.ActionNone;
