@@ -85,57 +85,57 @@ namespace BravoLio.Api
             {
                 case DeviceSettingsInfo.Setting.GameChatMix:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 0xAD4;
+                    NxMainParamName = Parameters.GameChatMix;
                     errorMsg = "Game chat mix setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.SuperHumanHearing:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 0xAE1;
+                    NxMainParamName = Parameters.SHHVolume;
                     errorMsg = "Super human hearing setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.BassBoostOnOff:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 6;
+                    NxMainParamName = Parameters.GameBassBoostOnOff;
                     errorMsg = "Game bass boost on/off setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.BassBoostVolume:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 4;
+                    NxMainParamName = Parameters.GameBassBoostIntensity;
                     errorMsg = "Game bass boost volume setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.TrebleBoostOnOff:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 9;
+                    NxMainParamName = Parameters.GameTrebleBoostOnOff;
                     errorMsg = "Game treble boost on/off setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.TrebleBoostVolume:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 7;
+                    NxMainParamName = Parameters.GameTrebleBoostIntensity;
                     errorMsg = "Game treble boost volume setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.DialogBoostOnOff:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 0x96;
+                    NxMainParamName = Parameters.GameDialogBoostOnOff;
                     errorMsg = "Game dialog boost on/off setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.DialogBoostVolume:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 0x97;
+                    NxMainParamName = Parameters.GameDialogBoostIntensity;
                     errorMsg = "Game dialog boost volume setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.StereoWidener:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 0xD;
+                    NxMainParamName = Parameters.GameStereoWidenerOnOff;
                     errorMsg = "Game Stereo widener setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.NoiseGate:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 0x45C;
+                    NxMainParamName = Parameters.NoiseGateOnOff;
                     errorMsg = "Noise Gate setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.NoiseGateThreshold:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 0x462;
+                    NxMainParamName = Parameters.NoiseGateThreshold;
                     errorMsg = "Noise Gate Threshold setting Failed";
                     break;
                 // Band ids are evenly spaced, 10 apart. Game EQ starts at 0x2F and mic EQ at
@@ -146,12 +146,12 @@ namespace BravoLio.Api
                     // the game ids and differ only in the engine endpoint.
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x48F;
+                        NxMainParamName = Parameters.MicrophoneEQBand1Gain;
                         errorMsg = "Mic EQ band 01 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x2F;
+                        NxMainParamName = Parameters.GameEQBand1Gain;
                         errorMsg = "Game EQ band 01 setting Failed";
                     }
                     break;
@@ -159,12 +159,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x499;
+                        NxMainParamName = Parameters.MicrophoneEQBand2Gain;
                         errorMsg = "Mic EQ band 02 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x39;
+                        NxMainParamName = Parameters.GameEQBand2Gain;
                         errorMsg = "Game EQ band 02 setting Failed";
                     }
                     break;
@@ -172,12 +172,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x4A3;
+                        NxMainParamName = Parameters.MicrophoneEQBand3Gain;
                         errorMsg = "Mic EQ band 03 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x43;
+                        NxMainParamName = Parameters.GameEQBand3Gain;
                         errorMsg = "Game EQ band 03 setting Failed";
                     }
                     break;
@@ -185,12 +185,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x4AD;
+                        NxMainParamName = Parameters.MicrophoneEQBand4Gain;
                         errorMsg = "Mic EQ band 04 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x4D;
+                        NxMainParamName = Parameters.GameEQBand4Gain;
                         errorMsg = "Game EQ band 04 setting Failed";
                     }
                     break;
@@ -198,12 +198,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x4B7;
+                        NxMainParamName = Parameters.MicrophoneEQBand5Gain;
                         errorMsg = "Mic EQ band 05 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x57;
+                        NxMainParamName = Parameters.GameEQBand5Gain;
                         errorMsg = "Game EQ band 05 setting Failed";
                     }
                     break;
@@ -211,12 +211,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x4C1;
+                        NxMainParamName = Parameters.MicrophoneEQBand6Gain;
                         errorMsg = "Mic EQ band 06 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x61;
+                        NxMainParamName = Parameters.GameEQBand6Gain;
                         errorMsg = "Game EQ band 06 setting Failed";
                     }
                     break;
@@ -224,12 +224,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x4CB;
+                        NxMainParamName = Parameters.MicrophoneEQBand7Gain;
                         errorMsg = "Mic EQ band 07 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x6B;
+                        NxMainParamName = Parameters.GameEQBand7Gain;
                         errorMsg = "Game EQ band 07 setting Failed";
                     }
                     break;
@@ -237,12 +237,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x4D5;
+                        NxMainParamName = Parameters.MicrophoneEQBand8Gain;
                         errorMsg = "Mic EQ band 08 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x75;
+                        NxMainParamName = Parameters.GameEQBand8Gain;
                         errorMsg = "Game EQ band 08 setting Failed";
                     }
                     break;
@@ -250,12 +250,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x4DF;
+                        NxMainParamName = Parameters.MicrophoneEQBand9Gain;
                         errorMsg = "Mic EQ band 09 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x7F;
+                        NxMainParamName = Parameters.GameEQBand9Gain;
                         errorMsg = "Game EQ band 09 setting Failed";
                     }
                     break;
@@ -263,12 +263,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x4E9;
+                        NxMainParamName = Parameters.MicrophoneEQBand10Gain;
                         errorMsg = "Mic EQ band 10 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x89;
+                        NxMainParamName = Parameters.GameEQBand10Gain;
                         errorMsg = "Game EQ band 10 setting Failed";
                     }
                     break;
@@ -284,12 +284,12 @@ namespace BravoLio.Api
                 // SSHProfile1Param1/2 are the same Setting values under other names.
                 case DeviceSettingsInfo.Setting.NxHeadCircumference:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 0x968;
+                    NxMainParamName = Parameters.NxHeadCircumference;
                     errorMsg = "Nx Head Circumference setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.NxHeadInterAural:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 0x969;
+                    NxMainParamName = Parameters.NxHeadInterAuralArc;
                     errorMsg = "Nx Head Inter Aural Arc setting Failed";
                     break;
             }
