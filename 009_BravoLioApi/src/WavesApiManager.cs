@@ -65,7 +65,6 @@ namespace BravoLio.Api
             WavesAPI.EndPoint NxSubEndPoint = WavesAPI.EndPoint.Microphone;
             // Microphone is the fallback for any Endpoint value not listed in the switch below.
             WavesAPI.EndPoint MicEQ_GameEQ = WavesAPI.EndPoint.Microphone;
-            bool success = false;
 
             // The sound settings above the EQ bands always use Game, so this mapping only affects
             // the bands and WavesNX.
@@ -299,8 +298,7 @@ namespace BravoLio.Api
             {
                 // Returns the engine's own result, so false here means the engine rejected the
                 // value. Not recognising the setting also gives false, at the line below.
-                success = wavesAPI.SetParameter(NxMainParamName, parameter, NxSubEndPoint);
-                return success;
+                return wavesAPI.SetParameter(NxMainParamName, parameter, NxSubEndPoint);
             }
             return false;
         }
