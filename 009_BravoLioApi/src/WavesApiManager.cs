@@ -61,7 +61,7 @@ namespace BravoLio.Api
         public bool SetParameter(DeviceSettingsInfo.Setting setting, double parameter, DeviceSettingsInfo.Endpoint endPoint = DeviceSettingsInfo.Endpoint.User)
         {
             String errorMsg = null;
-            uint NxMainParamName = 0;
+            uint NxMainParamId = 0;
             WavesAPI.EndPoint NxSubEndPoint = WavesAPI.EndPoint.Microphone;
             // Microphone is the fallback for any Endpoint value not listed in the switch below.
             WavesAPI.EndPoint MicEQ_GameEQ = WavesAPI.EndPoint.Microphone;
@@ -84,57 +84,57 @@ namespace BravoLio.Api
             {
                 case DeviceSettingsInfo.Setting.GameChatMix:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = Parameters.GameChatMix;
+                    NxMainParamId = Parameters.GameChatMix;
                     errorMsg = "Game chat mix setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.SuperHumanHearing:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = Parameters.SHHVolume;
+                    NxMainParamId = Parameters.SHHVolume;
                     errorMsg = "Super human hearing setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.BassBoostOnOff:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = Parameters.GameBassBoostOnOff;
+                    NxMainParamId = Parameters.GameBassBoostOnOff;
                     errorMsg = "Game bass boost on/off setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.BassBoostVolume:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = Parameters.GameBassBoostIntensity;
+                    NxMainParamId = Parameters.GameBassBoostIntensity;
                     errorMsg = "Game bass boost volume setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.TrebleBoostOnOff:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = Parameters.GameTrebleBoostOnOff;
+                    NxMainParamId = Parameters.GameTrebleBoostOnOff;
                     errorMsg = "Game treble boost on/off setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.TrebleBoostVolume:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = Parameters.GameTrebleBoostIntensity;
+                    NxMainParamId = Parameters.GameTrebleBoostIntensity;
                     errorMsg = "Game treble boost volume setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.DialogBoostOnOff:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = Parameters.GameDialogBoostOnOff;
+                    NxMainParamId = Parameters.GameDialogBoostOnOff;
                     errorMsg = "Game dialog boost on/off setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.DialogBoostVolume:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = Parameters.GameDialogBoostIntensity;
+                    NxMainParamId = Parameters.GameDialogBoostIntensity;
                     errorMsg = "Game dialog boost volume setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.StereoWidener:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = Parameters.GameStereoWidenerOnOff;
+                    NxMainParamId = Parameters.GameStereoWidenerOnOff;
                     errorMsg = "Game Stereo widener setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.NoiseGate:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = Parameters.NoiseGateOnOff;
+                    NxMainParamId = Parameters.NoiseGateOnOff;
                     errorMsg = "Noise Gate setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.NoiseGateThreshold:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = Parameters.NoiseGateThreshold;
+                    NxMainParamId = Parameters.NoiseGateThreshold;
                     errorMsg = "Noise Gate Threshold setting Failed";
                     break;
                 // Band ids are evenly spaced, 10 apart. Game EQ starts at 0x2F and mic EQ at
@@ -145,12 +145,12 @@ namespace BravoLio.Api
                     // the game ids and differ only in the engine endpoint.
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = Parameters.MicrophoneEQBand1Gain;
+                        NxMainParamId = Parameters.MicrophoneEQBand1Gain;
                         errorMsg = "Mic EQ band 01 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = Parameters.GameEQBand1Gain;
+                        NxMainParamId = Parameters.GameEQBand1Gain;
                         errorMsg = "Game EQ band 01 setting Failed";
                     }
                     break;
@@ -158,12 +158,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = Parameters.MicrophoneEQBand2Gain;
+                        NxMainParamId = Parameters.MicrophoneEQBand2Gain;
                         errorMsg = "Mic EQ band 02 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = Parameters.GameEQBand2Gain;
+                        NxMainParamId = Parameters.GameEQBand2Gain;
                         errorMsg = "Game EQ band 02 setting Failed";
                     }
                     break;
@@ -171,12 +171,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = Parameters.MicrophoneEQBand3Gain;
+                        NxMainParamId = Parameters.MicrophoneEQBand3Gain;
                         errorMsg = "Mic EQ band 03 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = Parameters.GameEQBand3Gain;
+                        NxMainParamId = Parameters.GameEQBand3Gain;
                         errorMsg = "Game EQ band 03 setting Failed";
                     }
                     break;
@@ -184,12 +184,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = Parameters.MicrophoneEQBand4Gain;
+                        NxMainParamId = Parameters.MicrophoneEQBand4Gain;
                         errorMsg = "Mic EQ band 04 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = Parameters.GameEQBand4Gain;
+                        NxMainParamId = Parameters.GameEQBand4Gain;
                         errorMsg = "Game EQ band 04 setting Failed";
                     }
                     break;
@@ -197,12 +197,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = Parameters.MicrophoneEQBand5Gain;
+                        NxMainParamId = Parameters.MicrophoneEQBand5Gain;
                         errorMsg = "Mic EQ band 05 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = Parameters.GameEQBand5Gain;
+                        NxMainParamId = Parameters.GameEQBand5Gain;
                         errorMsg = "Game EQ band 05 setting Failed";
                     }
                     break;
@@ -210,12 +210,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = Parameters.MicrophoneEQBand6Gain;
+                        NxMainParamId = Parameters.MicrophoneEQBand6Gain;
                         errorMsg = "Mic EQ band 06 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = Parameters.GameEQBand6Gain;
+                        NxMainParamId = Parameters.GameEQBand6Gain;
                         errorMsg = "Game EQ band 06 setting Failed";
                     }
                     break;
@@ -223,12 +223,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = Parameters.MicrophoneEQBand7Gain;
+                        NxMainParamId = Parameters.MicrophoneEQBand7Gain;
                         errorMsg = "Mic EQ band 07 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = Parameters.GameEQBand7Gain;
+                        NxMainParamId = Parameters.GameEQBand7Gain;
                         errorMsg = "Game EQ band 07 setting Failed";
                     }
                     break;
@@ -236,12 +236,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = Parameters.MicrophoneEQBand8Gain;
+                        NxMainParamId = Parameters.MicrophoneEQBand8Gain;
                         errorMsg = "Mic EQ band 08 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = Parameters.GameEQBand8Gain;
+                        NxMainParamId = Parameters.GameEQBand8Gain;
                         errorMsg = "Game EQ band 08 setting Failed";
                     }
                     break;
@@ -249,12 +249,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = Parameters.MicrophoneEQBand9Gain;
+                        NxMainParamId = Parameters.MicrophoneEQBand9Gain;
                         errorMsg = "Mic EQ band 09 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = Parameters.GameEQBand9Gain;
+                        NxMainParamId = Parameters.GameEQBand9Gain;
                         errorMsg = "Game EQ band 09 setting Failed";
                     }
                     break;
@@ -262,12 +262,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = Parameters.MicrophoneEQBand10Gain;
+                        NxMainParamId = Parameters.MicrophoneEQBand10Gain;
                         errorMsg = "Mic EQ band 10 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = Parameters.GameEQBand10Gain;
+                        NxMainParamId = Parameters.GameEQBand10Gain;
                         errorMsg = "Game EQ band 10 setting Failed";
                     }
                     break;
@@ -275,7 +275,7 @@ namespace BravoLio.Api
                     // Unlike the other on/off switches, WavesNX follows the caller's endpoint
                     // mapping instead of always using Game.
                     NxSubEndPoint = MicEQ_GameEQ;
-                    NxMainParamName = 0x96F;
+                    NxMainParamId = 0x96F;
                     errorMsg = "Wave/Nx on/off setting Failed";
                     break;
                 // Head-size settings go to the Game endpoint, where the engine registers them,
@@ -283,12 +283,12 @@ namespace BravoLio.Api
                 // SSHProfile1Param1/2 are the same Setting values under other names.
                 case DeviceSettingsInfo.Setting.NxHeadCircumference:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = Parameters.NxHeadCircumference;
+                    NxMainParamId = Parameters.NxHeadCircumference;
                     errorMsg = "Nx Head Circumference setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.NxHeadInterAural:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = Parameters.NxHeadInterAuralArc;
+                    NxMainParamId = Parameters.NxHeadInterAuralArc;
                     errorMsg = "Nx Head Inter Aural Arc setting Failed";
                     break;
             }
@@ -298,7 +298,7 @@ namespace BravoLio.Api
             {
                 // Returns the engine's own result, so false here means the engine rejected the
                 // value. Not recognising the setting also gives false, at the line below.
-                return wavesAPI.SetParameter(NxMainParamName, parameter, NxSubEndPoint);
+                return wavesAPI.SetParameter(NxMainParamId, parameter, NxSubEndPoint);
             }
             return false;
         }
