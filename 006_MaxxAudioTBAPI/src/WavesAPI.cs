@@ -503,7 +503,7 @@ namespace MaxxAudioTB_API
         public double GetParameter(uint parameter, EndPoint externalEndPoint)
         {
             // Holds the native call's success flag. It stays false when neither branch runs.
-            bool bool_for_manual_memset = false;
+            bool succeeded = false;
             double returnValue = 0;
             
             Control control = GetControl(parameter);
@@ -514,28 +514,28 @@ namespace MaxxAudioTB_API
             {
                 if (externalEndPoint == EndPoint.Game)
                 {
-                    bool_for_manual_memset = LorbeVelAPI.LorbeVel_GetParameter(m_WFXHandleTypeC_NX_Game, parameter, out returnValue);
+                    succeeded = LorbeVelAPI.LorbeVel_GetParameter(m_WFXHandleTypeC_NX_Game, parameter, out returnValue);
                 }
                 if (externalEndPoint == EndPoint.Chat)
                 {
-                    bool_for_manual_memset = LorbeVelAPI.LorbeVel_GetParameter(m_WFXHandleTypeC_NX_Chat, parameter, out returnValue);
+                    succeeded = LorbeVelAPI.LorbeVel_GetParameter(m_WFXHandleTypeC_NX_Chat, parameter, out returnValue);
                 }
             }
             if (control.Type == Type.MFX)
             {
                 if (externalEndPoint == EndPoint.Game)
                 {
-                    bool_for_manual_memset = LorbeVelAPI.LorbeVel_GetParameter(m_WFXHandleTypeA_Render_Game, parameter, out returnValue);
+                    succeeded = LorbeVelAPI.LorbeVel_GetParameter(m_WFXHandleTypeA_Render_Game, parameter, out returnValue);
                 }
                 if (externalEndPoint == EndPoint.Chat)
                 {
-                    bool_for_manual_memset = LorbeVelAPI.LorbeVel_GetParameter(m_WFXHandleTypeA_Render_Chat, parameter, out returnValue);
+                    succeeded = LorbeVelAPI.LorbeVel_GetParameter(m_WFXHandleTypeA_Render_Chat, parameter, out returnValue);
                 }
             }
 
             // A failed native read returns 0.0 no matching exception, so callers cannot tell
             // failure apart from a real value of 0.
-            if (!bool_for_manual_memset)
+            if (!succeeded)
             {
                 return 0.0; // reset if failure
             }
@@ -591,7 +591,7 @@ namespace MaxxAudioTB_API
         /// </summary>
         public bool SetSubPreset(uint subPreset, double value = 1)
         {
-            bool bool_for_manual_memset = false;
+            bool succeeded = false;
             SubTypeInfo subType = GetSubPreset(subPreset);
             if (SubtypeValueSupported(value))
             {
@@ -715,11 +715,11 @@ namespace MaxxAudioTB_API
                 // cases that have no switch entry.
                 if (subTypesEnabled != 0 || subTypesDisabled != 0)
                 {
-                    bool_for_manual_memset = SetSubtype((uint)subTypesEnabled, (uint)subTypesDisabled, subType);
+                    succeeded = SetSubtype((uint)subTypesEnabled, (uint)subTypesDisabled, subType);
                 }
                 
             }
-            return bool_for_manual_memset;
+            return succeeded;
         }
 
         /// <summary>
