@@ -38,8 +38,8 @@ namespace MaxxAudioTB_API
         /// Turns a sub-preset index into a one-bit mask, for example index 9 gives 512. The masks
         /// are combined with OR to build the enable and disable sets.
         /// </summary>
-        private static int PresetType(int _index_)
-        { return 1 << _index_; }
+        private static int PresetType(int index)
+        { return 1 << index; }
         
         // This enum is for internal configuration.
         enum EndPointInternal
