@@ -63,11 +63,11 @@ namespace LorsaVel {
 			// The update and the progress reporter are queued as two separate pool items with no
 			// ordering between them; either may start first, and the caller returns before any
 			// work has begun. The returned flags are not checked.
-			bool thresult = ThreadPool.QueueUserWorkItem(
+			ThreadPool.QueueUserWorkItem(
 				new WaitCallback( FirmwareUpdateThread ),
 				imageFilename
 			);
-			bool thresult2 = ThreadPool.QueueUserWorkItem(
+			ThreadPool.QueueUserWorkItem(
 				new WaitCallback( ProgressUpdateThread )
 			);
 			// This trace means both items were queued, not that the update finished; completion is
@@ -82,7 +82,7 @@ namespace LorsaVel {
 		public void DoProgressUpdate()
 		{
 
-			bool thresult2 = ThreadPool.QueueUserWorkItem(
+			ThreadPool.QueueUserWorkItem(
 				new WaitCallback(ProgressUpdateThread)
 			);
 
