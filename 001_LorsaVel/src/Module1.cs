@@ -229,7 +229,7 @@ namespace LorsaVel {
 			string imageFilename = (string)state;
 			Trace.TraceInformation("Starting FirmwareUpdateThread\n");
 			// 11620 is passed through unchanged to TELVARENUpdater along with the image path.
-			TELVARENUpdater(11620, (string)state);
+			TELVARENUpdater(11620, imageFilename);
 			// Disconnect runs after every return from TELVARENUpdater, success or failure, so the
 			// device is always released when the worker ends normally; an exception escaping
 			// TELVARENUpdater skips it.
