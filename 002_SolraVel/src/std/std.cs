@@ -58,7 +58,7 @@ namespace b
             bool lockTaken;
             // All handler adds and the unload loop take this one static lock, so a handler cannot
             // be pushed while the list is being run.
-            object m_lockObject = ModuleUninitializer.@lock;
+            object lockObject = ModuleUninitializer.@lock;
             lockTaken = false;
             // Prepares the constrained region ahead of time so the finally block that releases the
             // lock can still run under low memory or thread abort.
@@ -68,7 +68,7 @@ namespace b
                 RuntimeHelpers.PrepareConstrainedRegions();
                 // The ref flag records whether the lock was really taken, so the finally block
                 // only exits a lock it holds.
-                Monitor.Enter(m_lockObject, ref lockTaken);
+                Monitor.Enter(lockObject, ref lockTaken);
                 // Prepares the handler ahead of time so it can still be called during shutdown.
                 RuntimeHelpers.PrepareDelegate(handler);
                 // The base is a Stack, so handlers run last-added first at unload.
@@ -78,7 +78,7 @@ namespace b
             {
                 if (lockTaken)
                 {
-                    Monitor.Exit(m_lockObject);
+                    Monitor.Exit(lockObject);
                 }
             }
         }
