@@ -116,11 +116,11 @@ namespace BravoLio.Bridge.ViewModel.Dialog
             // is the empty string.
             get
             {
-                string Mymessage = ReturnMessageInfo.Message;
-                if (!String.IsNullOrEmpty(Mymessage))
+                string message = ReturnMessageInfo.Message;
+                if (!String.IsNullOrEmpty(message))
                 {
-                    string Mystring = Linkify(Mymessage);
-                    messagewithlink = ReplaceNewLine(Mystring);
+                    string linkedText = Linkify(message);
+                    messagewithlink = ReplaceNewLine(linkedText);
                 }
                 return messagewithlink;
             }
