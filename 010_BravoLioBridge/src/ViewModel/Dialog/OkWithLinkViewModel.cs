@@ -104,8 +104,7 @@ namespace BravoLio.Bridge.ViewModel.Dialog
         private string ReplaceNewLine(string SearchText)
         {
             // Only \r\n pairs become <br>; a lone \n is left as it is.
-            string replacetext = SearchText.Replace("\r\n", "<br>");
-            return replacetext;
+            return SearchText.Replace("\r\n", "<br>");
         }
 
         private string messagewithlink;
