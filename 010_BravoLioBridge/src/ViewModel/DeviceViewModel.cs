@@ -307,8 +307,7 @@ namespace BravoLio.Bridge.ViewModel
           // CNX takes precedence over Bluetooth, so at most one of the two rows is added.
           if (device.PropertyContainer.HasCNX)
           {
-            var cnxVersion = (string)null;
-            cnxVersion = string.Format(LocalizableStrings.Formats.AppVersionFourSegments, info.CNXVersion.MajorVersion,
+            var cnxVersion = string.Format(LocalizableStrings.Formats.AppVersionFourSegments, info.CNXVersion.MajorVersion,
               info.CNXVersion.MinorVersion, info.CNXVersion.ReleaseVersion, info.CNXVersion.OptionalVersion);
             
             pairs.Add(new Pair<string, string>(LocalizableStrings.Labels.AppCNXFirmware, cnxVersion));
