@@ -337,9 +337,9 @@ namespace BravoLio.Bridge.ViewModel
               if (CurrentAssetGroups.TryGetValue(group.Key, out assetGroup))
               {
                 var assets = new LinkedList<AssetGroupViewModel.AssetItemViewModel>();
-                foreach (var info1 in group.Value)
+                foreach (var presetInfo in group.Value)
                 {
-                  assets.AddLast(new AssetGroupViewModel.AssetItemViewModel(info1, assetGroup));
+                  assets.AddLast(new AssetGroupViewModel.AssetItemViewModel(presetInfo, assetGroup));
                 }
                 assetGroup.Assets = assets;
               }
