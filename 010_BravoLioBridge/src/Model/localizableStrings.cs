@@ -779,7 +779,7 @@ namespace BravoLio.Bridge.Model
             /// </summary>
             public static string GetDeviceDisplayName(ICommonDeviceAdapter deviceAdapter, bool includePart)
             {
-                string partName = GetDeviceDisplayName(deviceAdapter.ApplicationId);
+                string deviceName = GetDeviceDisplayName(deviceAdapter.ApplicationId);
 
                 if (includePart)
                 {
@@ -789,11 +789,11 @@ namespace BravoLio.Bridge.Model
                     string partType = GetDevicePart(deviceAdapter);
                     // For a device class with no mapped part, partType is empty, but any separator
                     // text in the format is still written around it.
-                    return string.Format(deviceWithPartFormat, partName, partType);
+                    return string.Format(deviceWithPartFormat, deviceName, partType);
                 }
                 else
                 {
-                    return partName;
+                    return deviceName;
                 }
             }
 
