@@ -39,14 +39,14 @@ namespace BravoLio.Bridge.Model
 
         #region Factory methods
 
-        static private readonly object oSyncLync = new object();
+        static private readonly object oSyncLock = new object();
 
         //  singleton get method
         public static WorkflowFactory GetFactory()
         {
             // The lock makes sure only one instance is created, even when several threads call
             // this at the same time.
-            lock (oSyncLync)
+            lock (oSyncLock)
             {
                 // Initialize the global instance if needed
                 if (oWorkflowFactory == null)
