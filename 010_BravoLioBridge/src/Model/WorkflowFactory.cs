@@ -472,8 +472,7 @@ namespace BravoLio.Bridge.Model
         {
             LinkedList<WorkflowNode> nodes = new LinkedList<WorkflowNode>();
 
-            // Asset group 8 is passed as a raw number, not through the named mask values.
-            AssetDownloader assetDownloader = new AssetDownloader(factoryMessage.Device, (short)8, factoryMessage.Tolerance, factoryMessage.Preset)
+            AssetDownloader assetDownloader = new AssetDownloader(factoryMessage.Device, (short)AssetDownloader.ProductAssetMask.Preset, factoryMessage.Tolerance, factoryMessage.Preset)
             { Title = LocalizableStrings.Titles.DialogDownloadingFiles };
             nodes.AddLast(assetDownloader);
 
