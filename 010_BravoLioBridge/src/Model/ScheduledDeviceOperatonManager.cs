@@ -54,21 +54,21 @@ namespace BravoLio.Bridge.Model
         /// <param name="data">Data.</param>
         public void AddScheduledOperation(int vendorId, int productId, Action<CommonDevice, object> operation, int intervalInSeconds, object data = null)
         {
-            Dictionary<int, ScheduledDeviceOperationChain> opChain;
+            Dictionary<int, ScheduledDeviceOperationChain> productChains;
             ScheduledDeviceOperationChain deviceOpChain = null;
             // Both dictionaries are changed under the outer lock, as Remove changes them.
             lock (opChainMap)
             {
-                if (!opChainMap.TryGetValue(vendorId, out opChain))
+                if (!opChainMap.TryGetValue(vendorId, out productChains))
                 {
-                    opChain = new Dictionary<int, ScheduledDeviceOperationChain>();
-                    opChainMap.Add(vendorId, opChain);
+                    productChains = new Dictionary<int, ScheduledDeviceOperationChain>();
+                    opChainMap.Add(vendorId, productChains);
                 }
-                if (!opChain.TryGetValue(productId, out deviceOpChain))
+                if (!productChains.TryGetValue(productId, out deviceOpChain))
                 {
 
                     deviceOpChain = new ScheduledDeviceOperationChain(vendorId, productId);
-                    opChain.Add(productId, deviceOpChain);
+                    productChains.Add(productId, deviceOpChain);
                 }
             }
 
@@ -88,18 +88,18 @@ namespace BravoLio.Bridge.Model
         public void RemoveScheduledOperations(int vendorId, int productId)
         {
             ScheduledDeviceOperationChain deviceOpChain = null;
-            Dictionary<int, ScheduledDeviceOperationChain> opChain = null;
+            Dictionary<int, ScheduledDeviceOperationChain> productChains = null;
             lock (opChainMap)
             {
-                if (opChainMap.TryGetValue(vendorId, out opChain))
+                if (opChainMap.TryGetValue(vendorId, out productChains))
                 {
-                    if (opChain.TryGetValue(productId, out deviceOpChain))
+                    if (productChains.TryGetValue(productId, out deviceOpChain))
                     {
                         // Removing the last product also removes the vendor entry, so no empty
                         // inner maps are left behind.
-                        opChain.Remove(productId);
+                        productChains.Remove(productId);
 
-                        if (opChain.Count == 0)
+                        if (productChains.Count == 0)
                         {
                             opChainMap.Remove(vendorId);
                         }
@@ -122,12 +122,12 @@ namespace BravoLio.Bridge.Model
         public void StartScheduledOperations(int vendorId, int productId)
         {
             ScheduledDeviceOperationChain deviceOpChain = null;
-            Dictionary<int, ScheduledDeviceOperationChain> opChain = null;
+            Dictionary<int, ScheduledDeviceOperationChain> productChains = null;
             lock (opChainMap)
             {
-                if (opChainMap.TryGetValue(vendorId, out opChain)) 
+                if (opChainMap.TryGetValue(vendorId, out productChains)) 
                 {
-                    opChain.TryGetValue(productId, out deviceOpChain); 
+                    productChains.TryGetValue(productId, out deviceOpChain); 
                 }
             }
 
@@ -146,12 +146,12 @@ namespace BravoLio.Bridge.Model
         public void StopScheduledOperations(int vendorId, int productId)
         {
             ScheduledDeviceOperationChain deviceOpChain = null;
-            Dictionary<int, ScheduledDeviceOperationChain> opChain = null;
+            Dictionary<int, ScheduledDeviceOperationChain> productChains = null;
             lock (opChainMap)
             {
-                if (opChainMap.TryGetValue(vendorId, out opChain))
+                if (opChainMap.TryGetValue(vendorId, out productChains))
                 {
-                    opChain.TryGetValue(productId, out deviceOpChain);
+                    productChains.TryGetValue(productId, out deviceOpChain);
                 }
             }
 
@@ -175,22 +175,22 @@ namespace BravoLio.Bridge.Model
         {
             // Chains are gathered under the lock and disposed after it is released. The map is
             // empty when this method returns.
-            LinkedList<ScheduledDeviceOperationChain> opList = new LinkedList<ScheduledDeviceOperationChain>();
+            LinkedList<ScheduledDeviceOperationChain> chains = new LinkedList<ScheduledDeviceOperationChain>();
             lock(opChainMap)
             {
-                foreach(var opChain in opChainMap.Values)
+                foreach(var productChains in opChainMap.Values)
                 {
-                    foreach (var op in opChain.Values)
+                    foreach (var chain in productChains.Values)
                     {
-                        opList.AddLast(op);
+                        chains.AddLast(chain);
                     }
                 }
                 opChainMap.Clear();
             }
 
-            foreach (var op in opList)
+            foreach (var chain in chains)
             {
-                op.Dispose();
+                chain.Dispose();
             }
         }
 
