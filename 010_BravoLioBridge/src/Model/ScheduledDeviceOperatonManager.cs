@@ -366,14 +366,14 @@ namespace BravoLio.Bridge.Model
             /// </summary>
             public void RemoveOperation(ScheduledDeviceOperation operation)
             {
-                var removeStack = false;
+                var chainIsEmpty = false;
                 lock (syncState)
                 {
                     syncState.OperationChain.Remove(operation);
-                    removeStack = syncState.OperationChain.Count == 0;
+                    chainIsEmpty = syncState.OperationChain.Count == 0;
                 }
 
-                if(removeStack)
+                if(chainIsEmpty)
                 {
                     Stop();
                 }
