@@ -41,18 +41,18 @@ namespace TBTestServiceActiveXInterface
             bool success = false;
             /// Define Collection
             /// who product id can write qeue data
-            List<String> ListProductid = new List<string>
+            List<String> productIds = new List<string>
             {
                 "8553","8554","8556","8558","8562","8563","8560","8561","8482","8481","8525","8524","8570","8571","8566","8567","8571","8567","8578","8576","8579","8583","8582","8581","8588","14905","14903","8590","8585","8592","8593","14907","14909","14913","14911","8598","8599","8600","8601","8607","8609","8613","8611","8621","8625","8692","8690","8615",
                 "8719","8717","8715","8713","8712","68","73","67","322","76","75","66","70","77","321","72","71","65","78","8621","8588","8724","8721","8722"
             };
             /// who manufacturer can write queue data
-            List<string> ListmAnufacturer = new List<string>
+            List<string> manufacturers = new List<string>
             {
                 "SELREREX","TT","FCON","INN","AMPACS"
             };
             /// Test test station who can test station
-            List<string> ListTestSation = new List<string>
+            List<string> testStations = new List<string>
             {
                 "ProgrammingTool","ButtonTool","FactoryDefaultsTool",
                 "ListeningTestTool","TestCommonUT",
@@ -80,7 +80,7 @@ namespace TBTestServiceActiveXInterface
                 try
                 {
                     //Check Condition
-                    if (!ListProductid.Contains(productId) || !ListmAnufacturer.Contains(manufacturer) || !ListTestSation.Contains(testStation))
+                    if (!productIds.Contains(productId) || !manufacturers.Contains(manufacturer) || !testStations.Contains(testStation))
                         success = false;
                     else
                     {
