@@ -66,32 +66,32 @@ namespace BravoLio.Bridge.Model
             }
         }
 
-        public static string CreateXML(object YourClassObject)
+        public static string CreateXML(object classObject)
         {
             XmlDocument xmlDoc = new XmlDocument();
 
             // The serializer uses the runtime type, so a null argument throws here.
-            XmlSerializer xmlSerializer = new XmlSerializer(YourClassObject.GetType());
+            XmlSerializer xmlSerializer = new XmlSerializer(classObject.GetType());
             using (MemoryStream xmlStream = new MemoryStream())
             {
-                xmlSerializer.Serialize(xmlStream, YourClassObject);
+                xmlSerializer.Serialize(xmlStream, classObject);
                 xmlStream.Position = 0;
                 xmlDoc.Load(xmlStream);
                 return xmlDoc.InnerXml;
             }
         }
 
-        public static object CreateObject(string fPath, object YourClassObject)
+        public static object CreateObject(string fPath, object classObject)
         {
             string inData = File.ReadAllText(fPath);
 
-            XmlSerializer serializer = new XmlSerializer(YourClassObject.GetType());
+            XmlSerializer serializer = new XmlSerializer(classObject.GetType());
 
-            //"YourClassObject" now contains all of the data from your original object
+            //"classObject" now contains all of the data from your original object
 
-            YourClassObject = serializer.Deserialize(new StringReader(inData));
+            classObject = serializer.Deserialize(new StringReader(inData));
 
-            return YourClassObject;
+            return classObject;
         }
 
         public static OpenFileDialog CreateOpenFileDialog(string filter, string defaultExt, string title)
