@@ -107,12 +107,12 @@ namespace BravoLio.Bridge.Model
 
         public static SaveFileDialog CreateSaveFileDialog(string filter, string defaultExt, string title)
         {
-            SaveFileDialog dlgCsv = new SaveFileDialog();
-            dlgCsv.Filter = filter;
+            SaveFileDialog dlg = new SaveFileDialog();
+            dlg.Filter = filter;
 
-            dlgCsv.DefaultExt = defaultExt; // Default Extension of File
-            dlgCsv.Title = title; // Title for dialog box
-            return dlgCsv;
+            dlg.DefaultExt = defaultExt; // Default Extension of File
+            dlg.Title = title; // Title for dialog box
+            return dlg;
         }
     }
 }
