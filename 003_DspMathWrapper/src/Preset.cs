@@ -32,14 +32,14 @@ namespace DspMathWrapper
             var tModuleList = new List<ModuleDeserializeHelper>();
             for (int i = 0; i < mDspGroupings.Count; i++)
             {
-                var tMyGrouping = mDspGroupings[i];
-                for (int j = 0; j < tMyGrouping.DspModules.Count; j++)
+                var tGrouping = mDspGroupings[i];
+                for (int j = 0; j < tGrouping.DspModules.Count; j++)
                 {
-                    var tMyModule = tMyGrouping.DspModules[j];
+                    var tModule = tGrouping.DspModules[j];
                     var tModuleHelper = new ModuleDeserializeHelper();
                     var tInputHelpers = new List<InputDeserializeHelper>();
-                    tModuleHelper.Identifier = tMyModule.Identifier.ToString();
-                    foreach (var tDspInput in tMyModule.DspInputs)
+                    tModuleHelper.Identifier = tModule.Identifier.ToString();
+                    foreach (var tDspInput in tModule.DspInputs)
                     {
                         var tInput = tDspInput.Value;
                         var tInputHelper = new InputDeserializeHelper();
