@@ -313,7 +313,7 @@ namespace b
 		[SecuritySafeCritical]
         internal void AddHandler(EventHandler handler)
 		{
-			bool flag = false;
+			bool lockTaken = false;
 			// The constrained region and the Enter overload taking a flag ensure the lock is
 			// released only if it was taken, even when an asynchronous exception hits between
 			// Enter and the try.
@@ -321,7 +321,7 @@ namespace b
 			try
 			{
 				RuntimeHelpers.PrepareConstrainedRegions();
-				Monitor.Enter(@lock, ref flag);
+				Monitor.Enter(@lock, ref lockTaken);
 				// Preparing the delegate ahead of time means it can run during shutdown without
 				// needing JIT compilation then.
 				RuntimeHelpers.PrepareDelegate(handler);
@@ -329,7 +329,7 @@ namespace b
 			}
 			finally
 			{
-				if (flag)
+				if (lockTaken)
 				{
 					Monitor.Exit(@lock);
 				}
@@ -350,25 +350,25 @@ namespace b
 		[SecuritySafeCritical]
 		private ModuleUninitializer()
 		{
-			EventHandler value = SingletonDomainUnload;
-			AppDomain.CurrentDomain.DomainUnload += value;
+			EventHandler unloadHandler = SingletonDomainUnload;
+			AppDomain.CurrentDomain.DomainUnload += unloadHandler;
 			// Hooked to both events so handlers run whether the domain unloads or the whole
 			// process exits; a handler can therefore be invoked twice if both fire.
-			AppDomain.CurrentDomain.ProcessExit += value;
+			AppDomain.CurrentDomain.ProcessExit += unloadHandler;
 		}
 
 		[SecurityCritical]
 		[PrePrepareMethod]
 		private void SingletonDomainUnload(object source, EventArgs arguments)
 		{
-			bool flag = false;
+			bool lockTaken = false;
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
 				RuntimeHelpers.PrepareConstrainedRegions();
 				// Held across every handler call, so a handler that calls AddHandler from another
 				// thread would block until all handlers finish.
-				Monitor.Enter(@lock, ref flag);
+				Monitor.Enter(@lock, ref lockTaken);
 				IEnumerator enumerator = GetEnumerator();
 				try
 				{
@@ -388,7 +388,7 @@ namespace b
 			}
 			finally
 			{
-				if (flag)
+				if (lockTaken)
 				{
 					Monitor.Exit(@lock);
 				}
