@@ -63,11 +63,11 @@ namespace LorsaVel {
 			// The update and the progress reporter are queued as two separate pool items with no
 			// ordering between them; either may start first, and the caller returns before any
 			// work has begun. The returned flags are not checked.
-			bool thresult = ThreadPool.QueueUserWorkItem(
+			ThreadPool.QueueUserWorkItem(
 				new WaitCallback( FirmwareUpdateThread ),
 				imageFilename
 			);
-			bool thresult2 = ThreadPool.QueueUserWorkItem(
+			ThreadPool.QueueUserWorkItem(
 				new WaitCallback( ProgressUpdateThread )
 			);
 			// This trace means both items were queued, not that the update finished; completion is
@@ -82,7 +82,7 @@ namespace LorsaVel {
 		public void DoProgressUpdate()
 		{
 
-			bool thresult2 = ThreadPool.QueueUserWorkItem(
+			ThreadPool.QueueUserWorkItem(
 				new WaitCallback(ProgressUpdateThread)
 			);
 
@@ -229,7 +229,7 @@ namespace LorsaVel {
 			string imageFilename = (string)state;
 			Trace.TraceInformation("Starting FirmwareUpdateThread\n");
 			// 11620 is passed through unchanged to TELVARENUpdater along with the image path.
-			TELVARENUpdater(11620, (string)state);
+			TELVARENUpdater(11620, imageFilename);
 			// Disconnect runs after every return from TELVARENUpdater, success or failure, so the
 			// device is always released when the worker ends normally; an exception escaping
 			// TELVARENUpdater skips it.
@@ -313,7 +313,7 @@ namespace b
 		[SecuritySafeCritical]
         internal void AddHandler(EventHandler handler)
 		{
-			bool flag = false;
+			bool lockTaken = false;
 			// The constrained region and the Enter overload taking a flag ensure the lock is
 			// released only if it was taken, even when an asynchronous exception hits between
 			// Enter and the try.
@@ -321,7 +321,7 @@ namespace b
 			try
 			{
 				RuntimeHelpers.PrepareConstrainedRegions();
-				Monitor.Enter(@lock, ref flag);
+				Monitor.Enter(@lock, ref lockTaken);
 				// Preparing the delegate ahead of time means it can run during shutdown without
 				// needing JIT compilation then.
 				RuntimeHelpers.PrepareDelegate(handler);
@@ -329,7 +329,7 @@ namespace b
 			}
 			finally
 			{
-				if (flag)
+				if (lockTaken)
 				{
 					Monitor.Exit(@lock);
 				}
@@ -350,25 +350,25 @@ namespace b
 		[SecuritySafeCritical]
 		private ModuleUninitializer()
 		{
-			EventHandler value = SingletonDomainUnload;
-			AppDomain.CurrentDomain.DomainUnload += value;
+			EventHandler unloadHandler = SingletonDomainUnload;
+			AppDomain.CurrentDomain.DomainUnload += unloadHandler;
 			// Hooked to both events so handlers run whether the domain unloads or the whole
 			// process exits; a handler can therefore be invoked twice if both fire.
-			AppDomain.CurrentDomain.ProcessExit += value;
+			AppDomain.CurrentDomain.ProcessExit += unloadHandler;
 		}
 
 		[SecurityCritical]
 		[PrePrepareMethod]
 		private void SingletonDomainUnload(object source, EventArgs arguments)
 		{
-			bool flag = false;
+			bool lockTaken = false;
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
 				RuntimeHelpers.PrepareConstrainedRegions();
 				// Held across every handler call, so a handler that calls AddHandler from another
 				// thread would block until all handlers finish.
-				Monitor.Enter(@lock, ref flag);
+				Monitor.Enter(@lock, ref lockTaken);
 				IEnumerator enumerator = GetEnumerator();
 				try
 				{
@@ -388,7 +388,7 @@ namespace b
 			}
 			finally
 			{
-				if (flag)
+				if (lockTaken)
 				{
 					Monitor.Exit(@lock);
 				}

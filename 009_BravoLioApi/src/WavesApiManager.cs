@@ -61,11 +61,10 @@ namespace BravoLio.Api
         public bool SetParameter(DeviceSettingsInfo.Setting setting, double parameter, DeviceSettingsInfo.Endpoint endPoint = DeviceSettingsInfo.Endpoint.User)
         {
             String errorMsg = null;
-            uint NxMainParamName = 0;
+            uint NxMainParamId = 0;
             WavesAPI.EndPoint NxSubEndPoint = WavesAPI.EndPoint.Microphone;
             // Microphone is the fallback for any Endpoint value not listed in the switch below.
             WavesAPI.EndPoint MicEQ_GameEQ = WavesAPI.EndPoint.Microphone;
-            bool success = false;
 
             // The sound settings above the EQ bands always use Game, so this mapping only affects
             // the bands and WavesNX.
@@ -85,57 +84,57 @@ namespace BravoLio.Api
             {
                 case DeviceSettingsInfo.Setting.GameChatMix:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 0xAD4;
+                    NxMainParamId = Parameters.GameChatMix;
                     errorMsg = "Game chat mix setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.SuperHumanHearing:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 0xAE1;
+                    NxMainParamId = Parameters.SHHVolume;
                     errorMsg = "Super human hearing setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.BassBoostOnOff:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 6;
+                    NxMainParamId = Parameters.GameBassBoostOnOff;
                     errorMsg = "Game bass boost on/off setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.BassBoostVolume:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 4;
+                    NxMainParamId = Parameters.GameBassBoostIntensity;
                     errorMsg = "Game bass boost volume setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.TrebleBoostOnOff:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 9;
+                    NxMainParamId = Parameters.GameTrebleBoostOnOff;
                     errorMsg = "Game treble boost on/off setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.TrebleBoostVolume:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 7;
+                    NxMainParamId = Parameters.GameTrebleBoostIntensity;
                     errorMsg = "Game treble boost volume setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.DialogBoostOnOff:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 0x96;
+                    NxMainParamId = Parameters.GameDialogBoostOnOff;
                     errorMsg = "Game dialog boost on/off setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.DialogBoostVolume:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 0x97;
+                    NxMainParamId = Parameters.GameDialogBoostIntensity;
                     errorMsg = "Game dialog boost volume setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.StereoWidener:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 0xD;
+                    NxMainParamId = Parameters.GameStereoWidenerOnOff;
                     errorMsg = "Game Stereo widener setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.NoiseGate:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 0x45C;
+                    NxMainParamId = Parameters.NoiseGateOnOff;
                     errorMsg = "Noise Gate setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.NoiseGateThreshold:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 0x462;
+                    NxMainParamId = Parameters.NoiseGateThreshold;
                     errorMsg = "Noise Gate Threshold setting Failed";
                     break;
                 // Band ids are evenly spaced, 10 apart. Game EQ starts at 0x2F and mic EQ at
@@ -146,12 +145,12 @@ namespace BravoLio.Api
                     // the game ids and differ only in the engine endpoint.
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x48F;
+                        NxMainParamId = Parameters.MicrophoneEQBand1Gain;
                         errorMsg = "Mic EQ band 01 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x2F;
+                        NxMainParamId = Parameters.GameEQBand1Gain;
                         errorMsg = "Game EQ band 01 setting Failed";
                     }
                     break;
@@ -159,12 +158,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x499;
+                        NxMainParamId = Parameters.MicrophoneEQBand2Gain;
                         errorMsg = "Mic EQ band 02 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x39;
+                        NxMainParamId = Parameters.GameEQBand2Gain;
                         errorMsg = "Game EQ band 02 setting Failed";
                     }
                     break;
@@ -172,12 +171,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x4A3;
+                        NxMainParamId = Parameters.MicrophoneEQBand3Gain;
                         errorMsg = "Mic EQ band 03 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x43;
+                        NxMainParamId = Parameters.GameEQBand3Gain;
                         errorMsg = "Game EQ band 03 setting Failed";
                     }
                     break;
@@ -185,12 +184,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x4AD;
+                        NxMainParamId = Parameters.MicrophoneEQBand4Gain;
                         errorMsg = "Mic EQ band 04 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x4D;
+                        NxMainParamId = Parameters.GameEQBand4Gain;
                         errorMsg = "Game EQ band 04 setting Failed";
                     }
                     break;
@@ -198,12 +197,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x4B7;
+                        NxMainParamId = Parameters.MicrophoneEQBand5Gain;
                         errorMsg = "Mic EQ band 05 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x57;
+                        NxMainParamId = Parameters.GameEQBand5Gain;
                         errorMsg = "Game EQ band 05 setting Failed";
                     }
                     break;
@@ -211,12 +210,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x4C1;
+                        NxMainParamId = Parameters.MicrophoneEQBand6Gain;
                         errorMsg = "Mic EQ band 06 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x61;
+                        NxMainParamId = Parameters.GameEQBand6Gain;
                         errorMsg = "Game EQ band 06 setting Failed";
                     }
                     break;
@@ -224,12 +223,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x4CB;
+                        NxMainParamId = Parameters.MicrophoneEQBand7Gain;
                         errorMsg = "Mic EQ band 07 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x6B;
+                        NxMainParamId = Parameters.GameEQBand7Gain;
                         errorMsg = "Game EQ band 07 setting Failed";
                     }
                     break;
@@ -237,12 +236,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x4D5;
+                        NxMainParamId = Parameters.MicrophoneEQBand8Gain;
                         errorMsg = "Mic EQ band 08 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x75;
+                        NxMainParamId = Parameters.GameEQBand8Gain;
                         errorMsg = "Game EQ band 08 setting Failed";
                     }
                     break;
@@ -250,12 +249,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x4DF;
+                        NxMainParamId = Parameters.MicrophoneEQBand9Gain;
                         errorMsg = "Mic EQ band 09 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x7F;
+                        NxMainParamId = Parameters.GameEQBand9Gain;
                         errorMsg = "Game EQ band 09 setting Failed";
                     }
                     break;
@@ -263,12 +262,12 @@ namespace BravoLio.Api
                     NxSubEndPoint = MicEQ_GameEQ;
                     if (endPoint == DeviceSettingsInfo.Endpoint.MicrophonePreset)
                     {
-                        NxMainParamName = 0x4E9;
+                        NxMainParamId = Parameters.MicrophoneEQBand10Gain;
                         errorMsg = "Mic EQ band 10 setting Failed";
                     }
                     else
                     {
-                        NxMainParamName = 0x89;
+                        NxMainParamId = Parameters.GameEQBand10Gain;
                         errorMsg = "Game EQ band 10 setting Failed";
                     }
                     break;
@@ -276,7 +275,7 @@ namespace BravoLio.Api
                     // Unlike the other on/off switches, WavesNX follows the caller's endpoint
                     // mapping instead of always using Game.
                     NxSubEndPoint = MicEQ_GameEQ;
-                    NxMainParamName = 0x96F;
+                    NxMainParamId = 0x96F;
                     errorMsg = "Wave/Nx on/off setting Failed";
                     break;
                 // Head-size settings go to the Game endpoint, where the engine registers them,
@@ -284,12 +283,12 @@ namespace BravoLio.Api
                 // SSHProfile1Param1/2 are the same Setting values under other names.
                 case DeviceSettingsInfo.Setting.NxHeadCircumference:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 0x968;
+                    NxMainParamId = Parameters.NxHeadCircumference;
                     errorMsg = "Nx Head Circumference setting Failed";
                     break;
                 case DeviceSettingsInfo.Setting.NxHeadInterAural:
                     NxSubEndPoint = WavesAPI.EndPoint.Game;
-                    NxMainParamName = 0x969;
+                    NxMainParamId = Parameters.NxHeadInterAuralArc;
                     errorMsg = "Nx Head Inter Aural Arc setting Failed";
                     break;
             }
@@ -299,8 +298,7 @@ namespace BravoLio.Api
             {
                 // Returns the engine's own result, so false here means the engine rejected the
                 // value. Not recognising the setting also gives false, at the line below.
-                success = wavesAPI.SetParameter(NxMainParamName, parameter, NxSubEndPoint);
-                return success;
+                return wavesAPI.SetParameter(NxMainParamId, parameter, NxSubEndPoint);
             }
             return false;
         }

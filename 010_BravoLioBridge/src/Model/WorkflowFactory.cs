@@ -39,14 +39,14 @@ namespace BravoLio.Bridge.Model
 
         #region Factory methods
 
-        static private readonly object oSyncLync = new object();
+        static private readonly object oSyncLock = new object();
 
         //  singleton get method
         public static WorkflowFactory GetFactory()
         {
             // The lock makes sure only one instance is created, even when several threads call
             // this at the same time.
-            lock (oSyncLync)
+            lock (oSyncLock)
             {
                 // Initialize the global instance if needed
                 if (oWorkflowFactory == null)
@@ -472,8 +472,7 @@ namespace BravoLio.Bridge.Model
         {
             LinkedList<WorkflowNode> nodes = new LinkedList<WorkflowNode>();
 
-            // Asset group 8 is passed as a raw number, not through the named mask values.
-            AssetDownloader assetDownloader = new AssetDownloader(factoryMessage.Device, (short)8, factoryMessage.Tolerance, factoryMessage.Preset)
+            AssetDownloader assetDownloader = new AssetDownloader(factoryMessage.Device, (short)AssetDownloader.ProductAssetMask.Preset, factoryMessage.Tolerance, factoryMessage.Preset)
             { Title = LocalizableStrings.Titles.DialogDownloadingFiles };
             nodes.AddLast(assetDownloader);
 

@@ -307,8 +307,7 @@ namespace BravoLio.Bridge.ViewModel
           // CNX takes precedence over Bluetooth, so at most one of the two rows is added.
           if (device.PropertyContainer.HasCNX)
           {
-            var cnxVersion = (string)null;
-            cnxVersion = string.Format(LocalizableStrings.Formats.AppVersionFourSegments, info.CNXVersion.MajorVersion,
+            var cnxVersion = string.Format(LocalizableStrings.Formats.AppVersionFourSegments, info.CNXVersion.MajorVersion,
               info.CNXVersion.MinorVersion, info.CNXVersion.ReleaseVersion, info.CNXVersion.OptionalVersion);
             
             pairs.Add(new Pair<string, string>(LocalizableStrings.Labels.AppCNXFirmware, cnxVersion));
@@ -338,9 +337,9 @@ namespace BravoLio.Bridge.ViewModel
               if (CurrentAssetGroups.TryGetValue(group.Key, out assetGroup))
               {
                 var assets = new LinkedList<AssetGroupViewModel.AssetItemViewModel>();
-                foreach (var info1 in group.Value)
+                foreach (var presetInfo in group.Value)
                 {
-                  assets.AddLast(new AssetGroupViewModel.AssetItemViewModel(info1, assetGroup));
+                  assets.AddLast(new AssetGroupViewModel.AssetItemViewModel(presetInfo, assetGroup));
                 }
                 assetGroup.Assets = assets;
               }

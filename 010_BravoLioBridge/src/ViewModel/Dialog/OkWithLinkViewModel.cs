@@ -104,8 +104,7 @@ namespace BravoLio.Bridge.ViewModel.Dialog
         private string ReplaceNewLine(string SearchText)
         {
             // Only \r\n pairs become <br>; a lone \n is left as it is.
-            string replacetext = SearchText.Replace("\r\n", "<br>");
-            return replacetext;
+            return SearchText.Replace("\r\n", "<br>");
         }
 
         private string messagewithlink;
@@ -116,11 +115,11 @@ namespace BravoLio.Bridge.ViewModel.Dialog
             // is the empty string.
             get
             {
-                string Mymessage = ReturnMessageInfo.Message;
-                if (!String.IsNullOrEmpty(Mymessage))
+                string message = ReturnMessageInfo.Message;
+                if (!String.IsNullOrEmpty(message))
                 {
-                    string Mystring = Linkify(Mymessage);
-                    messagewithlink = ReplaceNewLine(Mystring);
+                    string linkedText = Linkify(message);
+                    messagewithlink = ReplaceNewLine(linkedText);
                 }
                 return messagewithlink;
             }
