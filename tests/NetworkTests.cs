@@ -240,7 +240,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// A crash report (008's App) goes through UploadObjectAsync with no login. A TrackingInfo
+        /// A crash report (BravoLio's App) goes through UploadObjectAsync with no login. A TrackingInfo
         /// takes the same path but cannot be built here: it reads the entry assembly, which a
         /// test host lacks.
         /// </summary>
