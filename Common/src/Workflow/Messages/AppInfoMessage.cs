@@ -20,8 +20,6 @@ namespace Common.Workflow.Messages
                 MinorVersion = _minorVersion,
                 ReleaseVersion = _releaseVersion,
             };
-            // Assigns the property to itself, so Notification keeps its default.
-            Notification = Notification;
         }
 
         /// <summary>
