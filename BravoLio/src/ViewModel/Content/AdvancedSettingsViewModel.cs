@@ -845,8 +845,8 @@ namespace BravoLio.ViewModel.Content
             {
                 // A missing stored value falls back to the defaults of 55 cm and 25 cm. Stored
                 // values are always in centimetres and are converted to inches only for display.
-                double cm = preset.preset.headCircumference == null ? Convert.ToDouble(55.0.ToString()) : Convert.ToDouble(preset.preset.headCircumference);
-                double iac = preset.preset.headInterAuralArc == null ? Convert.ToDouble(25.0.ToString()) : Convert.ToDouble(preset.preset.headInterAuralArc);
+                double cm = preset.preset.headCircumference == null ? 55.0 : Convert.ToDouble(preset.preset.headCircumference);
+                double iac = preset.preset.headInterAuralArc == null ? 25.0 : Convert.ToDouble(preset.preset.headInterAuralArc);
                 // The backing fields are written directly so that reopening the dialog does not
                 // validate, send or save the values. The notifications are raised once at the end.
                 _headCircumference = IsInches ? Utilities.ConvertCmToIn(cm).ToString() : cm.ToString();
@@ -860,8 +860,8 @@ namespace BravoLio.ViewModel.Content
                 var p = GlobalPresetManager.Shared.GetGlobalPresets().FirstOrDefault();
                 if (p != null)
                 {
-                    double cm = p.preset.headCircumference == null ? Convert.ToDouble(55.0.ToString()) : Convert.ToDouble(p.preset.headCircumference);
-                    double iac = p.preset.headInterAuralArc == null ? Convert.ToDouble(25.0.ToString()) : Convert.ToDouble(p.preset.headInterAuralArc);
+                    double cm = p.preset.headCircumference == null ? 55.0 : Convert.ToDouble(p.preset.headCircumference);
+                    double iac = p.preset.headInterAuralArc == null ? 25.0 : Convert.ToDouble(p.preset.headInterAuralArc);
                     _headCircumference = IsInches ? Utilities.ConvertCmToIn(cm).ToString() : cm.ToString();
                     _headInterAuralArc = IsInches ? Utilities.ConvertCmToIn(iac).ToString() : iac.ToString();
                     _isHoverExplained = p.preset.isHoverExplained;
