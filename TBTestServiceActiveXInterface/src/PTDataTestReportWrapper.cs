@@ -141,7 +141,7 @@ namespace TBTestServiceActiveXInterface
             catch (Exception error)
             {
                 //writing error into log file
-                File.AppendAllText(@"C:\ProgramData\SelriMex\Shared\ProductionTestDataQueue\SystemLogs.txt", error.Message.ToString() + "\r\n");
+                File.AppendAllText(@"C:\ProgramData\SelriMex\Shared\ProductionTestDataQueue\SystemLogs.txt", error.Message + "\r\n");
             }
 
             return success;
