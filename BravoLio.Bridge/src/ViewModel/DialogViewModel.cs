@@ -96,8 +96,11 @@ namespace BravoLio.Bridge.ViewModel
         }
 
         // Runs on every assignment, including a repeat of the same value, so subclasses reprocess
-        // the info each time Update is called.
-        ProcessMessage(returnMessageInfo);
+        // the info each time Update is called. No info (null) is not processed.
+        if (returnMessageInfo != null)
+        {
+          ProcessMessage(returnMessageInfo);
+        }
       }
     }
     

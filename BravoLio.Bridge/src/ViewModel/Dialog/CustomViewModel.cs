@@ -18,10 +18,6 @@ namespace BravoLio.Bridge.ViewModel.Dialog
         {
             base.ProcessMessage(messageInfo);
 
-            if (messageInfo == null)
-            {
-                return;
-            }
             // An unknown id or a module without a dialog factory leaves CurrentView unchanged, so
             // the dialog shows whatever view it held before.
             var module = CustomModuleFactory.GetModuleById(messageInfo.CustomModuleId);

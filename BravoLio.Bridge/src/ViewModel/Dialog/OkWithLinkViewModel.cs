@@ -53,10 +53,6 @@ namespace BravoLio.Bridge.ViewModel.Dialog
 
         protected override void ProcessMessage(DialogMessageInfo messageInfo)
         {
-            if (messageInfo == null)
-            {
-                return;
-            }
             this.Title = messageInfo.Title;
             // Setting the message to empty raises a change so the view rereads the getter, which
             // rebuilds the text from the new message.

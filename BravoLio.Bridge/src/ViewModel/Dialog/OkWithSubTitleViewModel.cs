@@ -54,11 +54,6 @@ namespace BravoLio.Bridge.ViewModel.Dialog
 
         protected override void ProcessMessage(DialogMessageInfo messageInfo)
         {
-            if (messageInfo == null)
-            {
-                base.ProcessMessage(messageInfo);
-                return;
-            }
             Title = messageInfo.Title;
             SubTitle = messageInfo.SubTitle;
             // With no return message there is no error to confirm, so the flag is reset rather

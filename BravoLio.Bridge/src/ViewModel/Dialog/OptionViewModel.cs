@@ -55,8 +55,7 @@ namespace BravoLio.Bridge.ViewModel.Dialog
 
         protected override void ProcessMessage(DialogMessageInfo messageInfo)
         {
-            if (messageInfo != null)
-                this.Title = messageInfo.Title;
+            this.Title = messageInfo.Title;
             base.ProcessMessage(messageInfo);
         }
         #endregion overrides

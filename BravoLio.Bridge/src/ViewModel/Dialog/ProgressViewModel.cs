@@ -9,10 +9,6 @@ namespace BravoLio.Bridge.ViewModel.Dialog
     {
         protected override void ProcessMessage(DialogMessageInfo messageInfo)
         {
-            if (messageInfo == null)
-            {
-                return;
-            }
             Title = messageInfo.Title;
             // The title is set before delegating so the base sees it already updated.
             base.ProcessMessage(messageInfo);

@@ -41,11 +41,6 @@ namespace BravoLio.Bridge.ViewModel.Dialog
 
         protected override void ProcessMessage(DialogMessageInfo messageInfo)
         {
-            if (messageInfo == null)
-            {
-                base.ProcessMessage(messageInfo);
-                return;
-            }
             Title = messageInfo.Title;
             // A missing return message clears the flag so a previous error confirmation does not
             // carry over to this dialog.

@@ -45,10 +45,6 @@ namespace BravoLio.Bridge.ViewModel.Dialog
 
         protected override void ProcessMessage( DialogMessageInfo messageInfo)
         {
-            if (messageInfo == null)
-            {
-                return;
-            }
             this.Title = messageInfo.Title;
             var notes = messageInfo.ReleaseNote;
             // Cleared first so a message without notes does not keep the previous dialog's notes.
