@@ -93,6 +93,18 @@ namespace Common.Workflow.Nodes
             });           
         }
 
+        /// <summary>
+        /// Throws unless msiexec's exit code means done: 0, or 3010 and 1641 (a restart is needed
+        /// or started).
+        /// </summary>
+        protected static void CheckMsiExitCode(int exitCode)
+        {
+            if (exitCode != 0 && exitCode != 3010 && exitCode != 1641)
+            {
+                throw new Exception("msiexec.exe exited with code " + exitCode + ".");
+            }
+        }
+
         protected ProcessStartInfo CreateMsiExecInfo()
         {
             //MSI execution
@@ -203,11 +215,7 @@ namespace Common.Workflow.Nodes
                     }
                     else
                     {
-                        // 3010 and 1641 mean installed, with a restart needed or started.
-                        if (frameworkProcess.ExitCode != 0 && frameworkProcess.ExitCode != 3010 && frameworkProcess.ExitCode != 1641)
-                        {
-                            throw new Exception("msiexec.exe exited with code " + frameworkProcess.ExitCode + ".");
-                        }
+                        CheckMsiExitCode(frameworkProcess.ExitCode);
                         OnWorkflowNodeChanged(WorkflowEventType.Progress, ProgressMessage, 1f);
                     }
                 }

@@ -61,11 +61,7 @@ namespace Common.Workflow.Nodes
                         OnWorkflowNodeChanged(WorkflowEventType.Progress, ProgressMessage, 0.66f);
                         msiexec.WaitForExit();
                         ProgressMessage.ExitCode = msiexec.ExitCode;
-                        // 3010 and 1641 mean done, with a restart needed or started.
-                        if (msiexec.ExitCode != 0 && msiexec.ExitCode != 3010 && msiexec.ExitCode != 1641)
-                        {
-                            throw new Exception("msiexec.exe exited with code " + msiexec.ExitCode + ".");
-                        }
+                        CheckMsiExitCode(msiexec.ExitCode);
                     }
                     if (IsCancelled) return;
                     OnWorkflowNodeChanged(WorkflowEventType.Finished, ProgressMessage, 1f);
