@@ -99,12 +99,11 @@ namespace Common {
 			}
 			else {
 				if (base.WriteBytes(DiagHelper.CreateReadEepromCommandPacket(startAddress, length))) {
-					// Unlike the diagex branch, this reply is not checked for null before its
-					// Length is read.
 					byte[] result = base.ReadBytes(0);
 					// Legacy replies are cut down to the requested length. A reply shorter than or
-					// equal to the request is returned as is and may be shorter than length.
-					if (result.Length > length) {
+					// equal to the request is returned as is and may be shorter than length; a
+					// missing reply gives null, as in the diagex branch.
+					if (result != null && result.Length > length) {
 						readBytes = new byte[length];
 						Array.Copy(result, 0, readBytes, 0, length);
 					}
