@@ -143,9 +143,17 @@ namespace Tests
                 var assets = new AssetDownloader(device, (short)AssetDownloader.ProductAssetMask.SupportInfo, WorkflowTolerance.None);
                 var large = new LargeAssetDownloader(device, LargeAssetDownloader.LargeAssetType.Driver, WorkflowTolerance.None);
 
+                // An uploader node waiting on the shared communicator takes the same driver file.
+                var uploader = new LargeAssetUploader(device, LargeAssetUploader.LargeAssetType.Driver, WorkflowTolerance.None);
+                var uploaded = new ManualResetEventSlim();
+                uploader.NodeChanged += (s, e) => { if (e.EventType == WorkflowEventType.Finished) uploaded.Set(); };
+                uploader.Start(new WorkflowContext(device));
+
                 var events = Run(new WorkflowContext(device, assets), assets, large);
 
                 Assert.Equal(WorkflowEventType.Finished, events.Last().EventType);
+                Assert.True(uploaded.Wait(5000));
+                Assert.Equal(driver, uploader.FileBytes);
                 Assert.Equal("http://drivers/x64", large.SupportInfo.SupportUris.Single().Uri);
                 Assert.Equal(driver, large.FileBytes);
                 var progress = events.Where(e => e.Node == large && e.EventType == WorkflowEventType.Progress).Select(e => e.Progress).ToList();
@@ -208,6 +216,11 @@ namespace Tests
 
             Assert.Equal(WorkflowEventType.Finished, last.EventType);
             Assert.Equal("1.2.3.4", ((WaveDriverInfoMessage)last.Message).DriverVersion.ToString());
+
+            // With no driver version on the server the node errors instead of finishing.
+            File.Delete(Path.Combine(folder, "system/DriverVersion.json"));
+            last = Run(new WaveDriverVersionProcess()).Last();
+            Assert.Equal(WorkflowEventType.Errored, last.EventType);
         }
 
         /// <summary>

@@ -16,6 +16,7 @@ namespace Common.Workflow.Nodes
         protected Thread ProcessThread {get;set;}
         protected WorkflowMessage ProcessMessage { get{ return processMessage;}}
         protected VersionInfo appVersionInfo;
+        protected const int WAIT_TIMEOUT_SECONDS = 30;
         #endregion
 
         #region Constructor
@@ -50,7 +51,7 @@ namespace Common.Workflow.Nodes
 
             NetworkCommunicator.DefaultCommunicator.DownloadSystemObjectResourceAsync(ObjectType.AppVersion);            
 
-            if (resetEvent.WaitOne())
+            if (resetEvent.WaitOne(TimeSpan.FromSeconds(WAIT_TIMEOUT_SECONDS)))
             {
                 if (IsCancelled)
                 {

@@ -16,6 +16,7 @@ namespace Common.Workflow.Nodes
         protected WaveDriverInfoMessage processMessage;
         protected Thread ProcessThread { get; set; }
         protected WorkflowMessage ProcessMessage { get { return processMessage; } }
+        protected const int WAIT_TIMEOUT_SECONDS = 30;
 
         public WaveDriverVersionProcess()
         {
@@ -46,9 +47,7 @@ namespace Common.Workflow.Nodes
             NetworkCommunicator.DefaultCommunicator.DownloadSystemObjectResourceAsync(ObjectType.DriverVersion);
             OnWorkflowNodeChanged(WorkflowEventType.Progress, ProcessMessage, 0.33f);
 
-            // WaitOne() with no timeout returns only true, so the timeout branch below is never
-            // reached.
-            if (resetEvent.WaitOne())
+            if (resetEvent.WaitOne(TimeSpan.FromSeconds(WAIT_TIMEOUT_SECONDS)))
             {
                 if (IsCancelled)
                 {
@@ -83,10 +82,11 @@ namespace Common.Workflow.Nodes
             }
 
             // Only a driver-version download completion is accepted; other Completed events keep
-            // the wait blocked. The cast assumes e.Result is a VersionInfo.
+            // the wait blocked. A failed download passes its exception on, so the node errors.
             if (e.OperationType == DUDOperation.Download && e.RequestType == RequestType.System && e.DownloadParameters.ObjectType == ObjectType.DriverVersion)
             {
                 processMessage.DriverVersion = (VersionInfo)e.Result;
+                processMessage.Exception = e.Exception;
 
                 // The handler unsubscribes before the Set call, so a later completion cannot touch
                 // this node.
