@@ -120,6 +120,7 @@ namespace Common.Workflow.Nodes
                 {
                     switch (e.DownloadParameters.StorageType)
                     {
+                        case StorageType.Driver:
                         case StorageType.Installer:
                         case StorageType.TBv2Installer:
                         case StorageType.NewInstaller:
