@@ -58,6 +58,7 @@ namespace Common.Workflow.Nodes
             else
             {
                 OnErrored(new Exception("Device Connect Fail"));
+                return;
             }
 
             OnProgress(1);
