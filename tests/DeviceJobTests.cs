@@ -291,6 +291,12 @@ namespace Tests
 
             Assert.Equal(transmitter.ProductId, headsetSimulated.PairedProductId);
             Assert.Equal(headset.ProductId, transmitterSimulated.PairedProductId);
+
+            // A Raptor headset with an AVR transmitter: the Raptor's link is read through Ozmo.
+            CommonDevice raptor = Plug(CommonDeviceAdapterIds.Raptor, false, out SimulatedDevice raptorSimulated);
+            transmitterSimulated.PairedProductId = headsetSimulated.PairedProductId = 0;
+            Finished<WorkflowMessage>(raptor, new PairDevicesProcess(raptor, transmitter, WorkflowTolerance.None));
+            Assert.Equal(transmitter.ProductId, raptorSimulated.PairedProductId);
         }
 
         [Fact]

@@ -165,6 +165,7 @@ namespace Common.Workflow.Nodes
                     byte[] rsp = WriteThenRead(Device, cmd);
                     if (rsp == null) { OnTryAgain(new Exception("Pair Process Error: Pair Status Read First Device")); return false; }
                     firstDeviceOzmoState = ozmoGetStateResponse(rsp, Device);
+                    firstDeviceAvrMacState = firstDeviceOzmoState == PairDevicesOzmoState.OZML_LINKSTATE_LINKED ? PairDevicesMacCtxtState.MacCtxtState_Active : PairDevicesMacCtxtState.MacCtxtState_Invalid;
                 }
                 else
                     firstDeviceAvrMacState = PairDevicesMacCtxtState.MacCtxtState_Active; //Don't know State
@@ -184,15 +185,16 @@ namespace Common.Workflow.Nodes
                     byte[] rsp = WriteThenRead(SecondDevice, cmd);
                     if (rsp == null) { OnTryAgain(new Exception("Pair Process Error: Pair Status Read Second Device")); return false; }
                     secondDeviceOzmoState = ozmoGetStateResponse(rsp, SecondDevice);
+                    secondDeviceAvrMacState = secondDeviceOzmoState == PairDevicesOzmoState.OZML_LINKSTATE_LINKED ? PairDevicesMacCtxtState.MacCtxtState_Active : PairDevicesMacCtxtState.MacCtxtState_Invalid;
                 }
                 else
                     secondDeviceAvrMacState = PairDevicesMacCtxtState.MacCtxtState_Active; //Don't know State
 
                 pairStatusReadFailed = false;
 
-                // For a Raptor with a RaptorTx, both Ozmo states must be LINKED. The AVR check
-                // below can still succeed for this pair, because the fallback above sets both AVR
-                // states to Active.
+                // For a Raptor with a RaptorTx, both Ozmo states must be LINKED. A device read
+                // through Ozmo also counts as Active in the AVR check below when it is LINKED, so
+                // a Raptor or RaptorTx paired with another type is judged by both reads.
                 if (Device.PropertyContainer is Raptor && SecondDevice.PropertyContainer is RaptorTx)
                 {
                     if (firstDeviceOzmoState == PairDevicesOzmoState.OZML_LINKSTATE_LINKED && secondDeviceOzmoState == PairDevicesOzmoState.OZML_LINKSTATE_LINKED)
