@@ -371,7 +371,8 @@ namespace BravoLio.Manager
                     }
 
                     // Neither file has this device, so both are created with one default preset.
-                    // Writing the working copy too keeps the next call on the first branch.
+                    // Writing the working copy too keeps the next call on the first branch. A
+                    // stored file that exists but cannot be read is kept, not replaced.
                     globalPresetList = CreateNewGlobalPresets(0,
                         LocalizableStrings.Labels.DefaultGlobalPreset, false, InitPreset(GamePresetManager.Shared.FactoryGamePreset), false);
                     
@@ -382,7 +383,10 @@ namespace BravoLio.Manager
                         GlobalPresets = globalPresetList
                     });
 
-                    this.SaveGlobalPreset(globalPresetData);
+                    if (!File.Exists(FileLocations.SharedGlobalPresetDataPath))
+                    {
+                        this.SaveGlobalPreset(globalPresetData);
+                    }
                     this.SaveGlobalPresetTemp(globalPresetData);
                 }
                 catch (Exception e)
