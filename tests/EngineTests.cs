@@ -137,6 +137,15 @@ namespace Tests
             manager.UnlockDevice(device);
             Assert.Equal(new[] { "first" }, granted);
             Assert.True(manager.ObtainDeviceLock(device));
+
+            // A grant on another device leaves the first holder's request cancellable.
+            manager.UnlockDevice(device);
+            var other = new CommonDevice(CommonDeviceAdapterFactory.CreateAdapter(CommonDeviceAdapterIds.Elite800_Tx, false));
+            Guid holder = Guid.NewGuid();
+            manager.AsyncObtainDeviceLock(device, ok => { }, holder);
+            manager.AsyncObtainDeviceLock(other, ok => { }, Guid.NewGuid());
+            manager.CancelLock(device, holder);
+            Assert.True(manager.ObtainDeviceLock(device));
         }
 
         private class PatchedElite820Rx : Elite820Rx

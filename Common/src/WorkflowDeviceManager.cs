@@ -39,7 +39,7 @@ namespace Common
                         gotLock = true;
 
                         // A synchronous lock has no request that can be cancelled
-                        syncState.CancelToken = Guid.Empty;
+                        syncState.CancelToken[device.PropertyContainer.ApplicationId] = Guid.Empty;
                         syncState.LockedDevices.Add(device.PropertyContainer.ApplicationId);
                     }
                 }
@@ -78,7 +78,7 @@ namespace Common
                     syncState.LockedDevices.Add(device.PropertyContainer.ApplicationId);
                     lockRequest = new Pair<Action<bool>, Guid>(onLockObtained, requestId);
 
-                    syncState.CancelToken = lockRequest.Value2;
+                    syncState.CancelToken[device.PropertyContainer.ApplicationId] = lockRequest.Value2;
                 }
             }
 
@@ -91,12 +91,13 @@ namespace Common
         public void CancelLock(CommonDevice device, Guid requestId)
         {
             bool didCancel = false;
+            Guid holder;
             // This locks LockedDevices, as the other methods do, so it excludes them.
             lock (syncState.LockedDevices)
             { 
                 // A match means this request holds the lock now, so it is released through
                 // UnlockDevice, which hands it to the next waiter.
-                if(syncState.CancelToken == requestId)
+                if(syncState.CancelToken.TryGetValue(device.PropertyContainer.ApplicationId, out holder) && holder == requestId)
                 {
                     didCancel = true;
                 }
@@ -180,11 +181,11 @@ namespace Common
                 {
                     lockRequest = waitingForLockList.First.Value;
                     waitingForLockList.RemoveFirst();
-                    syncState.CancelToken = lockRequest.Value2;
+                    syncState.CancelToken[applicationId] = lockRequest.Value2;
                 }
                 else
                 {
-                    syncState.CancelToken = Guid.Empty;
+                    syncState.CancelToken.Remove(applicationId);
                     syncState.LockedDevices.Remove(applicationId);
                 }
             }
@@ -194,8 +195,8 @@ namespace Common
         }
 
         /// <summary>
-        /// Cancellation follows a single CancelToken for all devices, so a later grant on any
-        /// device replaces the cancellable request id.
+        /// CancelToken holds, per application id, the request id that holds the device's lock, so
+        /// a grant on one device does not replace the cancellable request of another.
         /// </summary>
         public class SynchronousState
         {
@@ -205,14 +206,14 @@ namespace Common
             // Keeps track of requests waiting for locks
             public Dictionary<int, LinkedList<Pair<Action<bool>, Guid>>> WaitingForLock { get; set; }
 
-            // The requestid that may get cancelled
-            public Guid CancelToken { get; set; }
+            // The requestid that may get cancelled, per appid
+            public Dictionary<int, Guid> CancelToken { get; set; }
 
             public SynchronousState()
             {
                 LockedDevices = new HashSet<int>();
                 WaitingForLock = new Dictionary<int, LinkedList<Pair<Action<bool>, Guid>>>();
-                CancelToken = Guid.Empty;
+                CancelToken = new Dictionary<int, Guid>();
             }
         }
     }
