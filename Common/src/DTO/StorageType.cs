@@ -31,6 +31,6 @@ namespace Common.DTO
 		AppVersion,
 		TinyFirmware,
 		Data,
-		AppVersions = AppVersion
+		AppVersions
 	}
 }
