@@ -149,6 +149,14 @@ namespace Common
                             syncState.LockedDevices.Remove((int)DeviceApplicationIds.ViperX);
 
                             syncState.LockedDevices.Add(device.PropertyContainer.ApplicationId);
+
+                            // The request that held the old id stays the one that may cancel.
+                            Guid holder;
+                            if (syncState.CancelToken.TryGetValue((int)DeviceApplicationIds.ViperX, out holder))
+                            {
+                                syncState.CancelToken.Remove((int)DeviceApplicationIds.ViperX);
+                                syncState.CancelToken[device.PropertyContainer.ApplicationId] = holder;
+                            }
                             return true;
                         }
                     }
